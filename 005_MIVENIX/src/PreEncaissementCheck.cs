@@ -1,0 +1,86 @@
+using DMI;
+
+
+namespace MIVENIX
+{
+    /// <summary>
+    /// Prepaid passages: a PRE_ENCAISSEMENT row not yet linked to FINANCES grants up to the
+    /// regime's N_PRE_ENCAISSEMENT passages.
+    /// </summary>
+    public class PreEncaissementCheck
+    {
+
+        /// <summary>
+        /// Cached for the whole process and never reset.
+        /// </summary>
+        private static DMI.DMIBool _activated = DMI.DMIBool.DMIUnset;
+
+        public static bool PassageAuthorised(DataConnectionOCS  v_dataConnection, 
+                int individu, DMI.DMIBool isTicket, bool v_addPassage, Service service )
+        {
+            if (!activated(v_dataConnection))
+                return false;
+
+            string tsubservice ="";
+
+             // For the restaurant, DMITrue limits the match to sous_service 2 and DMIFalse to 1.
+             // Rows with a null sous_service match both. Unset adds no filter.
+             if (service == Service.Restaurant)
+                 if (isTicket == DMI.DMIBool.DMITrue)
+                     tsubservice = " and (pr.sous_service = 2  or pr.sous_service is null) ";
+                 else
+                     if (isTicket == DMI.DMIBool.DMIFalse)
+                        tsubservice = " and (pr.sous_service = 1  or pr.sous_service is null) ";
+
+
+            // Picks the lowest id that still has passages left.
+            int id = v_dataConnection.SelectInt("select min(pr.id) as N from PRE_ENCAISSEMENT pr " +
+                " join INDIVIDU i on i.id=pr.individu "+
+                " join regime r on i.regime=r.id "+
+                " where  i.id = " + individu.ToString() +
+                " and pr.service="+((int)service).ToString() + tsubservice +
+                " and r.N_PRE_ENCAISSEMENT is not null "+
+                " and pr.FINANCES is null "+
+                " and (COALESCE(pr.NPASSAGE,0) < r.N_PRE_ENCAISSEMENT) ");
+
+            // The counter is only incremented when the caller asks to record the passage.
+            if (id > 0 && v_addPassage)
+                addPassage(v_dataConnection, id);
+            
+            return (id > 0);
+        }
+
+
+        /// <summary>
+        /// A query failure disables prepayment for the rest of the process.
+        /// </summary>
+        private static bool activated(DataConnectionOCS  v_dataConnection)
+        {
+            if (_activated == DMI.DMIBool.DMIUnset)
+            {
+                try
+                {
+                    if (v_dataConnection.SelectInt("select count(*) as N from REGIME where N_PRE_ENCAISSEMENT > 0") > 0)
+                        _activated = DMI.DMIBool.DMITrue;
+                    else
+                        _activated = DMI.DMIBool.DMIFalse;
+                }
+                catch
+                {
+                    _activated = DMI.DMIBool.DMIFalse;
+                }
+            }
+            return (_activated == DMI.DMIBool.DMITrue);
+        }
+
+        private static void addPassage(DataConnectionOCS  v_dataConnection,int preEncID)
+        {
+            if (!activated(v_dataConnection))
+                return;
+            
+            v_dataConnection.Exec("update PRE_ENCAISSEMENT set NPASSAGE= COALESCE(NPASSAGE,0)+1 where id=" +
+                                preEncID.ToString());
+        }
+
+    }
+}
