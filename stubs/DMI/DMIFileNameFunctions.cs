@@ -1,0 +1,21 @@
+// Replacement for the DMI utility library (not part of the sources): file name helpers.
+using System;
+using System.IO;
+
+namespace DMI
+{
+    public static class DMIFileNameFunctions
+    {
+        /// <summary>The file placed in the folder of the running program.</summary>
+        public static string AddToApplicationPath(string file)
+        {
+            return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, file);
+        }
+
+        /// <summary>Joins a folder and a file name.</summary>
+        public static string Concat(string dir, string file)
+        {
+            return Path.Combine(dir, file);
+        }
+    }
+}
