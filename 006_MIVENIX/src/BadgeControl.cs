@@ -58,7 +58,7 @@ namespace MIVENIX
                         try
                         {
                             badge = new Badge(badgeLu, !(isBadge));
-                            if (badge.Type == Badge.type.Puce_UID
+                            if (badge.Type == BadgeType.Puce_UID
                                 && dataconnection.SelectInt("select count(*) as N from INDIVIDU where " + badgeWhereClause(badge.num, badge_tempo_actif)) == 0)
                                 throw new AccesException(codeAcces.Badge_Inconnu, C_badge_save.ToString());
                         }

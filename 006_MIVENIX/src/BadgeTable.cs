@@ -8,12 +8,12 @@ namespace MIVENIX
     {
 
 
-        static DMIBool _tableIsCrypted = DMIBool.dunno;
+        static DMIBool _tableIsCrypted = DMIBool.Unknown;
         public static DMIBool tableIsCrypted { get { return _tableIsCrypted; } }
 
         public static void setTableIsCrypted(DMISQLInterface dataconnection)
         {
-            if (_tableIsCrypted == DMIBool.dunno)
+            if (_tableIsCrypted == DMIBool.Unknown)
                 _tableIsCrypted = DMIBoolConvert.fromBool(dataconnection.SelectInt(DMIFirebird.fieldExistsInTable_sql("BADGE", "NUM_CRP")) > 0);
         }
 
@@ -49,12 +49,12 @@ namespace MIVENIX
                         BadgeCryptNumSansZero = BadgeCryptNumSansZero + c;
                 }
 
-                if (tableIsCrypted == DMIBool.dunno)
+                if (tableIsCrypted == DMIBool.Unknown)
                     setTableIsCrypted(dataconnection);
 
                 {
                     string sql = "select * from BADGE ";
-                    if (tableIsCrypted == DMIBool.tr)
+                    if (tableIsCrypted == DMIBool.True)
                         sql = sql + " where LU_CRP = " + DMIFirebird.quotedStr(CryptageTableBadge.crypt(BadgeCryptNumSansZero)) +
                             " or LU_CRP = " + DMIFirebird.quotedStr(CryptageTableBadge.crypt(v_badgeLu)); // le double test permet de récupérer un badge prox crypté même si le badge pris en compte n'est pas crypté.
                     else
@@ -63,7 +63,7 @@ namespace MIVENIX
                             " or BADGE_NUM = " + DMIFirebird.quotedStr(v_badgeLu) +
                             " or BADGE_NUM = " + DMIFirebird.quotedStr(BadgeProxSansZero);
                     }
-                    if (tableIsCrypted != DMIBool.tr)
+                    if (tableIsCrypted != DMIBool.True)
                         if (v_badgeLu.Length > 5)
                             sql = sql + " or BADGE_NUM like " + DMIFirebird.quotedStr("%" + v_badgeLu + "%");
 
@@ -76,7 +76,7 @@ namespace MIVENIX
                         BadgeFonction fonctiontech = BadgeFonction.FB_PassageClient;
                         BadgeType type = BadgeType.BadgeClient;
                         // if(!row.IsNull("BADGE")) n'existe pas sur tous les systemes en version crypte
-                        if (tableIsCrypted == DMIBool.tr)
+                        if (tableIsCrypted == DMIBool.True)
                         {
                             string numcrypteEnString = DMIDataRow.getString(row, "NUM_CRP");
                             if (numcrypteEnString != string.Empty)
@@ -103,10 +103,10 @@ namespace MIVENIX
 
         public static string getBadgeLuFromBadgeIndiv(DMISQLInterface dataconnection, int badgeIndividu)
         {            
-            if (tableIsCrypted == DMIBool.dunno)
+            if (tableIsCrypted == DMIBool.Unknown)
                 setTableIsCrypted(dataconnection);
 
-            if (tableIsCrypted == DMIBool.fa)
+            if (tableIsCrypted == DMIBool.False)
                 return dataconnection.SelectString("select BADGE_NUM from BADGE where BADGE = " + badgeIndividu.ToString());
             else
             {

@@ -5,13 +5,13 @@ namespace MIVENIX
 {
     public class CompteurDMISerial : CompteurDMIDisplayInterface
     {
-        private OCSSerialPort _serialPort = null;
+        private MIVENIXSerialPort _serialPort = null;
         private int _SerialBaudRate = 1200;
 		private Boolean _waitACK = false;
 
         public CompteurDMISerial(int v_comNumber)
         {
-            _serialPort = new OCSSerialPort(v_comNumber, _SerialBaudRate);
+            _serialPort = new MIVENIXSerialPort(v_comNumber, _SerialBaudRate);
         }
 
         public override String ToString()

@@ -630,7 +630,7 @@ namespace MIVENIX
 		{
 		}
 
-		private void Connection_StateChange(object sender, StateChangeEventArgs e)
+		private void Connection_StateChange(object sender, System.Data.StateChangeEventArgs e)
 		{
 			// Turns connection state changes into the OnConnect and OnDisconnect events.
 			if (e.CurrentState == ConnectionState.Closed)

@@ -133,7 +133,7 @@ namespace MIVENIX
         public string message { get { return _message; } set { _message = value; } }
 
 
-        protected System.DateTime _photoDate = ElvoTro.getNullDate();
+        protected System.DateTime _photoDate = OCSCommon.getNullDate();
 
         public byte[] photo
         {
@@ -151,7 +151,7 @@ namespace MIVENIX
         /// </summary>
         public bool havePhoto()
         {
-            return !ElvoTro.isNullDate(this._photoDate);
+            return !OCSCommon.isNullDate(this._photoDate);
         }
 
         protected bool _passageOK;

@@ -6,6 +6,6 @@ namespace MIVENIX
 	public enum ModeleBadge {
 		ModeleCodeBarreDMI, ModeleCartePuce, ModeleHandKey,
 		ModeleDCN, ModeleProxDMI, ModeleUnknown, ModeleCRIC, ModeleProxLattes, ModeleCodeBarreDMI10, ModeleCodeBarreDMI12
-		,ModeleARD, ModeleSTID_LorraineMultipass, ModeleSTID_MyFare, ModeleSTID_CarteJeuneMidiPyr, ModeleSYTEL, ModeleEnd
+		,ModeleARD, ModeleSTID_LorraineMultipass, ModeleSTID_MyFare, ModeleSTID_CarteJeuneMidiPyr, ModeleSYTEL, ModeleNotRemplie, ModeleEnd
 	};
 }

@@ -17,5 +17,16 @@ namespace DMI
         {
             return Path.Combine(dir, file);
         }
+
+        /// <summary>
+        /// The path with its file name replaced; the folder and a Firebird "host[/port]:" prefix stay.
+        /// Both '\' and '/' separate folders.
+        /// </summary>
+        public static string ReplaceFileName(string path, string newName)
+        {
+            int start = path.LastIndexOf(':') + 1;
+            int cut = Math.Max(path.LastIndexOf('\\'), path.LastIndexOf('/'));
+            return (cut >= start ? path.Substring(0, cut + 1) : path.Substring(0, start)) + newName;
+        }
     }
 }
