@@ -87,50 +87,38 @@ namespace ACTIVESKINLib
     /// their parameters must stay in step with the interface.
     /// </summary>
     [ComVisible(false)]
-    [TypeLibType(TypeLibTypeFlags.FHidden)]
     public delegate void _ISkinEvents_ClickEventHandler([In][MarshalAs(UnmanagedType.Interface)] ISkinObject Source);
 
-    [TypeLibType(TypeLibTypeFlags.FHidden)]
     [ComVisible(false)]
     public delegate void _ISkinEvents_DblClickEventHandler([In][MarshalAs(UnmanagedType.Interface)] ISkinObject Source);
 
-    [TypeLibType(TypeLibTypeFlags.FHidden)]
     [ComVisible(false)]
     public delegate void _ISkinEvents_MouseDownEventHandler([In][MarshalAs(UnmanagedType.Interface)] ISkinObject Source, [In] SkinMouse Button, [In] int x, [In] int y);
 
     [ComVisible(false)]
-    [TypeLibType(TypeLibTypeFlags.FHidden)]
     public delegate void _ISkinEvents_MouseInEventHandler([In][MarshalAs(UnmanagedType.Interface)] ISkinObject Source);
 
     [ComVisible(false)]
-    [TypeLibType(TypeLibTypeFlags.FHidden)]
     public delegate void _ISkinEvents_MouseMoveEventHandler([In][MarshalAs(UnmanagedType.Interface)] ISkinObject Source, [In] int x, [In] int y);
 
     [ComVisible(false)]
-    [TypeLibType(TypeLibTypeFlags.FHidden)]
     public delegate void _ISkinEvents_MouseOutEventHandler([In][MarshalAs(UnmanagedType.Interface)] ISkinObject Source);
 
-    [TypeLibType(TypeLibTypeFlags.FHidden)]
     [ComVisible(false)]
     public delegate void _ISkinEvents_MouseUpEventHandler([In][MarshalAs(UnmanagedType.Interface)] ISkinObject Source, [In] SkinMouse Button, [In] int x, [In] int y);
 
     [ComVisible(false)]
-    [TypeLibType(TypeLibTypeFlags.FHidden)]
     public delegate void _ISkinEvents_RenderEventHandler([In][MarshalAs(UnmanagedType.Interface)] ISkinObject Source, [In][MarshalAs(UnmanagedType.Interface)] SkinImage ScreenBuffer, [In] int PositionX, [In] int PositionY);
 
     [ComVisible(false)]
-    [TypeLibType(TypeLibTypeFlags.FHidden)]
     public delegate void _ISkinEvents_ScrollEventHandler([In][MarshalAs(UnmanagedType.Interface)] ISkinObject Source, [In] int NewPos);
 
-    [TypeLibType(TypeLibTypeFlags.FHidden)]
     [ComVisible(false)]
     public delegate void _ISkinEvents_ScrollTrackEventHandler([In][MarshalAs(UnmanagedType.Interface)] ISkinObject Source, [In] int NewPos);
 
-    [TypeLibType(TypeLibTypeFlags.FHidden)]
     [ComVisible(false)]
     public delegate void _ISkinEvents_SkinEventEventHandler([In][MarshalAs(UnmanagedType.Interface)] ISkinObject Source, [In][MarshalAs(UnmanagedType.BStr)] string EventName);
 
-    [TypeLibType(TypeLibTypeFlags.FHidden)]
     [ComVisible(false)]
     public delegate void _ISkinEvents_SkinTimerEventHandler([In][MarshalAs(UnmanagedType.Interface)] ISkinObject Source, [In] int SourceHWND, [In] int PassedTime);
 }

@@ -432,7 +432,7 @@ namespace ACTIVESKINLib {
 		public void Dispose() {
 			// Runs the finalizer's cleanup directly, then SuppressFinalize stops the GC from
 			// running it a second time.
-			Finalize();
+			Cleanup();
 			System.GC.SuppressFinalize(this);
 		}
 	}
