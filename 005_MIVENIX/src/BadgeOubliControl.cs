@@ -94,7 +94,7 @@ namespace MIVENIX
 					DataRow currow = dt.Rows[0];
 					ind = (int)currow["individu"];
 					if (currow["JOURHEURE_PASSAGE"] != System.DBNull.Value)
-						throw new AccesException(codeAcces.SecondPassage);
+						throw new AccesException(codeAcces.Badge_Usage);
 				}
 				return ind;
 			}
@@ -168,12 +168,12 @@ namespace MIVENIX
 			if (userID != 0) individuID =userID;
 			else if (badge != null && badge != string.Empty) individuID=_dataConnection.SelectInt("select ID from individu where badge="+DMIFirebird.quotedStr(badge));
 
-			if (individuID == 0) throw new AccesException(codeAcces.BadgeNONReference);
+			if (individuID == 0) throw new AccesException(codeAcces.Badge_Inconnu);
 			// vérif pass
 
 			object result = _dataConnection.SelectValue("select BADGE_OUBLI_PASS from individu where id="+individuID);
 			// A NULL stored pass always refuses. The comparison is exact and case-sensitive.
-			if (result == null || result.ToString() != pass) throw new AccesException(codeAcces.BadgeOubliePassError,"");
+			if (result == null || result.ToString() != pass) throw new AccesException(codeAcces.PasseNonValide,"");
 			
 			// recup de la limitation
 			int limit =0;
@@ -185,13 +185,13 @@ namespace MIVENIX
 			if (!(dt.Rows[0][0] is System.DBNull)) limit =(int)dt.Rows[0][0];
 			else if(!(dt.Rows[0][1] is System.DBNull)) limit=(int)dt.Rows[0][1];
 			
-			if (limit == 0)	throw new AccesException(codeAcces.BadgeOubliePasAutorise);
+			if (limit == 0)	throw new AccesException(codeAcces.NBadgeOubli);
 		
 			int nbPassage=_dataConnection.SelectInt("select NPASSAGE from BADGE_OUBLI_INDIVIDU " + badgeOubli_SQLWhere(individuID));
 							
 			// With a limit of 2, the third passage in the period is refused because the count is
 			// already 2.
-			if (nbPassage >= limit)	throw new AccesException(codeAcces.BadgeOubliePasAutorise);
+			if (nbPassage >= limit)	throw new AccesException(codeAcces.NBadgeOubli);
 			
 		}
 		

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using DMI;
 using System.Data;
-using DMI.Sql;
 using System.Windows.Forms;
 
 namespace MIVENIX
@@ -15,7 +14,7 @@ namespace MIVENIX
         /// called.
         /// </summary>
         private System.DateTime _jourHeure = System.DateTime.Now ;
-        private Service _service = Service.restauration;
+        private Service _service = Service.C_Restauration;
         private bool _NotCheckDroit=false;
         private bool _NotCheckAcces = false;
         private bool _NotCheckResaObligatoire = false;
@@ -180,12 +179,12 @@ namespace MIVENIX
                 // Compared with _lastForcerRefus to detect a forced refusal made after this check.
                 _lastCheck = DateTime.Now;
                 getDataConnection().StartTransaction();
-                codeRetour = codeAcces.INDETERMINE;
+                codeRetour = codeAcces.NotDefined;
                 ErrorMsg = "";
                 _reader = new ReaderBase(vLecteurID);
                 DataOCSLoader.LoadReader(getDataConnection(), _reader);
                 _service = _reader.service;
-                if (_service == Service.restauration)
+                if (_service == Service.C_Restauration)
                     SetRepas();
                 badge = null;
                 if (IsBadge && badge == null)
@@ -207,38 +206,37 @@ namespace MIVENIX
                     badge = BadgeControl.getBadge(ident, IsBadge, getDataConnection());
                 // From here, ident is the badge number rather than the raw string read.
                 ident = badge.num.ToString();
-                if (badge.Type == BadgeType.individu)
+                if (badge.Type == BadgeType.BadgeClient)
                 {
                     CheckIndividu(ident, true);
                 }
-                else if (badge.Type == BadgeType.forcer_refus)
+                else if (badge.Type == BadgeType.BadgeTechnique)
                 {
                     switch (badge.Fonction)
                     {
-                        case BadgeFonction.fonction_passage:
+                        case BadgeFonction.FB_LaisserPasser:
                             GetPrestation();
                             forceAccessAllowed = true;
                             break;
-                        case BadgeFonction.fonction_forcer_refus:
+                        case BadgeFonction.FB_ForcerRefus:
                             forceAccessAllowed = true;
                             CheckBadgeForcerRefus();
                             break;
-                        case BadgeFonction.fonction_tourner_en_forfait:
-                        case BadgeFonction.fonction_argent:
-                        case BadgeFonction.fonction_lecteur:
-                            throw new AccesException(codeAcces.BadgeFonctionNonPermis);
+                        case BadgeFonction.FB_TicketPM:
+                        case BadgeFonction.FB_Configuration:
+                            throw new AccesException(codeAcces.Badge_Inapplicable);
                         default:
-                            throw new AccesException(codeAcces.BadgeFonctionNonDefinie);
+                            throw new AccesException(codeAcces.Badge_technique);
                     }
                 }
-                else if (badge.Type == BadgeType.jetable)
+                else if (badge.Type == BadgeType.BadgeJetable)
                 {
                     GetPrestation();
                     CheckBadgeJetable();
                 }
-                else if (badge.Type != BadgeType.couverture)
-                    throw new AccesException(codeAcces.JetonInconnu);
-                codeRetour = codeAcces.PASSAGE_AUTORISE;
+                else if (badge.Type != BadgeType.BadgeOubli)
+                    throw new AccesException(codeAcces.Badge_Invalide);
+                codeRetour = codeAcces.Passage_Autorise;
             }
             catch (AccesException ex)
             {
@@ -260,15 +258,15 @@ namespace MIVENIX
               
                 _lastCheck = DateTime.Now;
                 getDataConnection().StartTransaction();
-                codeRetour = codeAcces.INDETERMINE;
+                codeRetour = codeAcces.NotDefined;
                 ErrorMsg = "";
                 _reader = new ReaderBase(vLecteurID);
                 DataOCSLoader.LoadReader(getDataConnection(), _reader);
                 if (vLecteurID != 0)
                     _service = _reader.service;
-                if (_service == Service.restauration) SetRepas();
+                if (_service == Service.C_Restauration) SetRepas();
                 CheckIndividu(indivID.ToString(), false);
-                codeRetour = codeAcces.PASSAGE_AUTORISE;
+                codeRetour = codeAcces.Passage_Autorise;
             }
             catch (AccesException ex)
             {
@@ -289,9 +287,9 @@ namespace MIVENIX
             {
                 resaInfos = v_resa;
                 _lastCheck = DateTime.Now;
-                codeRetour = codeAcces.INDETERMINE;
+                codeRetour = codeAcces.NotDefined;
                 ErrorMsg = "";
-				_service = Service.reservationRepas;
+				_service = Service.C_Reservation;
                 // Reservations are checked by day only, so hour ranges in suspensions and rights
                 // are ignored.
                 _checkOnlyDay = true;
@@ -314,7 +312,7 @@ namespace MIVENIX
                 res.checkReservation(resaInfos);
 
                 CheckIndividu(resaInfos.individu.ToString(), false);
-                codeRetour = codeAcces.PASSAGE_AUTORISE;
+                codeRetour = codeAcces.Passage_Autorise;
             }
             catch (AccesException ex)
             {
@@ -324,7 +322,7 @@ namespace MIVENIX
             }
             catch (Exception ex)
             {
-                codeRetour = codeAcces.EXCEPTION;
+                codeRetour = codeAcces.Erreur_inconnue;
                 ErrorMsg = ex.Message;
             }
             resaInfos.codeRetour = codeRetour;
@@ -339,7 +337,7 @@ namespace MIVENIX
             {
                 _lastForcerRefus = DateTime.Now;
                 getDataConnection().StartTransaction();
-                codeRetour = codeAcces.INDETERMINE;
+                codeRetour = codeAcces.NotDefined;
                 ErrorMsg = "";
                 _reader = new ReaderBase(vLecteurID);
                 DataOCSLoader.LoadReader(getDataConnection(), _reader);
@@ -347,7 +345,7 @@ namespace MIVENIX
                 GetPrestation();
                 forceAccessAllowed = true;
                 CheckBadgeForcerRefus();
-                codeRetour = codeAcces.PASSAGE_AUTORISE;
+                codeRetour = codeAcces.Passage_Autorise;
             }
             catch (AccesException ex)
             {
@@ -376,11 +374,11 @@ namespace MIVENIX
                 long passage_repas = 0;
                 // Unknown identities and exceptions never produce a PASSAGE row. Other refusals
                 // are still recorded.
-                if (  (codeRetour == codeAcces.IDENTIFIANT_INCONNU)
-                    ||(codeRetour == codeAcces.BADGE_INCONNU)
-                    ||(codeRetour == codeAcces.EXCEPTION)
-                    ||(codeRetour == codeAcces.JetonInconnu)
-                    ||(codeRetour == codeAcces.BadgeJetableInconnu))
+                if (  (codeRetour == codeAcces.Badge_Inconnu)
+                    ||(codeRetour == codeAcces.Badge_Inconnu)
+                    ||(codeRetour == codeAcces.Erreur_inconnue)
+                    ||(codeRetour == codeAcces.Badge_Invalide)
+                    ||(codeRetour == codeAcces.Badge_Inconnu))
                     return false;
                 if (_reader != null && reader.noRecordPassage)
                     return false;
@@ -390,7 +388,7 @@ namespace MIVENIX
                 {
                     // Arrival/departure passages are kept only for prestations set to archive
                     // them.
-                    if (_service == Service.arriveeDepart && prestation.archiverPassage == false)
+                    if (_service == Service.C_Acces && prestation.archiverPassage == false)
                         return false;
                     prestationId=prestation.id;
                     prestationRemise = prestation.RemisePossible;
@@ -403,26 +401,26 @@ namespace MIVENIX
                     Num = badge.num;
                     switch (badge.Type)
                     {
-                        case BadgeType.jetable:
+                        case BadgeType.BadgeJetable:
 
                             // A disposable badge is marked used only on an authorised passage. A
                             // refusal returns false but still commits.
-                            if (codeRetour==codeAcces.PASSAGE_AUTORISE)
+                            if (codeRetour==codeAcces.Passage_Autorise)
                                 UpdateTableBadgeJetableGestion();
                             else
                                 throw new ReturnException();
                             break;
-                        case BadgeType.forcer_refus:
+                        case BadgeType.BadgeTechnique:
 
                             // Forcing badges record a row only for an authorised fonction_passage.
                             // The refused passage they force is recorded by the forced person's
                             // own passage.
-                            if (badge.Fonction != BadgeFonction.fonction_passage)
+                            if (badge.Fonction != BadgeFonction.FB_LaisserPasser)
                                 return false;
-                            else if (codeRetour != codeAcces.PASSAGE_AUTORISE)
+                            else if (codeRetour != codeAcces.Passage_Autorise)
                                 return false;
                             break;
-                        case BadgeType.individu:
+                        case BadgeType.BadgeClient:
                             if (individu==null)
                                 throw new ReturnException();
                             break;
@@ -438,21 +436,21 @@ namespace MIVENIX
                     Num = int.Parse(individu.Badge);
                 // Only a fonction_passage badge may record a passage with neither badge number nor
                 // person.
-                if ( (Num == 0) && (IndID == 0) && (Fct != (int)BadgeFonction.fonction_passage)) 
+                if ( (Num == 0) && (IndID == 0) && (Fct != (int)BadgeFonction.FB_LaisserPasser)) 
                     throw new ReturnException();
                 PorteMonnaieID = _PorteMonnaieID;
                 // Evaluated as (refused and not forced) or already paid. Either case records a
                 // zero amount.
-                if ((codeRetour != codeAcces.PASSAGE_AUTORISE) && (!forcer) || repasAlreadyPayed())
+                if ((codeRetour != codeAcces.Passage_Autorise) && (!forcer) || repasAlreadyPayed())
                     montant = 0;
-				else if (service == Service.photocopie)
+				else if (service == Service.C_Photocopie)
 				{
 					montant = (decimal)_photocopiePassage.getMontantConso();
 				}
                 else
                     montant = _montantRepas;
                 string obs="";
-				if (service == Service.photocopie && codeRetour == codeAcces.PASSAGE_AUTORISE)
+				if (service == Service.C_Photocopie && codeRetour == codeAcces.Passage_Autorise)
                 {
                     obs = "Nombre = " + nombre.ToString();
                     if (forcer)
@@ -460,7 +458,7 @@ namespace MIVENIX
                 }
 				else if (forcer)
 					obs += "Passage forcé";
-				else if (codeRetour != codeAcces.PASSAGE_AUTORISE)
+				else if (codeRetour != codeAcces.Passage_Autorise)
                     obs = codeRetour.ToString() ;
 
                 // Messages longer than 30 characters are cut to 29. Example: 35 characters become
@@ -469,14 +467,14 @@ namespace MIVENIX
                     obs = obs.Substring(0, 29);
 				// Links this passage to the unused reservation found earlier and reuses its wallet
 				// when none is set.
-				if (_resaDone.IDpassage != 0 && (codeRetour == codeAcces.PASSAGE_AUTORISE || forcer))
+				if (_resaDone.IDpassage != 0 && (codeRetour == codeAcces.Passage_Autorise || forcer))
                 {
                     passage_repas = _resaDone.IDpassage;
                     if (_resaDone.porteMonnaie != 0 && PorteMonnaieID == 0)
                         PorteMonnaieID = _resaDone.porteMonnaie;
                 }
                 DateTime jourHeureFirst = _jourHeure;
-                if (_service == Service.reservationRepas)//Set the jourHeurePassage du jour reserved du repas reservé
+                if (_service == Service.C_Reservation)//Set the jourHeurePassage du jour reserved du repas reservé
                     jourHeureFirst = resaInfos.jourOfResa;
 
                 int qf = 0;
@@ -502,7 +500,7 @@ namespace MIVENIX
                 string sql = "insert into PASSAGE (ID, INDIVIDU, PORTE_MONNAIE, JOUR,HEURE, BADGE, REGIME, SERVICE, PRESTATION, REMISE_POSSIBLE, IDREPAS,MONTANT, NOMBRE,REFUS, FORCED, LECTEUR, TYPEBADGE, FCT_BADGE, TYPE_PASSAGE, MESSAGES " +
                 (qf>0?", QUOTIENT_FAMILIAL ":"") +
                 ",PASSAGE, RESERVATION " +
-                (_service == Service.reservationRepas ? ",DATE_REPAS_RESA " : "") +
+                (_service == Service.C_Reservation ? ",DATE_REPAS_RESA " : "") +
                 (resaInfos != null && resaInfos.id_web != 0 ? ",ID_WEB_RESA " : "") +
                 " ) values ( "
                 + IdPassage.ToString() + "," + DMIFirebird.NullIfZero(IndID) + "," + DMIFirebird.NullIfZero(PorteMonnaieID) + "," + DMIFirebird.ToSQLJour(jourHeureFirst) + "," + DMIFirebird.ToSQLHeure(jourHeureFirst) + "," + DMIFirebird.NullIfZero(Num) + "," +
@@ -512,7 +510,7 @@ namespace MIVENIX
                 DMIFirebird.ToSQLString(obs) + "," +
                 (qf> 0 ? qf.ToString() + "," : "") +
                 DMIFirebird.NullIfZero(PassageForceRefus) + "," + DMIFirebird.NullIfZero(passage_repas);
-				if (_service == Service.reservationRepas)
+				if (_service == Service.C_Reservation)
 				{
 					resaInfos.montant = montant;
 					if (resaInfos != null)
@@ -539,7 +537,7 @@ namespace MIVENIX
                     }
                     catch { }
                 }
-                if (service == Service.photocopie)
+                if (service == Service.C_Photocopie)
                     createPassagePhotocopie(IdPassage);
                 getDataConnection().Commit_NoException();
             }
@@ -551,14 +549,14 @@ namespace MIVENIX
             catch (Exception ex)
             {
                 getDataConnection().Rollback_NoException();
-                throw new AccesException(codeAcces.ERROR_PASSAGE,ex.Message);
+                throw new AccesException(codeAcces.ErreurCreatePassage,ex.Message);
             }
             return true;
         }
         public void createPassageResaWeb()
         {
 
-            resaInfos.enregistrer = (codeRetour == codeAcces.PASSAGE_AUTORISE || forcer);
+            resaInfos.enregistrer = (codeRetour == codeAcces.Passage_Autorise || forcer);
 
             string sql = "insert into RESA_WEB (ID, ID_OCS , INDIVIDU, ENREGISTRER, codeAccesOCS, jourReserver, jourHeureOfResa, jourHeureEnregistrer) "+
                 " values ("+ resaInfos.id_web.ToString()  
@@ -577,9 +575,9 @@ namespace MIVENIX
             bool result = true;
             // With no copies requested, a photocopy passage is saved only when refused and forcing
             // is allowed.
-            if (service == Service.photocopie && nombre <= 0)
+            if (service == Service.C_Photocopie && nombre <= 0)
             {
-                if (codeRetour == codeAcces.PASSAGE_AUTORISE)
+                if (codeRetour == codeAcces.Passage_Autorise)
                     result = false;
                 else if (!forceAccessAllowed)
                     result = false;
@@ -590,7 +588,7 @@ namespace MIVENIX
         {
 			// Photocopy detail is stored only for authorised passages with a known person and
 			// prestation.
-			if (_photocopiePassage != null && individu != null  && codeRetour == codeAcces.PASSAGE_AUTORISE 
+			if (_photocopiePassage != null && individu != null  && codeRetour == codeAcces.Passage_Autorise 
 				&& individu.ID!=0 && prestation != null && prestation.id  != 0)
             {
                 long id = getDataConnection().getID("PASSAGE_PHOTOCOPIE");
@@ -614,7 +612,7 @@ namespace MIVENIX
         {
 
             IndivInfoSolde result = new IndivInfoSolde();
-            result.codeRetour = codeAcces.NonDefini;
+            result.codeRetour = codeAcces.NotDefined;
             try
             {
                 ReaderBase reader = new ReaderBase(readerID);
@@ -625,8 +623,8 @@ namespace MIVENIX
                     badge = BadgeControl.getBadge(ident,isFullBadgeNum , getDataConnection());
                     if (badge != null)
                     {
-                        if (badge.Type != BadgeType.individu)
-                            throw new AccesException(codeAcces.JetonInconnu);
+                        if (badge.Type != BadgeType.BadgeClient)
+                            throw new AccesException(codeAcces.Badge_Invalide);
                         ident = badge.num.ToString();
                     }
                 }
@@ -644,7 +642,7 @@ namespace MIVENIX
                 SoldeService ticket = new SoldeService();
                 ticket.solde = PM.PMTicket.getSolde();
                 ticket.sous_service = 2;
-                ticket.service = Service.restauration;
+                ticket.service = Service.C_Restauration;
                 ticket.creditPassage = PM.PMTicket.GetCreditRepas();
                 ticket.prepaiement = PM.PMTicket.Prepaiement;
                 result.soldeServices[0] = ticket;
@@ -652,11 +650,11 @@ namespace MIVENIX
                 SoldeService forfait = new SoldeService();
                 forfait.solde = PM.PMForfait.getSolde();
                 forfait.sous_service = 1;
-                forfait.service = Service.restauration;
+                forfait.service = Service.C_Restauration;
                 forfait.prepaiement = PM.PMForfait.Prepaiement;
                 result.soldeServices[1] = forfait;
 
-                result.codeRetour = codeAcces.PASSAGE_AUTORISE;
+                result.codeRetour = codeAcces.Passage_Autorise;
             }
             catch (AccesException ex)
             {
@@ -666,7 +664,7 @@ namespace MIVENIX
             }
             catch (Exception ex)
             {
-                result.codeRetour = codeAcces.EXCEPTION;
+                result.codeRetour = codeAcces.Erreur_inconnue;
                 ErrorMsg = ex.Message;
             }
             return result;
@@ -678,7 +676,7 @@ namespace MIVENIX
                         " join INDIVIDU i on t.regime = i.regime " +
                         " join PRESTATION p on t.prestation = p.id " +
                         " where i.id=" + individuID.ToString() +
-                        " and p.service=" + ((int)Service.restauration).ToString() +
+                        " and p.service=" + ((int)Service.C_Restauration).ToString() +
                         " and t.FORFAIT_TICKET="+((int)FORFAIT_OR_TICKET.ticket).ToString())>0;
         }
         public static bool saveReservation(ResaInfos resaInfos, DataConnectionOCS connection)
@@ -705,7 +703,7 @@ namespace MIVENIX
                     resaInfos.repas, resaInfos.individu);
                 // No prestation for that day and meal gives JoueinccorrectHORAIRE.
                 if (prestations.Count == 0)
-                    resaInfos.codeRetour = codeAcces.JoueinccorrectHORAIRE;
+                    resaInfos.codeRetour = codeAcces.Mauvais_Jour;
                 else if (prestations.Count == 1)//La prestation n'a pas ete definie mais une seul existe
                 {
                     resaInfos.prestation = prestations[0].id;
@@ -715,7 +713,7 @@ namespace MIVENIX
                 {
                     //check toutes les prestations et la prestation que l'on retient est celle qui marche
                     List<Prestation> prestationList = new List<Prestation>();
-                    codeAcces res = codeAcces.PASSAGE_AUTORISE;
+                    codeAcces res = codeAcces.Passage_Autorise;
                     // Each candidate is tried in turn. A Bloque result is kept over any later
                     // refusal code.
                     foreach (Prestation presta in prestations)
@@ -724,20 +722,20 @@ namespace MIVENIX
                         {
                             resaInfos.prestation = presta.id;
                             checkResa(resaInfos);
-                            if (resaInfos.codeRetour == codeAcces.PASSAGE_AUTORISE)
+                            if (resaInfos.codeRetour == codeAcces.Passage_Autorise)
                                 prestationList.Add(presta);
-                            else if (res != codeAcces.Bloque)
+                            else if (res != codeAcces.Droits_Epuises)
                                 res = resaInfos.codeRetour;
                         }
                         catch
                         {
-                            if (res != codeAcces.Bloque)
+                            if (res != codeAcces.Droits_Epuises)
                                 res = resaInfos.codeRetour;
                         }
                     }
                     resaInfos.codeRetour = res;
                     if (prestationList.Count > 1)
-                        resaInfos.codeRetour = codeAcces.PASSAGE_AUTHORISE_DOUBLE;
+                        resaInfos.codeRetour = codeAcces.PrestationsMultiple;
                     else if (prestationList.Count == 1)
                     {
                         // Checks again so that instance state such as the tariff and amounts
@@ -763,7 +761,7 @@ namespace MIVENIX
         {
             if (individu == null || individu.ID == 0)
                 return;
-            if (codeRetour != codeAcces.PASSAGE_AUTORISE  && !forcer)
+            if (codeRetour != codeAcces.Passage_Autorise  && !forcer)
                 return;
             BadgeOubliControl.singleton.insertNewPassageBadgeOubli(individu.ID, IdPassage);
         }
@@ -815,7 +813,7 @@ namespace MIVENIX
                     " and h.acces = a.id " +
                     " and (((h.heure_debut >= r.heure_debut) and (h.heure_debut < r.heure_fin)) " +
                     "    or ((h.heure_debut <= r.heure_debut) and (h.heure_fin > r.heure_debut))) " +
-                    " and p.ID = " + prestation.id.ToString() + " and service = " + ((int)Service.restauration).ToString());
+                    " and p.ID = " + prestation.id.ToString() + " and service = " + ((int)Service.C_Restauration).ToString());
         }
         public void CheckIndividu(string ident, bool isbadge)
         {
@@ -823,7 +821,7 @@ namespace MIVENIX
             individu.LoadIndivInfos(getDataConnection(), ident,isbadge);
             if (getDataConnectionPhoto() != null && _reader!=null && _reader.display_photo)
                 individu.photoDate = DataOCSLoader.havePhoto(getDataConnectionPhoto(),individu.ID);
-            if (_service == Service.reservationRepas )
+            if (_service == Service.C_Reservation )
             {
                 try
                 {
@@ -833,14 +831,14 @@ namespace MIVENIX
                 {
                     // A reader without reservation handling may switch to its non-reservation
                     // service instead of refusing.
-                    if (Ex.Code == codeAcces.NonGereesParLeLecteur && reader.service_hors_resa != Service.aucun)
+                    if (Ex.Code == codeAcces.No_lecteur_resa && reader.service_hors_resa != Service.C_NoService)
                         _service = reader.service_hors_resa;
                     else
                         throw;
                 }
             }
             // Prestations are looked up only when none was chosen. Reservations load theirs above.
-            if ((prestation == null ||prestation.id==0) && service != Service.reservationRepas)
+            if ((prestation == null ||prestation.id==0) && service != Service.C_Reservation)
                 GetPrestations();                       
             forceAccessAllowed = true;
 
@@ -867,11 +865,11 @@ namespace MIVENIX
             }
             // The daily maximum per prestation applies only with restoUseMaxPass and a known
             // prestation.
-            if ((_service == Service.restauration || _service == Service.reservationRepas) && CheckAccesGeneralParams.generalParams.restoUseMaxPass && prestation != null)
+            if ((_service == Service.C_Restauration || _service == Service.C_Reservation) && CheckAccesGeneralParams.generalParams.restoUseMaxPass && prestation != null)
                 prestation.checkNPassageMaxJour(getDataConnection(), _service, _jourHeure);
             GetTarif();
 
-            if (_service == Service.reservationRepas)
+            if (_service == Service.C_Reservation)
             {
                 if (resaInfos.individu == 0 && individu != null)
                     resaInfos.individu = individu.ID;
@@ -882,7 +880,7 @@ namespace MIVENIX
             else
                 CheckNPassage();
 
-            if (_service == Service.restauration && ReservationControl.isActive())
+            if (_service == Service.C_Restauration && ReservationControl.isActive())
                 CheckReservationDone();
 
             // An already paid reservation only loads balances. Reservations debit only when the
@@ -890,14 +888,14 @@ namespace MIVENIX
             if (repasAlreadyPayed())
                 getSoldeRestoInfos();
             //reservation Faite à l'avance pour le paiement on peut effectuer les controles de debit mais on doit s'assurer qu'il y a un portemonnaie => resaCheckFinance
-            else if (_service == Service.reservationRepas)
+            else if (_service == Service.C_Reservation)
             {
                 if (tarif != null && (tarif.debitResa || CheckAccesGeneralParams.generalParams.resaCheckFinance))
                     CheckFinance();
                 else
                     getSoldeRestoInfos();
             }
-            else if (_service != Service.arriveeDepart  )
+            else if (_service != Service.C_Acces  )
                 CheckFinance();
         }
         /// <summary>
@@ -918,7 +916,7 @@ namespace MIVENIX
                 }
             // A holiday day is refused. A failing query counts as no holiday.
             if (result)
-                throw new AccesException(codeAcces.JoueinccorrectHORAIRE, "Jour de congé");
+                throw new AccesException(codeAcces.Mauvais_Jour, "Jour de congé");
         }
         /// <summary>
         /// load prestation of reservationRepas
@@ -954,7 +952,7 @@ namespace MIVENIX
                     resaInfos.jourReserved, 
                     FRepas ,individuID);
                 if (prestations.Count == 0)
-                    throw new AccesException(codeAcces.JoueinccorrectHORAIRE);
+                    throw new AccesException(codeAcces.Mauvais_Jour);
             }
             else
             {
@@ -971,8 +969,8 @@ namespace MIVENIX
         {
             Service serv;
             // Meal reservations are checked against canteen suspensions.
-            if (_service == Service.reservationRepas)
-                serv = Service.restauration;
+            if (_service == Service.C_Reservation)
+                serv = Service.C_Restauration;
             else
                 serv = _service;
            // Suspensions match by division (regroupement 2), regime (3) or the person (5). They
@@ -980,19 +978,19 @@ namespace MIVENIX
            // bounds open. The hour window is skipped in day-only mode. A row whose heure_fin is
            // before heure_debut always passes the end test. Suspensions listed in
            // SUSPENSION_INACTIF for this person are ignored.
-           if ((int)getDataConnection().SelectValue(
+           if (getDataConnection().SelectInt(
                 "select count(ID) from SUSPENSION " +
                 " where (  (regroupement= 2 and valeur=" + individu.division.ToString() +
                 " ) or(regroupement= 3 and valeur=" + individu.regime.ToString() +
                 " ) or(regroupement= 5 and valeur=" + individu.ID.ToString() +
-                " ) ) and service in (" + ((int)serv).ToString() + ","+((int)Service.ToutSaufArriveeDepart).ToString()+
+                " ) ) and service in (" + ((int)serv).ToString() + ","+((int)Service.C_TousServices).ToString()+
                 ") and (cast(debut as date) <= " + DMIFirebird.ToSQLJour(_jourHeure) + " or debut is null) " +
                     " and (cast(fin as date)  >= " + DMIFirebird.ToSQLJour(_jourHeure) + " or fin is null ) " +
                     DMIFunctions.IfThen(!_checkOnlyDay, " and (cast(heure_debut as time) <= " + DMIFirebird.ToSQLHeureSeule(_jourHeure) +
                     " or heure_debut is null)  and (cast(heure_fin as time) >= " + DMIFirebird.ToSQLHeureSeule(_jourHeure) + 
                     " or heure_fin is null or heure_fin < heure_debut) ", "")+
                        " and SUSPENSION.ID not in (select suspension from SUSPENSION_INACTIF where individu =" + individu.ID.ToString() + ")") > 0)
-                throw new AccesException(codeAcces.Suspendu);
+                throw new AccesException(codeAcces.Individu_Suspendu);
         }
         private void CheckDroitAccesOfPrestationsList()
         {
@@ -1026,7 +1024,7 @@ namespace MIVENIX
                     List<Prestation> prestationsAvecTarif = null;
                     Tarif SansForf = null;
                     Tarif Forf = null;
-                    if (ReservationControl.isActive() && service==Service.restauration)
+                    if (ReservationControl.isActive() && service==Service.C_Restauration)
                     {
                         foreach (Prestation presta in prestOK )
                         {
@@ -1049,7 +1047,7 @@ namespace MIVENIX
                             // remain, the result is PasDeTarif.
                             Tarif t = new Tarif();
                             t.LoadFromBase_individu(getDataConnection(), TrimestreInfo.trimestreInfo.trimestre, individu.ID, p.id);
-                            if (p.service == Service.reservationRepas || p.service == Service.restauration)
+                            if (p.service == Service.C_Reservation || p.service == Service.C_Restauration)
                             {
 
                                 if (t.Forfait)
@@ -1067,16 +1065,16 @@ namespace MIVENIX
                     foreach (Prestation p in prestationsAvecTarif)
                         prestOK.Add(p);
                     if (prestOK.Count == 0)
-                        throw new AccesException(codeAcces.PasDeTarif);
+                        throw new AccesException(codeAcces.Tarif_Indisponible);
                     if (prestOK.Count == 1)
                     { prestation = prestOK[0]; return; }
-                    if (_service == Service.reservationRepas || _service == Service.restauration)
+                    if (_service == Service.C_Reservation || _service == Service.C_Restauration)
                     {
                         // A choice is made only when both a forfait tariff and a ticket tariff
                         // exist. Any other mix of several prestations is reported as
                         // PASSAGE_AUTHORISE_DOUBLE.
                         if (Forf == null || SansForf == null)
-                            throw new AccesException(codeAcces.PASSAGE_AUTHORISE_DOUBLE);
+                            throw new AccesException(codeAcces.PrestationsMultiple);
                         int prestationToUse = 0;
                         // The forfait prestation is preferred while it has no passage today and
                         // its weekly days are below NJoursSemaine. Example: NJoursSemaine 4 with 3
@@ -1095,7 +1093,7 @@ namespace MIVENIX
                             }
                         }
                     }
-                    throw new AccesException(codeAcces.PASSAGE_AUTHORISE_DOUBLE);
+                    throw new AccesException(codeAcces.PrestationsMultiple);
                 }
                 else if (prestOK.Count==0 )
                 {
@@ -1104,7 +1102,7 @@ namespace MIVENIX
                     if (exceptions.Count > 0)
                         throw exceptions[0];
                     else
-                        throw new AccesException(codeAcces.PasDAccesAuService);
+                        throw new AccesException(codeAcces.Pas_acces);
                 }
                 else
                     prestation = prestOK[0];
@@ -1142,7 +1140,7 @@ namespace MIVENIX
                     // Zero or several allowed prestations are both reported as
                     // PASSAGE_AUTHORISE_DOUBLE.
                     if (prestOK.Count != 1)
-                        throw new AccesException(codeAcces.PASSAGE_AUTHORISE_DOUBLE);
+                        throw new AccesException(codeAcces.PrestationsMultiple);
                     else
                         prestation = prestOK[0];
             }
@@ -1156,7 +1154,7 @@ namespace MIVENIX
         /// </summary>
         private void CheckDroitAcces()
         {
-            codeAcces err = codeAcces.NonDefini;
+            codeAcces err = codeAcces.NotDefined;
             string debutreq = " select a.id, al.lecteur, cast(debut as time) as debut, cast(fin as time) as fin ";
             string resteReq = " from acces a " +
                 " left join acces_lecteurs al on al.acces=a.id " +
@@ -1194,7 +1192,7 @@ namespace MIVENIX
                         err = filtrer_Lecteur(dt.Rows, lecteurID);
                     else
                         err = filtrerHeures_Lecteur(dt, _jourHeure, lecteurID);
-                    if (err == codeAcces.PASSAGE_AUTORISE)
+                    if (err == codeAcces.Passage_Autorise)
                         return;
                 }
                 if (getDataConnection().SelectInt("select count(*) " + resteReq +
@@ -1209,7 +1207,7 @@ namespace MIVENIX
                             err = filtrer_Lecteur(dt.Rows, lecteurID);
                         else
                             err = filtrerHeures_Lecteur(dt, _jourHeure, lecteurID);
-                        if (err == codeAcces.PASSAGE_AUTORISE)
+                        if (err == codeAcces.Passage_Autorise)
                             return;
                         else
                             if (!noDroitAccesByIndivIfExcluded)
@@ -1218,7 +1216,7 @@ namespace MIVENIX
                     else
                     {
                         if (!noDroitAccesByIndivIfExcluded)
-                            throw new AccesException(codeAcces.ControleIndivInclusifNonPositionne);
+                            throw new AccesException(codeAcces.Pas_acces);
                     }
                 }
                 clause = " and (regroupement=3 and valeur=" + individu.regime.ToString() + ")";
@@ -1226,7 +1224,7 @@ namespace MIVENIX
                 if (dt.Rows.Count > 0)
                 {
                     if (!filtreLecteurOK(dt))
-                        throw new AccesException(codeAcces.LecteurNonCorrect);
+                        throw new AccesException(codeAcces.Mauvais_Lecteur);
                 }
                 else
                 {
@@ -1237,12 +1235,12 @@ namespace MIVENIX
                     if (getDataConnection().SelectInt("select count(*) " + reqDateHeurebase + clause) == 0)
                     {
                         if (getDataConnection().SelectInt("select count(*) " + resteReq + clause) == 0)
-                            throw new AccesException(codeAcces.JoueinccorrectHORAIRE);
+                            throw new AccesException(codeAcces.Mauvais_Jour);
                         else
-                            throw new AccesException(codeAcces.ControleIndivInclusifNonPositionne);
+                            throw new AccesException(codeAcces.Pas_acces);
                     }
                     else
-                        throw new AccesException(codeAcces.JoursincorrectDate);
+                        throw new AccesException(codeAcces.Mauvaise_Heure);
                 }
                 if (getDataConnection().SelectInt("select count(*) " + resteReq +
                     " and (regroupement=2 and valeur=" + individu.division.ToString() + ")") > 0)
@@ -1252,18 +1250,18 @@ namespace MIVENIX
                     if (dt.Rows.Count == 0)
                     {
                         if (getDataConnection().SelectInt("select count(*) " + reqDateHeurebase + clause) == 0)
-                            throw new AccesException(codeAcces.ControleIndivInclusifNonPositionne);
+                            throw new AccesException(codeAcces.Pas_acces);
                         else
-                            throw new AccesException(codeAcces.JoursincorrectDate);
+                            throw new AccesException(codeAcces.Mauvaise_Heure);
                     }
                     else
                         if (!filtreLecteurOK(dt))
-                            throw new AccesException(codeAcces.LecteurNonCorrect);
+                            throw new AccesException(codeAcces.Mauvais_Lecteur);
                 }
             }
             catch (Exception )
             {
-                if (err != codeAcces.NonDefini)
+                if (err != codeAcces.NotDefined)
                     throw new AccesException(err);
                 else
                     throw;
@@ -1271,7 +1269,7 @@ namespace MIVENIX
         }
         private bool filtreLecteurOK(DataTable dt)
         {
-            if (service == Service.reservationRepas)
+            if (service == Service.C_Reservation)
                 return true;//pas de test du lecteur 
             // A lecteur that is null or 0 on an access row means any reader.
             DataRow[] dr = dt.Select(" (lecteur is null or lecteur=0 or lecteur=" + lecteurID.ToString() + ")");
@@ -1302,7 +1300,7 @@ namespace MIVENIX
                 dr.Add(row);
             }
             if (dr.Count == 0)
-                return codeAcces.JoursincorrectDate;
+                return codeAcces.Mauvaise_Heure;
             else
             {
                 if (lecteur != 0)
@@ -1315,9 +1313,9 @@ namespace MIVENIX
                        dl.Add(row);
                     }
                     if (dl.Count == 0)
-                        return codeAcces.LecteurNonCorrect;
+                        return codeAcces.Mauvais_Lecteur;
                 }
-                return codeAcces.PASSAGE_AUTORISE;
+                return codeAcces.Passage_Autorise;
             }
         }
         /// <summary>
@@ -1336,15 +1334,15 @@ namespace MIVENIX
                     dl.Add(row);
                 }
                 if (dl.Count == 0)
-                    return codeAcces.LecteurNonCorrect;
+                    return codeAcces.Mauvais_Lecteur;
             }
-            return codeAcces.PASSAGE_AUTORISE;
+            return codeAcces.Passage_Autorise;
         }
         private void checkCalendrier()
         {
             if (!_generalParams.calendrierIsActif())
                 return;
-            if (service != Service.restauration && service != Service.reservationRepas)
+            if (service != Service.C_Restauration && service != Service.C_Reservation)
                 return;
             if (individu == null)
                 return;
@@ -1357,7 +1355,7 @@ namespace MIVENIX
             if (getDataConnection().SelectInt("select count(*) as N " +
                 " from CALENDRIER_ACCES " +
                 " where  individu=" + individu.ID.ToString() + " and jour=current_date and noacces=1") > 0)
-                throw new AccesException(codeAcces.CalendrierAccesRefuse );
+                throw new AccesException(codeAcces.CalendrierNoAcces );
         }
         private void GetTarif()
         {
@@ -1402,21 +1400,21 @@ namespace MIVENIX
 
             switch (_service)
             {
-                case Service.restauration:
+                case Service.C_Restauration:
                     compteur = "NPassageResto";
                     break;
-                case Service.reservationRepas:
+                case Service.C_Reservation:
                     // Reservations are counted by _reservationControl. Reaching this case means
                     // the caller's branching was bypassed.
                     throw new System.Exception("CheckNPassage traité par _reservationControl ");
-                case Service.boutiques:
-                case Service.cafeteria:
+                case Service.C_Frais:
+                case Service.C_Cafeteria:
                     compteur = "NPASSAGESCAFETERIA";
                     break;
-                case Service.photocopie:
+                case Service.C_Photocopie:
                     compteur = "NPASSAGESPHOTOCOPIE";
                     break;
-                case Service.arriveeDepart:
+                case Service.C_Acces:
                     compteur = "NPASSAGESACCES";
                     break;
                 default:
@@ -1437,7 +1435,7 @@ namespace MIVENIX
                 " and service=" + ((int)_service).ToString() +
                 " and (REFUS = 0 or FORCED = 1)";
                 // Canteen passages are counted per meal, so lunch and dinner have separate counts.
-                if (_service == Service.restauration)
+                if (_service == Service.C_Restauration)
                     sql = sql + " and idrepas =" + FRepas.ToString();
                 System.Data.DataTable dt = getDataConnection().Select(sql);
                 nMax = dt.Rows.Count;
@@ -1454,10 +1452,10 @@ namespace MIVENIX
                             hrs = tim.ToString("HH:mm");
                         }
                         catch { }
-                        throw new AccesException(codeAcces.NbMaxPasseAtteind, hrs);
+                        throw new AccesException(codeAcces.Deja_Passe, hrs);
                     }
                     else
-                        throw new AccesException(codeAcces.NbMaxPasseAtteind);
+                        throw new AccesException(codeAcces.Deja_Passe);
                 }
             }
             if (CheckAccesGeneralParams.generalParams.compteurForMidiSoir)
@@ -1487,7 +1485,7 @@ namespace MIVENIX
                     " and l.ENTREE = " + ((int)reader.entree).ToString() +
                     " and l.SERVICE = " + ((int)reader.service ).ToString() ;
                 if (getDataConnection().SelectInt(sql) > 0)
-                    throw new AccesException(codeAcces.NbMaxPasseAtteind);
+                    throw new AccesException(codeAcces.Deja_Passe);
             }
             catch (AccesException)
             {
@@ -1513,7 +1511,7 @@ namespace MIVENIX
                     " and (jour >= " + DMIFirebird.ToSQLJour(premierJourSemaine) + " AND jour <= " + DMIFirebird.ToSQLJour(dernierJourSemaine) + ") " +
                     " and service=" + ((int)_service).ToString()+ 
                     " and prestation=" + prestation.id.ToString() ) >= tarif.NJoursSemaine)
-                    throw new AccesException(codeAcces.NbMaxPasseSemaineAtteind);
+                    throw new AccesException(codeAcces.Quota_Semaine);
             }
         }
         protected int NPassagesSemaineOfPrestationResto(int pID)
@@ -1524,7 +1522,7 @@ namespace MIVENIX
                 return getDataConnection().SelectInt("select count(distinct jour) from PASSAGE " +
                     " where (INDIVIDU = " + individu.ID.ToString() + ") and (REFUS = 0 or FORCED = 1) " +
                     " and (jour >= " + DMIFirebird.ToSQLJour(premierJourSemaine) + " AND jour <= " + DMIFirebird.ToSQLJour(dernierJourSemaine) + ") " +
-                    " and service=" + ((int)Service.restauration).ToString()+
+                    " and service=" + ((int)Service.C_Restauration).ToString()+
                     " and prestation=" + pID.ToString());
         }
         protected int NPassageJoursOfPrestationResto(int pID)
@@ -1532,7 +1530,7 @@ namespace MIVENIX
             return getDataConnection().SelectInt("select count(distinct jour) from PASSAGE " +
                 " where INDIVIDU = " + individu.ID.ToString() + " and (REFUS = 0 or FORCED = 1) " +
                 " and jour = " + DMIFirebird.ToSQLJour(_jourHeure) + 
-                " and service=" + ((int)Service.restauration).ToString() +
+                " and service=" + ((int)Service.C_Restauration).ToString() +
                 " and prestation=" + pID.ToString());
         }
         /// <summary>
@@ -1560,7 +1558,7 @@ namespace MIVENIX
                     " and (jour >= " + DMIFirebird.ToSQLJour(premierJourSemaine) + " AND jour <= " + DMIFirebird.ToSQLJour(dernierJourSemaine) + ") " +
                     " and service=" + ((int)_service).ToString() + " and IDRepas in (2,4)");
                     if (nbPassage >= max)
-                        throw new AccesException(codeAcces.NbMaxPasseSemaineAtteind);
+                        throw new AccesException(codeAcces.Quota_Semaine);
 
                 }
             }
@@ -1573,9 +1571,9 @@ namespace MIVENIX
             if ( max > 0 )
                 if (SelectInt(" select count(*) from PASSAGE where " +
                     "  DATE_REPAS_RESA = " + DMIFirebird.ToSQLJour(resaInfos.jourReserved) +
-                    " and service = " + ((int)Service.reservationRepas).ToString() +
+                    " and service = " + ((int)Service.C_Reservation).ToString() +
                     " and (refus = 0 or forced = 1) and prestation = " + prestation.id.ToString()) > max)
-                    throw new AccesException(codeAcces.NbMaxResaAtteind);
+                    throw new AccesException(codeAcces.Resa_max_Atteind);
         }
         /// <summary>
         /// Faire le controle avec une resa
@@ -1602,7 +1600,7 @@ namespace MIVENIX
                 // Having no reservation refuses only when the tariff makes reservations blocking
                 // for that day, the passage is not forced, and the check is not disabled.
                 if (!forcer && tarif != null && tarif.resaBloquant(_jourHeure) && !_NotCheckResaObligatoire)
-                    throw new AccesException(codeAcces.ResaNonFaite);
+                    throw new AccesException(codeAcces.Resa_Obligatoire);
             }
             else
             {
@@ -1634,7 +1632,7 @@ namespace MIVENIX
 
         private void CheckFinance()
         {
-            if (service == Service.photocopie)
+            if (service == Service.C_Photocopie)
                 CheckFinancePhotocopie();
             else
             {
@@ -1652,13 +1650,13 @@ namespace MIVENIX
                         // The -0.005 tolerance absorbs rounding, so a balance of -0.004 still
                         // counts as zero.
                         if (_generalParams.bloquer_debiteur_forfait && SoldeService < (decimal)-0.005)//solde <- 0
-                            throw new AccesException(codeAcces.Bloque);
+                            throw new AccesException(codeAcces.Droits_Epuises);
                         FinDroits = PM.PMForfait.GetFinDroits(TrimestreInfo.trimestreInfo);
                         // Rights that ended before today block only if pre-collection does not
                         // authorise the passage.
                         if (FinDroits < _jourHeure.Date)
                             if (noPreEncaissement(DMIBool.False, true))
-                                throw new AccesException(codeAcces.Bloque);
+                                throw new AccesException(codeAcces.Droits_Epuises);
                     }
                 }
                 else
@@ -1686,7 +1684,7 @@ namespace MIVENIX
                         // -0.50, which blocks unless pre-collection authorises it.
                         if (SoldeService + PM.ExcedentBoursePayable + PM.PMTicket.DecouvertAutorise - montantRepas < -(decimal)0.005)
                             if (noPreEncaissement(DMIBool.True, true))
-                                throw new AccesException(codeAcces.Bloque);
+                                throw new AccesException(codeAcces.Droits_Epuises);
                     }
                     // The meal is consumed in memory so that the balance and credit shown are
                     // those after this passage.
@@ -1758,7 +1756,7 @@ namespace MIVENIX
 			   if (((_photocopiePassage.getNombreRestant(false)==0)||
 				   (_photocopiePassage.getNombreRestant(false) < _photocopiePassage.NombreConso)) && _photocopiePassage.Prepaiement)
 
-               throw new AccesException(codeAcces.Bloque);
+               throw new AccesException(codeAcces.Droits_Epuises);
             // CreditRepas carries the remaining copies here, or -1 when not prepaid.
             if (_photocopiePassage.Prepaiement)
                 CreditRepas = _photocopiePassage.getNombreRestant(true);
@@ -1799,12 +1797,12 @@ namespace MIVENIX
             DataTable rs = getDataConnection().Select("Select actif,DATE_UTILISATION " +
             " from BADGE_JETABLE_GESTION where BADGE=" + badge.num.ToString());
             if (rs.Rows.Count == 0)
-                throw new AccesException(codeAcces.BadgeJetableInconnu);
+                throw new AccesException(codeAcces.Badge_Inconnu);
             // A null or 0 actif means the disposable badge is not valid.
             if (rs.Rows[0]["actif"] == DBNull.Value || (int)rs.Rows[0]["actif"] == 0)
-                throw new AccesException(codeAcces.NoValideOuNoDebut);
+                throw new AccesException(codeAcces.BJ_Inactif);
             if (rs.Rows[0]["DATE_UTILISATION"] != DBNull.Value)
-                throw new AccesException(codeAcces.Utilise);
+                throw new AccesException(codeAcces.Badge_Usage);
             try
             {
                 // The amount comes from the BADGE_JETABLE range containing this badge number; with
@@ -1836,19 +1834,19 @@ namespace MIVENIX
             // A non-zero individuID is refused when a forced refusal happened after the last
             // check. The parameterless overload passes 0, so this guard never applies there.
             if (individuID != 0 && _lastForcerRefus.CompareTo(_lastCheck) > 0)
-                throw new AccesException(codeAcces.BadgeForceRefusInconnu);
+                throw new AccesException(codeAcces.Pas_De_Passage);
 
             _lastForcerRefus = DateTime.Now;
             string sql = " select ID,individu,badge from PASSAGE where " +
                             DMIFunctions.IfThen(lecteurID > 0, " lecteur = " + lecteurID.ToString() + " and ", "") +
-                            " (REFUS > 0 and forced <> 1) and TYPEBADGE = " + ((int)BadgeType.individu).ToString() + " and  jour = " + DMIFirebird.ToSQLJour(_jourHeure) +
+                            " (REFUS > 0 and forced <> 1) and TYPEBADGE = " + ((int)BadgeType.BadgeClient).ToString() + " and  jour = " + DMIFirebird.ToSQLJour(_jourHeure) +
                             " and HEURE > " + DMIFirebird.ToSQLHeure(_jourHeure.AddSeconds(-WaitSecondesBadgeForceRefus)) +
                             " and PASSAGE is null " +
                             DMIFunctions.IfThen(!(individuID == 0), " and individu=" + individuID.ToString(), "") +
                             " order by HEURE desc ";
             DataTable rs = getDataConnection().Select(sql);
             if (rs.Rows.Count == 0)
-                throw new AccesException(codeAcces.BadgeForceRefusInconnu);
+                throw new AccesException(codeAcces.Pas_De_Passage);
             // The refused passage's ID is kept so that CreatePassage can write it into the new
             // row's PASSAGE column. CreatePassage then points the refused row back at the new one,
             // which also takes it out of this query next time.
@@ -1865,15 +1863,15 @@ namespace MIVENIX
             // number (IsBadge false). It overwrites codeRetour, badge, individu, prestation and
             // _reader.
             CheckBadge(rs.Rows[0]["badge"].ToString(), lecteurID, false);
-            if (codeRetour == codeAcces.PASSAGE_AUTORISE)
+            if (codeRetour == codeAcces.Passage_Autorise)
                 forcer = true;
             else
             {
                 // The badge is re-typed as forcer_refus so that CreatePassage records no passage
                 // for this failed attempt.
                 if (badge!=null)
-                    badge.Type = BadgeType.forcer_refus;
-                throw new AccesException(codeAcces.BadgeForceRefus, codeRetour.ToString ());
+                    badge.Type = BadgeType.BadgeTechnique;
+                throw new AccesException(codeAcces.Refus_Autorisation, codeRetour.ToString ());
             }
 
 

@@ -1,5 +1,4 @@
 using DMI;
-using OCS.webOCS;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -79,14 +78,14 @@ namespace MIVENIX {
 			// If no tariff exists for the individual's regime and this service, the passage is
 			// refused with photocopieurTarifIntrouvable.
 			if (leRT.Rows.Count == 0)
-				throw new AccesException(codeAcces.photocopieurTarifIntrouvable);
+				throw new AccesException(codeAcces.Tarif_Indisponible);
 			int leTarifID=(int)leRT.Rows[0]["ID"];
 
 			//chargement de la vision de l'individu
 			leRT = dataConnection.Select(" select GRATUITRESTANT, TARIFUNITAIRE, PREPAIEMENT from  R_PHOTOCOPIEUR_INDIV("+vIndividu+","+leTarifID+")");
 			
 			if (leRT.Rows.Count == 0)
-				throw new AccesException(codeAcces.photocopieurTarifIntrouvable);
+				throw new AccesException(codeAcces.Tarif_Indisponible);
 			// A NULL column leaves the field at its previous value, which is 0 for a new object.
 			if (leRT.Rows[0]["GRATUITRESTANT"]!= System.DBNull.Value)
 				GratuitRestant=(int)leRT.Rows[0]["GRATUITRESTANT"];
@@ -182,7 +181,7 @@ namespace MIVENIX {
 		
 		/// <summary>
 		/// Every failure ends up in result.codeRetour. An AccesException keeps its own code, and
-		/// any other exception gives codeAcces.autre. Callers never receive an exception.
+		/// any other exception gives codeAcces.Autre_Refus. Callers never receive an exception.
 		/// </summary>
 		public CheckAccesInfos checkAcces(SendCheckAccesInfo input, DateTime dateTime) {
 			CheckAccesInfos result=new CheckAccesInfos(input);
@@ -220,14 +219,14 @@ namespace MIVENIX {
 				SetResultFromAccesObj(obj, result);
 
 				// recupere le nombre de passage.
-				if (obj.service==Service.Restaurant || obj.service==Service.Cafet) {
+				if (obj.service==Service.C_Restauration || obj.service==Service.C_Reservation) {
 					CountPassage cp;
-					if  (obj.service==Service.Restaurant)
+					if  (obj.service==Service.C_Restauration)
 						cp=getCountPassage(input.readerId);
 					else 
 					{
 						DateTime jour=System.DateTime.Now;
-						if  (obj.codeRetour==codeAcces.Ok) 
+						if  (obj.codeRetour==codeAcces.Passage_Autorise) 
 						{
 							jour=obj.resaInfos.jourReserved;
 						} 
@@ -253,7 +252,7 @@ namespace MIVENIX {
 			}
 			catch (Exception ex) {
 				result.message = ex.Message;
-				result.codeRetour=codeAcces.autre;
+				result.codeRetour=codeAcces.Autre_Refus;
 			}
 			return result;
 		}
@@ -290,20 +289,20 @@ namespace MIVENIX {
 				// The restaurant balance for sub-service 2 is shown only when a general balance
 				// display is enabled, the individual is known, the individual is not on a flat
 				// rate, and the service is prepaid.
-				if ((Reader.displaySoldeGeneral) && ia.ID!=0 && !ia.isForfait)
+				if ((ReaderBase.displaySoldeGeneral) && ia.ID!=0 && !ia.isForfait)
 				{
-					SoldeService ss=ia.soldeService(Service.Restaurant, 2);
+					SoldeService ss=ia.soldeService(Service.C_Restauration, 2);
 					if ((ss!=null)&& (ss.prepaiement))
 						result.individuInfos.message="Solde : "+DMIConvert.currencyToString(ss.solde)+ " €";
 				}
 
-				if (result.codeRetour== codeAcces.Ok) {
+				if (result.codeRetour== codeAcces.Passage_Autorise) {
 					// Lists active reservations from the requested day onward. Refused ones are
 					// left out unless they were forced.
 					DataTable dr=Select("select * from passage p where p.DATE_REPAS_RESA >= "+DMIFirebird.ToSQLJour(input.dateTime)+" and p.individu="+ia.ID+" and (refus=0 or forced=1)");
 					foreach (DataRow row in dr.Rows) {
 						ResaInfos rs=new ResaInfos();
-						rs.codeRetour=codeAcces.Ok;
+						rs.codeRetour=codeAcces.Passage_Autorise;
 						rs.enregistrer=true;
 						rs.id_ocs=(int)row["id"];
 						rs.jourOfResa=(DateTime)row["jour"];
@@ -317,7 +316,7 @@ namespace MIVENIX {
 				result.codeRetour=ex.Code;
 			}
 			catch {
-				result.codeRetour=codeAcces.autre;
+				result.codeRetour=codeAcces.Autre_Refus;
 			}
 			return result;
 		}
@@ -347,7 +346,7 @@ namespace MIVENIX {
 
 							if (fin!=DMIFirebird.dateO)
 								if (fin<DateTime.Now)
-									throw new AccesException(codeAcces.resaNotRespectTimeToCancel);
+									throw new AccesException(codeAcces.Resa_Fermee);
 							// doRefresh is set only when a charged reservation was deleted.
 							if (deleteReservation(ri.id_ocs))
 								doRefresh=true;
@@ -431,17 +430,17 @@ namespace MIVENIX {
 						// deleted.
 						rc.checkFinResaAtteind(ri);
 					} catch (AccesException ex) {
-						result.result=ResaDeletedInfos.Result.NotPermitted;
+						result.result=ResaDeletedInfos.Result.resa_closed;
 						result.codeRetour=ex.Code;
 						return result;
 					}
 					
 					_dataConnection.Exec("delete from PASSAGE where id = "+dt.Rows[0]["id"].ToString());
-					result.result=ResaDeletedInfos.Result.Ok;
+					result.result=ResaDeletedInfos.Result.OK;
 					result.date_repas_resa=(DateTime)dt.Rows[0]["DATE_REPAS_RESA"];
-					result.codeRetour=codeAcces.Ok;
+					result.codeRetour=codeAcces.Passage_Autorise;
 					
-					if (Reader.displaySoldeGeneral) {
+					if (ReaderBase.displaySoldeGeneral) {
 						try {
 							CheckAcces  obj=new CheckAcces(getDataConnection());
 							IndivInfoSolde ia=obj.getSoldesIndividuID(userID.ToString(), readerID);
@@ -451,19 +450,19 @@ namespace MIVENIX {
 								si=2;
 							else if (dt.Rows[0]["sous_service"].ToString()=="1") 
 								si=1;
-							SoldeService ss=ia.soldeService(Service.Restaurant, si);
+							SoldeService ss=ia.soldeService(Service.C_Restauration, si);
 							if (ss!=null) {
 								result.soldeService=ss.solde;
-								result.displaySolde=ss.prepaiement || Reader.displaySoldePostpaiementGeneral;
+								result.displaySolde=ss.prepaiement || ReaderBase.displaySoldePostpaiementGeneral;
 							}
 						} catch {
 				
 						}
 					}
 				} else 
-					result.result=ResaDeletedInfos.Result.NoResaToCancel;
+					result.result=ResaDeletedInfos.Result.resa_not_found;
 			} catch {
-				result.result=ResaDeletedInfos.Result.NoResaToCancel;
+				result.result=ResaDeletedInfos.Result.resa_not_found;
 			}
 			return result;
 		}
@@ -473,7 +472,7 @@ namespace MIVENIX {
 		{
 			IndividuResaInfos result= new IndividuResaInfos();
 			
-			result.codeRetour=codeAcces.Ok;
+			result.codeRetour=codeAcces.Passage_Autorise;
 			result.individuInfos=new IndivInfoBase();
 			result.individuInfos.NomPrenom="Jean Martin";
 			result.individuInfos.ID=10256;
@@ -481,7 +480,7 @@ namespace MIVENIX {
 			result.individuInfos.IsEleve=true;
 			
 			ResaInfos r=new ResaInfos();
-			r.codeRetour=codeAcces.Ok;
+			r.codeRetour=codeAcces.Passage_Autorise;
 			r.id_ocs=256;
 			r.jourOfResa=System.DateTime.Now.AddDays(1);
 			r.jourReserved=System.DateTime.Now.AddDays(4);
@@ -489,7 +488,7 @@ namespace MIVENIX {
 			result.resas.Add(r);
 
 			r=new ResaInfos();
-			r.codeRetour=codeAcces.Ok;
+			r.codeRetour=codeAcces.Passage_Autorise;
 			r.id_ocs=257;
 			r.jourOfResa=System.DateTime.Now.AddDays(1);
 			r.jourReserved=System.DateTime.Now.AddDays(5);
@@ -561,7 +560,7 @@ namespace MIVENIX {
 				SetResultFromAccesObj(obj, result);
 
 				// recupere le nombre de passage.
-				if (obj.service==Service.Restaurant) {
+				if (obj.service==Service.C_Restauration) {
 					CountPassage cp=getCountPassage(result.inputInfos.readerId);
 					result.countPassageOnReader=cp.countPassageOnReader;
 					result.countPassageOnService=cp.countPassageOnService;
@@ -574,7 +573,7 @@ namespace MIVENIX {
 			}
 			catch (Exception ex) {
 				result.message = ex.Message;
-				result.codeRetour=codeAcces.autre;
+				result.codeRetour=codeAcces.Autre_Refus;
 			}
 			return result;
 		}
@@ -634,7 +633,7 @@ namespace MIVENIX {
 			}
 			catch (Exception ex) {
 				result.message = ex.Message;
-				result.codeRetour=codeAcces.autre;
+				result.codeRetour=codeAcces.Autre_Refus;
 			}
 			return result;
 		}
@@ -646,12 +645,12 @@ namespace MIVENIX {
 
 		public CountPassage getCountPassage(int v_readerID)
 		{
-			return getCountPassage(Service.Restaurant, v_readerID, System.DateTime.Now);
+			return getCountPassage(Service.C_Restauration, v_readerID, System.DateTime.Now);
 		}
 
 		public void initPassageCompteur(List<int> v_lecteursIDInCount)
 		{
-			_passageCompteur=new PassageCompteur(getDataConnection(), Service.Restaurant,v_lecteursIDInCount);
+			_passageCompteur=new PassageCompteur(getDataConnection(), Service.C_Restauration,v_lecteursIDInCount);
 		}
 
 		public CountPassage getCountPassage(Service service, int v_readerID,System.DateTime jour)
@@ -659,7 +658,7 @@ namespace MIVENIX {
 			
 			CountPassage result=new CountPassage();
 			try {
-				// The count always uses Service.Restaurant with every reader, whatever service and
+				// The count always uses Service.C_Restauration with every reader, whatever service and
 				// day are passed in.
 				if (_passageCompteur==null)
 					initPassageCompteur(null);
@@ -699,11 +698,11 @@ namespace MIVENIX {
 
 				if(aa.ErrorMsg!="")
 					ca.message=aa.ErrorMsg;
-				else if (aa.service==Service.IdentOnly && aa.codeRetour==codeAcces.Ok && aa.reader!=null) {
+				else if (aa.service==Service.C_Acces && aa.codeRetour==codeAcces.Passage_Autorise && aa.reader!=null) {
 					ca.message=aa.reader.name;
 				}
 
-				if (aa.service==Service.Cafet && aa.resaInfos!=null) {
+				if (aa.service==Service.C_Reservation && aa.resaInfos!=null) {
 					ca.dateRepasResa=aa.resaInfos.jourReserved;
 				}
 			}
@@ -713,23 +712,23 @@ namespace MIVENIX {
 			// controle badge en mode maintenance (uniquement en mode client)
 			if (aa.badge!=null) {
 				ca.badge= aa.badge;
-				if (aa.badge.Type == BadgeType.CASER) {
+				if (aa.badge.Type == BadgeType.BadgeTechnique) {
 					switch (aa.badge.Fonction) {
-						case BadgeFonction.BADGE_ENABLE_ACCES:
+						case BadgeFonction.FB_CleControleAcces:
 							_NotCheckAcces=!_NotCheckAcces;
 							if (_NotCheckAcces)
 								ca.message="Contrôle accès désactivé";
 							else
 								ca.message="Contrôle accès activé";
 							break;
-						case BadgeFonction.BADGE_ENABLE_DEBIT:
+						case BadgeFonction.FB_CleControleDebit:
 							_NotCheckDroit=!_NotCheckDroit;
 							if (_NotCheckDroit)
 								ca.message="Contrôle débit désactivé";
 							else
 								ca.message="Contrôle débit activé";
 							break;
-						case BadgeFonction.BADGE_ENABLE_RESA_OBLIG:
+						case BadgeFonction.FB_CleControleReservation:
 							_NotCheckResaObligatoire=!_NotCheckResaObligatoire;
 							if (_NotCheckResaObligatoire)
 								ca.message="Contrôle résa désactivé";
@@ -776,6 +775,9 @@ namespace MIVENIX {
 		}
 
 		public bool loadMAJ() {
+			throw new Exception("Nom imlémenté");
+		}
+		public bool loadFiles() {
 			throw new Exception("Nom imlémenté");
 		}
 #endregion

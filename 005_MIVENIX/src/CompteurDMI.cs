@@ -84,9 +84,9 @@ namespace MIVENIX
                 {
                     ret = _displayCompteur.displayCount(value);
                     if (!ret)
-                        this.state = States.Disconnect;
+                        this.state = States.Non_Reponse;
                     else
-                        this.state = States.Connected;
+                        this.state = States.Reponse_OK;
                 }
 
             }
@@ -105,7 +105,7 @@ namespace MIVENIX
         /// </summary>
         public int getCountPassage(DataConnectionOCS vdataconnection)
         {
-            if(this.service == Service.Restaurant)
+            if(this.service == Service.C_Restauration)
                 return DataOCSLoader.getCountPassage(vdataconnection, _service, _withPassageRegul, getReaderIDList());
             else
                return CompteurResaDejeuner.getCountResasOfDejeuner(vdataconnection,_decompteResa);
@@ -117,12 +117,12 @@ namespace MIVENIX
         {
             if (_displayCompteur.start())
             {
-                this.state = States.Connected;
+                this.state = States.Reponse_OK;
                 return true;
             }
             else
             {
-                this.state = States.Disconnect;
+                this.state = States.Non_Reponse;
                 return false;
             }
 

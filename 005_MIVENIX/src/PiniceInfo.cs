@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using DMI;
 using System.Data;
-using OCSCommon;
+using static MIVENIX.OCSCommon;
 
 namespace MIVENIX
 {
@@ -317,7 +317,7 @@ namespace MIVENIX
                 // A badge must parse as a long. Rebuilding it from the parsed value keeps only
                 // digits in the SQL text.
                 if (!long.TryParse(ident, out badgeNum))
-                    throw new AccesException(codeAcces.individuInconnu);
+                    throw new AccesException(codeAcces.Badge_Inconnu);
                 string sqlBadge = badgeNum.ToString();
                 // A temporary badge, when active, replaces the normal badge. The normal badge
                 // matches only people without an active temporary one.
@@ -354,16 +354,16 @@ namespace MIVENIX
             if (dataTable.Rows.Count > 0)
             {
                 // A person without a regime, or whose regime has no tariff, is refused with
-                // codeAcces.regime rather than loaded partly.
+                // codeAcces.Tarif_Indisponible rather than loaded partly.
                 if (dataTable.Rows[0]["REGIME"] == DBNull.Value)
-                    throw new AccesException(codeAcces.regime);
+                    throw new AccesException(codeAcces.Tarif_Indisponible);
                 else if (dataTable.Rows[0]["REGIMET"] == DBNull.Value)
-                    throw new AccesException(codeAcces.regime); 
+                    throw new AccesException(codeAcces.Tarif_Indisponible); 
                 else
                     LoadFromRow(dataTable.Rows[0]);
             }
             else
-                throw new AccesException(codeAcces.individuInconnu);
+                throw new AccesException(codeAcces.Badge_Inconnu);
         }
 
         public  void LoadFromRow(DataRow r)

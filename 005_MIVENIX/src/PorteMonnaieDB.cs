@@ -19,22 +19,14 @@ namespace MIVENIX
 
             switch (ServiceId)
             { 
-                case (int)Service.Restaurant:
+                case (int)Service.C_Restauration:
                     reqWhere= " Individu = " + IndividuId.ToString() +
                         " and Service = " + ServiceId.ToString() +
                         " and Sous_Service = " + SousServiceId.ToString() +
                         " and trimestre=" + Trimestre.ToString() +
                         " and Annee=" + Annee.ToString();
                     break;
-                case (int)Service.Calculatrice:
-                    reqWhere = " Individu = " + IndividuId.ToString() +
-                        " and Service = " + ServiceId.ToString() +
-                        " and Annee=" + Annee.ToString();
-                    // Cleared so the new row has no sous-service or quarter for year-only wallets.
-                    SousServiceId=0;
-                    Trimestre=0;
-                    break;
-                case (int)Service.Boisson:
+                case (int)Service.C_boisson:
                     reqWhere = " Individu = " + IndividuId.ToString() +
                         " and Service = " + ServiceId.ToString() +
                         " and Annee=" + Annee.ToString();

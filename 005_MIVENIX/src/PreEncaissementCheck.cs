@@ -13,7 +13,7 @@ namespace MIVENIX
         /// <summary>
         /// Cached for the whole process and never reset.
         /// </summary>
-        private static DMI.DMIBool _activated = DMI.DMIBool.DMIUnset;
+        private static DMI.DMIBool _activated = DMI.DMIBool.Unknown;
 
         public static bool PassageAuthorised(DataConnectionOCS  v_dataConnection, 
                 int individu, DMI.DMIBool isTicket, bool v_addPassage, Service service )
@@ -25,11 +25,11 @@ namespace MIVENIX
 
              // For the restaurant, DMITrue limits the match to sous_service 2 and DMIFalse to 1.
              // Rows with a null sous_service match both. Unset adds no filter.
-             if (service == Service.Restaurant)
-                 if (isTicket == DMI.DMIBool.DMITrue)
+             if (service == Service.C_Restauration)
+                 if (isTicket == DMI.DMIBool.True)
                      tsubservice = " and (pr.sous_service = 2  or pr.sous_service is null) ";
                  else
-                     if (isTicket == DMI.DMIBool.DMIFalse)
+                     if (isTicket == DMI.DMIBool.False)
                         tsubservice = " and (pr.sous_service = 1  or pr.sous_service is null) ";
 
 
@@ -56,21 +56,21 @@ namespace MIVENIX
         /// </summary>
         private static bool activated(DataConnectionOCS  v_dataConnection)
         {
-            if (_activated == DMI.DMIBool.DMIUnset)
+            if (_activated == DMI.DMIBool.Unknown)
             {
                 try
                 {
                     if (v_dataConnection.SelectInt("select count(*) as N from REGIME where N_PRE_ENCAISSEMENT > 0") > 0)
-                        _activated = DMI.DMIBool.DMITrue;
+                        _activated = DMI.DMIBool.True;
                     else
-                        _activated = DMI.DMIBool.DMIFalse;
+                        _activated = DMI.DMIBool.False;
                 }
                 catch
                 {
-                    _activated = DMI.DMIBool.DMIFalse;
+                    _activated = DMI.DMIBool.False;
                 }
             }
-            return (_activated == DMI.DMIBool.DMITrue);
+            return (_activated == DMI.DMIBool.True);
         }
 
         private static void addPassage(DataConnectionOCS  v_dataConnection,int preEncID)

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 using DMI;
-using OCSCommon;
+using static MIVENIX.OCSCommon;
 
 namespace MIVENIX
 {

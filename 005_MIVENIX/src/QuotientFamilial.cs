@@ -4,7 +4,7 @@ namespace MIVENIX
 	using System.Data;
 	using System.Windows.Forms;
 	using DMI;
-	using OCSCommon;
+	using static OCSCommon;
 	
 	// Classe permettant de calculer les montant du quotient familial et les aides associées en fonction des conditions en vigeur pour l'année concernée.
 	public class QuotientFamilial : DataConnectedOCS

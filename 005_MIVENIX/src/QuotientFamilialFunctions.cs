@@ -1,7 +1,7 @@
 namespace MIVENIX
 {
 	using DMI;
-	using OCSCommon;
+	using static OCSCommon;
 	
 	public class QuotientFamilialFunctions
 	{

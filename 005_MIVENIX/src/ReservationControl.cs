@@ -24,10 +24,10 @@ namespace MIVENIX
         /// <summary>
         /// Unset until the first load. isActive returns false while Unset.
         /// </summary>
-        private static DMI.DMIBool isActive_ = DMI.DMIBool.DMIUnset;
+        private static DMI.DMIBool isActive_ = DMI.DMIBool.Unknown;
         public static bool isActive()
         {
-            return (isActive_ == DMI.DMIBool.DMITrue);
+            return (isActive_ == DMI.DMIBool.True);
         }
 
         /// <summary>
@@ -38,20 +38,20 @@ namespace MIVENIX
         /// </summary>
         public static void loadgeneralParamsFrombase(DataConnectionOCS dataConnection)
         {
-            if (isActive_ != DMIBool.DMIUnset)
+            if (isActive_ != DMIBool.Unknown)
                 return;//déja déterminé
 
-            DMIBool newValue = DMIBool.DMIFalse;
+            DMIBool newValue = DMIBool.False;
 
             try
             {
                 if (dataConnection.SelectInt("select actif from SERVICE where id=" +
-                            ((int)Service.Reservation).ToString()) == 1)
+                            ((int)Service.C_Reservation).ToString()) == 1)
                 {
                     if (dataConnection.SelectInt(@"select count(*) as N   from REPAS where RESA_POSSIBLE = 1")
                         > 0 
                         || dataConnection.SelectInt(@"select count(*) as N from RESA_JOURS") > 0)
-                        newValue = DMIBool.DMITrue;
+                        newValue = DMIBool.True;
                 }
             }
             catch
@@ -59,7 +59,7 @@ namespace MIVENIX
                 //il se peut que le service soit inconnu dans la base
                 //on laisse à true pour signaler qu'on veut forcer la saisie de 
                 //resa
-                newValue = DMIBool.DMITrue;
+                newValue = DMIBool.True;
             }
 
             lock (lockObject)
@@ -75,7 +75,7 @@ namespace MIVENIX
         /// </summary>
         public static void forceloadgeneralParamsFrombase(DataConnectionOCS dataConnection)
         {
-            isActive_ = DMI.DMIBool.DMIUnset;
+            isActive_ = DMI.DMIBool.Unknown;
             loadgeneralParamsFrombase(dataConnection);
             
         }
@@ -110,7 +110,7 @@ namespace MIVENIX
             DataTable dt = _data.Select(req);
 
             if (dt.Rows.Count == 0)
-                throw new AccesException(codeAcces.jourNonReservable);
+                throw new AccesException(codeAcces.Resa_Fermee);
 
             // A row for this reader is preferred, otherwise the first matching row is used. Reader
             // 0 matches any row.
@@ -127,7 +127,7 @@ namespace MIVENIX
             if (v_resa.lecteur != 0 &&
                  drow["lecteur"] != System.DBNull.Value && 
                  (int)drow["lecteur"] != v_resa.lecteur)
-                throw new AccesException(codeAcces.jourNonReservable);
+                throw new AccesException(codeAcces.Resa_Fermee);
 
             // prestation is filled from the row only when the caller left it at 0. A null column
             // gives 0.
@@ -156,7 +156,7 @@ namespace MIVENIX
         {
 
             if (DMIDateTime.compareDate(v_resa.jourReserved, DateTime.Now) < 0)
-                throw new AccesException(codeAcces.jourDepasse);
+                throw new AccesException(codeAcces.DateResaDepassee);
 
             DateTime v_finres = getFinResa(v_resa);
 
@@ -169,7 +169,7 @@ namespace MIVENIX
 
             // A closing time equal to jourOfResa still passes.
             if (fin < v_resa.jourOfResa)
-                throw new AccesException(codeAcces.jourNonReservable);
+                throw new AccesException(codeAcces.Resa_Fermee);
         }
 
         public DateTime getFinResa(ResaInfos v_resa)
@@ -185,7 +185,7 @@ namespace MIVENIX
             DataTable t = _data.Select(req);
 
             if (t.Rows.Count == 0)
-                throw new AccesException(codeAcces.jourNonReservable);
+                throw new AccesException(codeAcces.Resa_Fermee);
 
             Resa_jours_list.Item rj = getResaJourFromRow(t.Rows[0]);
 
@@ -297,7 +297,7 @@ namespace MIVENIX
             }
 
             if (v_conge)
-                throw new AccesException(codeAcces.jourNonReservable,"Jour de congé");
+                throw new AccesException(codeAcces.Resa_Fermee,"Jour de congé");
         }
 
 
@@ -364,13 +364,13 @@ namespace MIVENIX
 
             // Without RESA_MULTIPLE, one booking per day is the limit.
             if (!_resaMultiple && n > 0)
-                throw new AccesException(codeAcces.ReservationDejaFaite, DMIDateTime.getFrenchJourMonthShort(_resa.jourReserved));
+                throw new AccesException(codeAcces.Deja_Reserve, DMIDateTime.getFrenchJourMonthShort(_resa.jourReserved));
 
             if (_resaMultiple)
             {
                 // With RESA_MULTIPLE, NPASSAGERESTO is the limit, and 99 or more means no limit.
                 if(n >= _NResaMax && _NResaMax <99  )
-                    throw new AccesException(codeAcces.ReservationDejaFaiteMax);
+                    throw new AccesException(codeAcces.Resa_max_Atteind);
             }
 
 
@@ -399,11 +399,11 @@ namespace MIVENIX
                  " where (INDIVIDU = " + _resa.individu.ToString() + ")"
                                 + " and (REFUS = 0 or FORCED = 1) "
             + " and ((service=1  and jour >= " + DMIFirebird.ToSQLJour(lundi) + " and jour <= " + DMIFirebird.ToSQLJour(dimanche) + ")"
-            + " or (service = " + ((int)Service.Reservation).ToString() + " and DATE_REPAS_RESA >= " + DMIFirebird.ToSQLJour(lundi) +
+            + " or (service = " + ((int)Service.C_Reservation).ToString() + " and DATE_REPAS_RESA >= " + DMIFirebird.ToSQLJour(lundi) +
               " AND DATE_REPAS_RESA <= " + DMIFirebird.ToSQLJour(dimanche) +
             " and not exists (select RESERVATION from PASSAGE p2 where p1.id = p2.RESERVATION) ))"
             + " and prestation=" + _resa.prestation.ToString()) < NJoursSemaine)
-                    throw new AccesException(codeAcces.NombreMaxReservationsAtteind);
+                    throw new AccesException(codeAcces.Resa_max_Atteind);
             }
 
         
@@ -418,10 +418,10 @@ namespace MIVENIX
             if (nmax > 0)
                 if (v_data.SelectInt(" select count(*) from PASSAGE " +
                         " where   DATE_REPAS_RESA = " + DMIFirebird.ToSQLJour(_resa.jourReserved) +
-                            " and service = " + ((int)Service.Reservation)+
+                            " and service = " + ((int)Service.C_Reservation)+
                             " and (refus = 0 or forced = 1)"+
                             " and prestation = " + _resa.prestation.ToString()) > nmax)
-                    throw new AccesException(codeAcces.ReservationDejaFaiteMax);
+                    throw new AccesException(codeAcces.Resa_max_Atteind);
 
 
         }

@@ -89,11 +89,10 @@ namespace MIVENIX
 
             foreach (System.Data.DataRow r in dt.Rows)
             {
-                // The casts need the database to return the count as int.
                 if (r[1] == System.DBNull.Value)
-                    countResasInfos.resaRestantes += (int)r[0];
+                    countResasInfos.resaRestantes += System.Convert.ToInt32(r[0]);
                 else
-                    countResasInfos.resaUsed += (int)r[0];
+                    countResasInfos.resaUsed += System.Convert.ToInt32(r[0]);
             }
 
             return countResasInfos;

@@ -323,6 +323,30 @@ namespace MIVENIX
 			return dt;
 		}
 
+		/// <summary>
+		/// Runs a query whose values are command parameters; inside a transaction it uses it,
+		/// otherwise the connection is closed again, as Select(string) does.
+		/// </summary>
+		public DataTable Select(FbCommand cmd)
+		{
+			_lastSQL = cmd.CommandText;
+			if (Connection.State == ConnectionState.Closed)
+				Connection.Open();
+			try
+			{
+				cmd.Connection = Connection;
+				cmd.Transaction = Transaction;
+				DataTable dt = new DataTable();
+				new FbDataAdapter(cmd).Fill(dt);
+				return dt;
+			}
+			finally
+			{
+				if (Transaction == null)
+					CloseConnection();
+			}
+		}
+
 		public object SelectValue(string sql)
 		{
 			_lastSQL = sql;

@@ -469,7 +469,7 @@ namespace MIVENIX
                     tab[i, 0] = (int)results.Rows[i][0];
                 else
                     tab[i, 0] = 0;
-                tab[i, 1] = (int)results.Rows[i][1];
+                tab[i, 1] = Convert.ToInt32(results.Rows[i][1]);
             }
             return tab;
         }

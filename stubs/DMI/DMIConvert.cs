@@ -20,12 +20,12 @@ namespace DMI
             return value.ToString("0.00", CultureInfo.InvariantCulture).Replace('.', ',');
         }
 
-        /// <summary>Reads an amount written with a comma or a point; an empty text is 0.</summary>
+        /// <summary>Reads an amount written with a comma, a point or the current culture's separator; an empty text is 0.</summary>
         public static decimal stringToDecimal(string value)
         {
             if (string.IsNullOrEmpty(value))
                 return 0;
-            return decimal.Parse(value.Trim().Replace(',', '.'), NumberStyles.Number, CultureInfo.InvariantCulture);
+            return decimal.Parse(value.Trim().Replace(NumberFormatInfo.CurrentInfo.NumberDecimalSeparator, ".").Replace(',', '.'), NumberStyles.Number, CultureInfo.InvariantCulture);
         }
 
         /// <summary>Throws on a text that is not hexadecimal or does not fit an int.</summary>

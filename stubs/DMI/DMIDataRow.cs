@@ -19,5 +19,17 @@ namespace DMI
                 return 0;
             return Convert.ToInt32(row[column]);
         }
+
+        /// <summary>0 for a null.</summary>
+        public static int getInt(DataRow row, string column)
+        {
+            return row[column] == DBNull.Value ? 0 : Convert.ToInt32(row[column]);
+        }
+
+        /// <summary>The zero date for a null.</summary>
+        public static DateTime getDateTime(DataRow row, string column)
+        {
+            return row[column] == DBNull.Value ? new DateTime(0) : Convert.ToDateTime(row[column]);
+        }
     }
 }

@@ -62,5 +62,22 @@ namespace DMI
         {
             return date.ToString("HH:mm dd/MM", CultureInfo.InvariantCulture);
         }
+
+        public static bool isZero(DateTime date)
+        {
+            return date == DateTime.MinValue;
+        }
+
+        /// <summary>Compares the days only: below 0 when the first is before the second.</summary>
+        public static int compareDate(DateTime date1, DateTime date2)
+        {
+            return date1.Date.CompareTo(date2.Date);
+        }
+
+        /// <summary>The French name of the day, as the weekday columns are named ("lundi" … "dimanche").</summary>
+        public static string DayOfWeekToFrenchString(DateTime date)
+        {
+            return french.DateTimeFormat.GetDayName(date.DayOfWeek);
+        }
     }
 }

@@ -28,5 +28,11 @@ namespace DMI
             int cut = Math.Max(path.LastIndexOf('\\'), path.LastIndexOf('/'));
             return (cut >= start ? path.Substring(0, cut + 1) : path.Substring(0, start)) + newName;
         }
+
+        /// <summary>The name of the running program.</summary>
+        public static string GetApplicationName()
+        {
+            return AppDomain.CurrentDomain.FriendlyName;
+        }
     }
 }

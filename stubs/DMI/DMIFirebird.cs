@@ -36,5 +36,48 @@ namespace DMI
             return "select count(*) from rdb$relation_fields where upper(rdb$relation_name) = " + quotedStr(table.ToUpper())
                 + " and upper(rdb$field_name) = " + quotedStr(field.ToUpper());
         }
+
+        /// <summary>The reference day of the times of day stored as timestamps (30/12/1899).</summary>
+        public static readonly DateTime dateO = new DateTime(1899, 12, 30);
+
+        /// <summary>The date and time as a TIMESTAMP literal.</summary>
+        public static string ToSQLJourHeure(DateTime date)
+        {
+            return "'" + date.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + "'";
+        }
+
+        /// <summary>The time of day as a TIMESTAMP literal on the reference day, as the hours are stored.</summary>
+        public static string ToSQLHeure(DateTime date)
+        {
+            return ToSQLJourHeure(dateO.Add(date.TimeOfDay));
+        }
+
+        /// <summary>The time of day to the minute, to compare with cast(x as time).</summary>
+        public static string ToSQLHeureShort(DateTime date)
+        {
+            return "'" + date.ToString("HH:mm", CultureInfo.InvariantCulture) + "'";
+        }
+
+        /// <summary>The time of day as a TIME expression, for time arithmetic.</summary>
+        public static string ToSQLHeureCast(DateTime date)
+        {
+            return "cast(" + ToSQLHeureSeule(date) + " as time)";
+        }
+
+        /// <summary>"null" for 0, else the number.</summary>
+        public static string NullIfZero(long value)
+        {
+            return value == 0 ? "null" : value.ToString(CultureInfo.InvariantCulture);
+        }
+
+        public static string ToSqlDecimal(decimal value)
+        {
+            return value.ToString(CultureInfo.InvariantCulture);
+        }
+
+        public static string ToSqlFloat(double value)
+        {
+            return value.ToString("R", CultureInfo.InvariantCulture);
+        }
     }
 }

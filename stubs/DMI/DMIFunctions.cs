@@ -14,5 +14,10 @@ namespace DMI
         {
             return Environment.NewLine;
         }
+
+        public static object IfThen(bool condition, object ifTrue, object ifFalse)
+        {
+            return condition ? ifTrue : ifFalse;
+        }
     }
 }
