@@ -271,9 +271,8 @@ namespace MIVENIX
 
 			BinaryWriter w = new BinaryWriter(stream);
 			
-			// The header is always the class version, but the optional trailing fields depend on
-			// _versionSerialisation. Both must match, or a reader will misread the tail.
-			w.Write(_versionClassCheckAcces);
+			// The header tells the reader which of the optional trailing fields follow.
+			w.Write(_versionSerialisation);
 			
 			w.Write((int)_codeRetour);
 			w.Write(_displaySolde);

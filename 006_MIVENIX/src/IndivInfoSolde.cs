@@ -66,7 +66,7 @@ namespace MIVENIX
     }
   
 
-    public class IndivInfoSolde : IndivInfoBase
+    public class IndivInfoSolde : IndivInfoBase, DMI.SerializableDMI
     {
         private SoldeService[] _soldeServices = null;
 

@@ -276,7 +276,6 @@ namespace MIVENIX
         public void Serialize(Stream stream)
         {
             BinaryWriter writer = new BinaryWriter(stream);
-            writer.Write(_versionClass);
 
             Serialize(writer);
             writer.Flush();
