@@ -1,0 +1,31 @@
+using System;
+using System.Reflection;
+using MIVENIX;
+using Xunit;
+
+namespace Tests
+{
+    [Collection("database")]
+    public class CompteurTests
+    {
+        [Fact]
+        public void CountersCountTheMealsPassagesPerReaderAndTheLunchBookings()
+        {
+            DataConnectionOCS db = DataOCSLoaderTests.Passages();
+            // the shared lunch counter keeps the meal hours of the first database it saw
+            typeof(CompteurResaDejeuner).GetField("_compteurResa", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+
+            PassageCompteur compteur = new PassageCompteur(db, Service.C_Restauration, null);
+            PassageCompteurOnreaderList counts = compteur.getCountPassage();
+            Assert.Equal(new[] { 2, 1, 3 }, new[] { counts.getCount(1), counts.getCount(2), counts.getCount() });
+            db.Exec("insert into PASSAGE (ID, SERVICE, LECTEUR, JOUR, REFUS, IDREPAS, TYPE_PASSAGE) values (" + db.getID("PASSAGE") + ", 1, 2, current_date, 0, 2, 0)");
+            Assert.Equal(2, compteur.getCountPassage().getCount(2));
+
+            Assert.Equal(DateTime.Today, CompteurResaDejeuner.getCurrentDateRepasResa(db).Date);
+            Assert.Equal(2, CompteurResaDejeuner.getCountResasOfDejeuner(db, false));
+            Assert.Equal(1, CompteurResaDejeuner.getCountResasOfDejeuner(db, true));
+            CompteurResaDejeuner.CompteResaInfos resas = CompteurResaDejeuner.getCountResasRestantOfDejeuner(db);
+            Assert.Equal(new[] { 1, 1 }, new[] { resas.resaRestantes, resas.resaUsed });
+        }
+    }
+}
