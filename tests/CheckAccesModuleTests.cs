@@ -44,17 +44,146 @@ namespace Tests
             return input;
         }
 
+        public static SendCheckAccesInfo Person(int id, int reader)
+        {
+            SendCheckAccesInfo input = Badge("", reader);
+            input.userId = id;
+            return input;
+        }
+
         [Fact]
         public void PersonWithRightsPassesAndThePassageIsRecorded()
         {
-            DataConnectionOCS db = Restaurant();
+            DataConnectionOCS db = Restaurant("update TARIF set PREPAIEMENT = 1",
+                "insert into PORTE_MONNAIE (ID, INDIVIDU, SERVICE, SOUS_SERVICE, TRIMESTRE, ANNEE, PREPAIEMENT, RESPECT_REGIME, PAYE) values (1, 10, 1, 2, 1, " + DateTime.Today.Year + ", 1, 1, 10)");
             CheckAccesModule module = new CheckAccesModule(db);
 
-            CheckAccesInfos result = module.checkAcces(Badge("12345", 1));
+            CheckAccesInfos byBadge = module.checkAcces(Badge("12345", 1));
+            CheckAccesInfos byPerson = module.checkAcces(Person(10, 1));
 
-            Assert.Equal(codeAcces.Passage_Autorise, result.codeRetour);
-            Assert.Contains("DUPONT", result.individu.NomPrenom);
-            Assert.Equal(1, db.SelectInt("select count(*) from PASSAGE where INDIVIDU = 10 and LECTEUR = 1 and REFUS = 0 and SERVICE = 1 and IDREPAS = 2"));
+            Assert.Equal(codeAcces.Passage_Autorise, byBadge.codeRetour);
+            Assert.Equal(codeAcces.Passage_Autorise, byPerson.codeRetour);
+            Assert.Contains("DUPONT", byPerson.individu.NomPrenom);
+            Assert.Equal(6.50m, byBadge.soldeService);
+            Assert.Equal(3.00m, byPerson.soldeService);
+            Assert.Equal(2, byPerson.countPassageOnReader);
+            Assert.Equal(2, db.SelectInt("select count(*) from PASSAGE where INDIVIDU = 10 and LECTEUR = 1 and REFUS = 0 and SERVICE = 1 and IDREPAS = 2 and MONTANT = 3.50 and PORTE_MONNAIE = 1"));
+        }
+
+        /// <summary>{jour}: today's weekday column; {autreJour}: another day of this week; {date}: today.</summary>
+        static string Today(string sql)
+        {
+            DateTime today = DateTime.Today;
+            DateTime other = today.DayOfWeek == DayOfWeek.Monday ? today.AddDays(1) : today.AddDays(-1);
+            return sql.Replace("{jour}", new System.Globalization.CultureInfo("fr-FR").DateTimeFormat.GetDayName(today.DayOfWeek))
+                .Replace("{autreJour}", other.ToString("yyyy-MM-dd")).Replace("{date}", today.ToString("yyyy-MM-dd"));
+        }
+
+        [Theory]
+        [InlineData(codeAcces.Mauvais_Jour, "delete from ACCES where ID = 2")]
+        [InlineData(codeAcces.Pas_acces, "update ACCES set {jour} = 0 where ID = 2")]
+        [InlineData(codeAcces.Pas_acces, "insert into ACCES (ID, PRESTATION, REGROUPEMENT, VALEUR, {jour}) values (3, 1, 2, 1, 0)")]
+        [InlineData(codeAcces.Pas_acces, "update HEURE_ACCES set HEURE_DEBUT = '1899-12-30 00:00:00', HEURE_FIN = '1899-12-30 00:00:01'")]
+        [InlineData(codeAcces.Mauvaise_Heure, "update ACCES set DEBUT = '1899-12-30 00:00:00', FIN = '1899-12-30 00:00:01' where ID = 2")]
+        [InlineData(codeAcces.Mauvais_Lecteur, "insert into ACCES_LECTEURS (ACCES, LECTEUR) values (2, 7)")]
+        [InlineData(codeAcces.Pas_acces, "insert into ACCES (ID, PRESTATION, REGROUPEMENT, VALEUR, TYPE_ACCES, {jour}) values (3, 1, 5, 10, 3, 0)")]
+        [InlineData(codeAcces.CalendrierNoAcces, "insert into CALENDRIER_ACCES (INDIVIDU, JOUR, NOACCES) values (10, current_date, 1)")]
+        [InlineData(codeAcces.Individu_Suspendu, "insert into SUSPENSION (ID, REGROUPEMENT, VALEUR, SERVICE) values (1, 5, 10, 1)")]
+        [InlineData(codeAcces.Deja_Passe, "update REGIME set NPASSAGERESTO = 1", "insert into PASSAGE (ID, INDIVIDU, JOUR, HEURE, SERVICE, PRESTATION, IDREPAS, REFUS, FORCED, LECTEUR) values (90, 10, '{date}', '1899-12-30 00:00:00', 1, 1, 2, 0, 0, 1)")]
+        [InlineData(codeAcces.Quota_Semaine, "update TARIF set NJOURS_SEMAINE = 1", "insert into PASSAGE (ID, INDIVIDU, JOUR, HEURE, SERVICE, PRESTATION, IDREPAS, REFUS, FORCED, LECTEUR) values (90, 10, '{autreJour}', '1899-12-30 12:00:00', 1, 1, 2, 0, 0, 1)")]
+        [InlineData(codeAcces.Deja_Passe, "update LECTEUR set ANTI_PASS_BACK_SEC = 86400, ENTREE = 1 where ID = 1", "update REGIME set ANTI_PASS_BACK = 1", "insert into PASSAGE (ID, INDIVIDU, JOUR, HEURE, SERVICE, PRESTATION, IDREPAS, REFUS, FORCED, LECTEUR) values (90, 10, '{date}', '1899-12-30 00:00:00', 1, 1, 2, 0, 0, 1)")]
+        [InlineData(codeAcces.Resa_Obligatoire, "insert into SERVICE (ID, ACTIF) values (4, 1)", "update REPAS set RESA_POSSIBLE = 1", "update TARIF set RESA_BLOQUANT = 1")]
+        [InlineData(codeAcces.Droits_Epuises, "update TARIF set PREPAIEMENT = 1", "insert into PORTE_MONNAIE (ID, INDIVIDU, SERVICE, SOUS_SERVICE, TRIMESTRE, ANNEE, PREPAIEMENT, RESPECT_REGIME, PAYE) values (1, 10, 1, 2, 1, extract(year from current_date), 1, 1, 2)")]
+        [InlineData(codeAcces.Droits_Epuises, "update TARIF set PREPAIEMENT = 1, FORFAIT_TICKET = 1", "insert into PARAM_BOURSES (FRAISPAYE) values (0)")]
+        public void RefusalsGiveTheirCodeAndAreRecorded(codeAcces expected, params string[] sql)
+        {
+            DataConnectionOCS db = Restaurant(Array.ConvertAll(sql, Today));
+
+            CheckAccesInfos result = new CheckAccesModule(db).checkAcces(Person(10, 1));
+
+            Assert.Equal(expected, result.codeRetour);
+            Assert.Equal(1, db.SelectInt("select count(*) from PASSAGE where INDIVIDU = 10 and ID <> 90 and REFUS = " + (int)expected));
+        }
+
+        /// <summary>The full barcode of a number on site 0.</summary>
+        static SendCheckAccesInfo Barcode(int num)
+        {
+            SendCheckAccesInfo input = Badge(MIVENIX.Badge.AddModuloDMI("00000" + num.ToString("000000")), 1);
+            input.isFullBadgeNum = true;
+            return input;
+        }
+
+        [Fact]
+        public void DisposableForcingAndMaintenanceBadges()
+        {
+            DataConnectionOCS db = Restaurant("insert into SITES (ID) values (1)", "delete from ACCES where ID = 2",
+                "insert into BADGE_JETABLE_GESTION (BADGE, ACTIF) values (7, 1)", "insert into BADGE_JETABLE (DEBUT, FIN, MONTANT) values (1, 99, 4)");
+            CheckAccesModule module = new CheckAccesModule(db);
+
+            Assert.Equal(codeAcces.Passage_Autorise, module.checkAcces(Barcode(900007)).codeRetour);
+            Assert.Equal(codeAcces.Badge_Usage, module.checkAcces(Barcode(900007)).codeRetour);
+            Assert.Equal(codeAcces.Passage_Autorise, module.checkAcces(Barcode(999900)).codeRetour);
+            Assert.Equal(codeAcces.Mauvais_Jour, module.checkAcces(Person(10, 1)).codeRetour);
+            Assert.Equal("Contrôle accès désactivé", module.checkAcces(Barcode(999903)).message);
+            Assert.Equal(codeAcces.Passage_Autorise, module.checkAcces(Person(10, 1)).codeRetour);
+            Assert.Equal("Contrôle accès activé", module.checkAcces(Barcode(999903)).message);
+            Assert.Equal(codeAcces.Mauvais_Jour, module.checkAcces(Person(10, 1)).codeRetour);
+
+            Assert.Equal(1, db.SelectInt("select count(*) from BADGE_JETABLE_GESTION where DATE_UTILISATION is not null and SERVICES = 1"));
+            Assert.Equal(1, db.SelectInt("select count(*) from PASSAGE where BADGE = 7 and TYPEBADGE = 1 and MONTANT = 4 and REFUS = 0"));
+            Assert.Equal(1, db.SelectInt("select count(*) from PASSAGE where INDIVIDU is null and TYPEBADGE = 2 and FCT_BADGE = 2 and REFUS = 0"));
+        }
+
+        [Fact]
+        public void PassageDoneIsRecordedWithTheChecksOff()
+        {
+            DataConnectionOCS db = Restaurant("delete from ACCES where ID = 2");
+            PassageInfos done = new PassageInfos { userID = 10, readerID = 1, jourHeure = DateTime.Now.AddMinutes(-5) };
+
+            Assert.Equal(codeAcces.Passage_Autorise, new CheckAccesModule(db).savePassageDone(done, false));
+            Assert.Equal(1, db.SelectInt("select count(*) from PASSAGE where INDIVIDU = 10 and REFUS = 0 and LECTEUR = 1"));
+        }
+
+        [Fact]
+        public void RefusedPassageIsForcedOnItsReader()
+        {
+            DataConnectionOCS db = Restaurant("delete from ACCES where ID = 2");
+            CheckAccesModule module = new CheckAccesModule(db);
+            Assert.Equal(codeAcces.Pas_De_Passage, module.forcerRefus(0, 1).codeRetour);
+            Assert.Equal(codeAcces.Mauvais_Jour, module.checkAcces(Badge("12345", 1)).codeRetour);
+
+            CheckAccesInfos forced = module.forcerRefus(0, 1);
+
+            Assert.Equal(codeAcces.Passage_Autorise, forced.codeRetour);
+            Assert.Equal(1, db.SelectInt("select count(*) from PASSAGE f join PASSAGE r on r.ID = f.PASSAGE and r.PASSAGE = f.ID" +
+                " where f.FORCED = 1 and f.INDIVIDU = 10 and r.REFUS = " + (int)codeAcces.Mauvais_Jour));
+            Assert.Equal(codeAcces.Pas_De_Passage, module.forcerRefus(0, 1).codeRetour);
+        }
+
+        [Fact]
+        public void ForgottenBadgeByPasswordAndByTicket()
+        {
+            // A printed ticket: Cryptage.Decrypte gives "778422202313", the "77" of a forgotten-badge ticket.
+            string ticket = "160000164465";
+            DataConnectionOCS db = Restaurant("update INDIVIDU set BADGE_OUBLI_PASS = 'secret', BADGE_OUBLI_N_MAX = 1",
+                "insert into BADGE_OUBLI_PASSAGE (NUM, BADGE, INDIVIDU) values (1, '" + ticket + "', 10)");
+            CheckAccesModule module = new CheckAccesModule(db);
+            SendCheckAccesInfo oubli = Badge("12345", 1);
+            oubli.badgeOubliPass = "wrong";
+            Assert.Equal(codeAcces.PasseNonValide, module.checkAcces(oubli).codeRetour);
+            oubli.badgeOubliPass = "secret";
+            Assert.Equal(codeAcces.Passage_Autorise, module.checkAcces(oubli).codeRetour);
+            Assert.Equal(codeAcces.NBadgeOubli, module.checkAcces(oubli).codeRetour);
+
+            SendCheckAccesInfo printed = Badge(ticket, 1);
+            printed.isFullBadgeNum = true;
+            Assert.Equal(codeAcces.Passage_Autorise, module.checkAcces(printed).codeRetour);
+            Assert.Equal(codeAcces.Badge_Usage, module.checkAcces(printed).codeRetour);
+
+            Assert.Equal(1, db.SelectInt("select NPASSAGE from BADGE_OUBLI_INDIVIDU where INDIVIDU = 10"));
+            Assert.Equal(2, db.SelectInt("select count(*) from PASSAGE where INDIVIDU = 10 and REFUS = 0"));
+            Assert.Equal(1, db.SelectInt("select count(*) from PASSAGE where INDIVIDU = 10 and BADGE_OUBLI = 1"));
+            Assert.Equal(1, db.SelectInt("select count(*) from BADGE_OUBLI_PASSAGE where JOURHEURE_PASSAGE is not null"));
         }
 
         [Fact]

@@ -6,7 +6,7 @@ namespace MIVENIX
 {
 	/// <summary>
 	/// A single shared instance. singleton stays null until createBadgeOubliControl is called, and
-	/// later calls keep the first instance.
+	/// each later call renews it, so that settings and tickets added since are seen.
 	/// </summary>
 	public class BadgeOubliControl : DataConnectedOCS
 	{
@@ -54,8 +54,7 @@ namespace MIVENIX
 
 		public static void createBadgeOubliControl(DataConnectionOCS v_dataConnection)
 		{
-			if (_singleton == null)
-				_singleton = new BadgeOubliControl(v_dataConnection);
+			_singleton = new BadgeOubliControl(v_dataConnection);
 		}
 
 		public bool active 
