@@ -114,6 +114,14 @@ namespace Tests
         }
 
         [Fact]
+        public void PersonalRightWithHoursLetsThroughWithoutRegimeRight()
+        {
+            DataConnectionOCS db = Restaurant(Today("update ACCES set REGROUPEMENT = 5, VALEUR = 10, TYPE_ACCES = 2, DEBUT = '1899-12-30 00:00:01', FIN = '1899-12-30 23:59:59' where ID = 2"));
+
+            Assert.Equal(codeAcces.Passage_Autorise, new CheckAccesModule(db).checkAcces(Person(10, 1)).codeRetour);
+        }
+
+        [Fact]
         public void DisposableForcingAndMaintenanceBadges()
         {
             DataConnectionOCS db = Restaurant("insert into SITES (ID) values (1)", "delete from ACCES where ID = 2",
@@ -155,9 +163,13 @@ namespace Tests
             CheckAccesInfos forced = module.forcerRefus(0, 1);
 
             Assert.Equal(codeAcces.Passage_Autorise, forced.codeRetour);
-            Assert.Equal(1, db.SelectInt("select count(*) from PASSAGE f join PASSAGE r on r.ID = f.PASSAGE and r.PASSAGE = f.ID" +
-                " where f.FORCED = 1 and f.INDIVIDU = 10 and r.REFUS = " + (int)codeAcces.Mauvais_Jour));
             Assert.Equal(codeAcces.Pas_De_Passage, module.forcerRefus(0, 1).codeRetour);
+            module.checkAcces(Badge("12345", 1));
+            SendCheckAccesInfo forcingBadge = Badge(MIVENIX.Badge.BADGE_forcerRefus_std, 1);
+            forcingBadge.isFullBadgeNum = true;
+            Assert.Equal(codeAcces.Passage_Autorise, module.checkAcces(forcingBadge).codeRetour);
+            Assert.Equal(2, db.SelectInt("select count(*) from PASSAGE f join PASSAGE r on r.ID = f.PASSAGE and r.PASSAGE = f.ID" +
+                " where f.FORCED = 1 and f.INDIVIDU = 10 and r.REFUS = " + (int)codeAcces.Mauvais_Jour));
         }
 
         [Fact]
@@ -184,6 +196,46 @@ namespace Tests
             Assert.Equal(2, db.SelectInt("select count(*) from PASSAGE where INDIVIDU = 10 and REFUS = 0"));
             Assert.Equal(1, db.SelectInt("select count(*) from PASSAGE where INDIVIDU = 10 and BADGE_OUBLI = 1"));
             Assert.Equal(1, db.SelectInt("select count(*) from BADGE_OUBLI_PASSAGE where JOURHEURE_PASSAGE is not null"));
+        }
+
+        [Fact]
+        public void PhotocopiesAreCheckedAndDebited()
+        {
+            DataConnectionOCS db = Restaurant("insert into LECTEUR (ID, DESIGNATION, SERVICE) values (3, 'Copieur', 7)",
+                "insert into PRESTATION (ID, DESIGNATION, SERVICE) values (2, 'Copies', 7)",
+                "insert into ACCES (ID, PRESTATION, REGROUPEMENT, VALEUR, LUNDI, MARDI, MERCREDI, JEUDI, VENDREDI, SAMEDI, DIMANCHE) values (3, 2, 1, 2, 1, 1, 1, 1, 1, 1, 1)",
+                "insert into HEURE_ACCES (ACCES, HEURE_DEBUT, HEURE_FIN) values (3, '1899-12-30 00:00:00', '1899-12-30 23:59:59')",
+                "insert into ACCES (ID, PRESTATION, REGROUPEMENT, VALEUR, LUNDI, MARDI, MERCREDI, JEUDI, VENDREDI, SAMEDI, DIMANCHE) values (4, 2, 3, 1, 1, 1, 1, 1, 1, 1, 1)",
+                "insert into TARIF (ID, REGIME, PRESTATION, ANNEE, MONTANT, NB_GRATUIT, PREPAIEMENT) values (2, 1, 2, extract(year from current_date), 0.10, 2, 1)",
+                "insert into PORTE_MONNAIE (ID, INDIVIDU, SERVICE, ANNEE, RESPECT_REGIME, SOLDECLOTURER) values (5, 10, 7, extract(year from current_date), 1, 0.50)");
+            CheckAccesModule module = new CheckAccesModule(db);
+            SendCheckAccesInfo copies = Person(10, 3);
+            copies.NPhotos = 4;
+
+            Assert.Equal(codeAcces.Passage_Autorise, module.checkAcces(copies).codeRetour);
+            Assert.Equal(codeAcces.Droits_Epuises, module.checkAcces(copies).codeRetour);
+            copies.NPhotos = 3;
+            Assert.Equal(codeAcces.Passage_Autorise, module.checkAcces(copies).codeRetour);
+
+            Assert.Equal(2, db.SelectInt("select count(*) from PASSAGE where SERVICE = 7 and REFUS = 0 and PORTE_MONNAIE = 5"));
+            Assert.Equal(1, db.SelectInt("select count(*) from PASSAGE_PHOTOCOPIE where NB_GRATUIT = 2 and NB_PAYANT = 2 and MONTANT = 0.2"));
+            Assert.Equal(1, db.SelectInt("select count(*) from PASSAGE_PHOTOCOPIE where NB_GRATUIT = 0 and NB_PAYANT = 3 and MONTANT between 0.29 and 0.31"));
+        }
+
+        [Fact]
+        public void PassagesAreCountedPerReaderAndPerService()
+        {
+            DataConnectionOCS db = Restaurant("insert into LECTEUR (ID, DESIGNATION, SERVICE) values (2, 'Self 2', 1)");
+            CheckAccesModule module = new CheckAccesModule(db);
+            module.checkAcces(Person(10, 1));
+            module.checkAcces(Person(10, 2));
+            module.checkAcces(Person(10, 2));
+
+            CountPassage all = module.getCountPassage(2);
+            module.initPassageCompteur(new System.Collections.Generic.List<int> { 1 });
+            CountPassage reader1 = module.getCountPassage(1);
+
+            Assert.Equal(new[] { 2, 3, 1, 1 }, new[] { all.countPassageOnReader, all.countPassageOnService, reader1.countPassageOnReader, reader1.countPassageOnService });
         }
 
         [Fact]

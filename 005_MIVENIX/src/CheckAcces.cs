@@ -1292,10 +1292,10 @@ namespace MIVENIX
             foreach (DataRow row in dt.Rows)
             {
                 if (row["debut"] != DBNull.Value)
-                    if (heure.TimeOfDay < ((DateTime)row["debut"]).TimeOfDay)
+                    if (heure.TimeOfDay < (TimeSpan)row["debut"])
                         continue;
                 if (row["fin"] != DBNull.Value)
-                    if (heure.TimeOfDay > ((DateTime)row["fin"]).TimeOfDay)
+                    if (heure.TimeOfDay > (TimeSpan)row["fin"])
                         continue;
                 dr.Add(row);
             }

@@ -74,7 +74,7 @@ namespace MIVENIX {
 			loadPhotocopieurIndivID(vIndividu,vPrestation,dataConnection);
 
 			//infos tarifs
-			DataTable leRT=dataConnection.Select(" SELECT  t.ID from TARIF t  join INDIVIDU i on TARIF.REGIME = INDIVIDU.REGIME  where i.id  = "+ vIndividu+" and prestation ="+vPrestation);
+			DataTable leRT=dataConnection.Select(" SELECT  t.ID from TARIF t  join INDIVIDU i on t.REGIME = i.REGIME  where i.id  = "+ vIndividu+" and prestation ="+vPrestation);
 			// If no tariff exists for the individual's regime and this service, the passage is
 			// refused with photocopieurTarifIntrouvable.
 			if (leRT.Rows.Count == 0)
@@ -191,6 +191,7 @@ namespace MIVENIX {
 				obj.NotCheckDroit=_NotCheckDroit;
 				obj.NotCheckResaObligatoire=_NotCheckResaObligatoire;
 				obj.isManualPassage=input.isManuel;
+				obj.nombre=input.NPhotos;
 
 				obj.SetJourHeure(dateTime);
 
