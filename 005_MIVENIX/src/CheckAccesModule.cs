@@ -389,14 +389,14 @@ namespace MIVENIX {
 
 
 		/// <summary>
-		/// Only reservations not yet consumed (passage is null) are deleted. Returns true only if
+		/// Only reservations not yet consumed (no passage RESERVATION) are deleted. Returns true only if
 		/// such a row had a non-zero amount, which is what triggers a balance refresh.
 		/// </summary>
 		public bool deleteReservation(long idpassage) {
 			bool result=false;
 			if (idpassage>0) {
-				result=SelectInt("select count(id) from PASSAGE where  id= "+ idpassage.ToString() +" and passage is null  and montant is not null and montant <> 0 ")>0;
-				Exec("delete from passage where id= "+ idpassage.ToString()+" and passage is null");
+				result=SelectInt("select count(id) from PASSAGE where  id= "+ idpassage.ToString() +" and passage is null and not exists (select 1 from PASSAGE p2 where p2.RESERVATION = PASSAGE.ID) and montant is not null and montant <> 0 ")>0;
+				Exec("delete from passage where id= "+ idpassage.ToString()+" and passage is null and not exists (select 1 from PASSAGE p2 where p2.RESERVATION = PASSAGE.ID)");
 			}
 			return  result;
 		}
@@ -425,6 +425,7 @@ namespace MIVENIX {
 					ri.individu=userID;
 					ri.jourOfResa=System.DateTime.Now;
 					ri.lecteur=(int)readerID;
+					ri.jourReserved=(DateTime)dt.Rows[0]["DATE_REPAS_RESA"];
 					try {
 						// The refund deadline check is done against now. If it fails, nothing is
 						// deleted.

@@ -393,16 +393,16 @@ namespace MIVENIX
                 DataConnectionOCS v_data = _data;
                 // Counts distinct days in that week for the same prestation. A day counts if it
                 // has a restaurant passage (service 1), or a booking not yet referenced by another
-                // passage through RESERVATION. The call throws when the count is below
+                // passage through RESERVATION, on its booked day. The call throws when the count reaches
                 // NJoursSemaine.
-                if (v_data.SelectInt("select count(distinct jour) from PASSAGE p1 " +
+                if (v_data.SelectInt("select count(distinct coalesce(DATE_REPAS_RESA, jour)) from PASSAGE p1 " +
                  " where (INDIVIDU = " + _resa.individu.ToString() + ")"
                                 + " and (REFUS = 0 or FORCED = 1) "
             + " and ((service=1  and jour >= " + DMIFirebird.ToSQLJour(lundi) + " and jour <= " + DMIFirebird.ToSQLJour(dimanche) + ")"
             + " or (service = " + ((int)Service.C_Reservation).ToString() + " and DATE_REPAS_RESA >= " + DMIFirebird.ToSQLJour(lundi) +
               " AND DATE_REPAS_RESA <= " + DMIFirebird.ToSQLJour(dimanche) +
             " and not exists (select RESERVATION from PASSAGE p2 where p1.id = p2.RESERVATION) ))"
-            + " and prestation=" + _resa.prestation.ToString()) < NJoursSemaine)
+            + " and prestation=" + _resa.prestation.ToString()) >= NJoursSemaine)
                     throw new AccesException(codeAcces.Resa_max_Atteind);
             }
 
@@ -413,14 +413,14 @@ namespace MIVENIX
         {
             DataConnectionOCS v_data = _data;
             int nmax = v_data.SelectInt("select NB_RESERVATION from PRESTATION where id = "+_resa.prestation.ToString());
-            // NB_RESERVATION of 0 or less means no limit. Bookings are refused only once the
-            // existing count for the day exceeds nmax.
+            // NB_RESERVATION of 0 or less means no limit. Bookings are refused once the existing
+            // count for the day reaches nmax.
             if (nmax > 0)
                 if (v_data.SelectInt(" select count(*) from PASSAGE " +
                         " where   DATE_REPAS_RESA = " + DMIFirebird.ToSQLJour(_resa.jourReserved) +
                             " and service = " + ((int)Service.C_Reservation)+
                             " and (refus = 0 or forced = 1)"+
-                            " and prestation = " + _resa.prestation.ToString()) > nmax)
+                            " and prestation = " + _resa.prestation.ToString()) >= nmax)
                     throw new AccesException(codeAcces.Resa_max_Atteind);
 
 
