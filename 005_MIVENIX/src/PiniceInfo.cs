@@ -248,8 +248,7 @@ namespace MIVENIX
                 {
                     if (whereClause != "")
                         whereClause += " and ";
-                    // This filter names the DIVISION table, but the FROM clause aliases it as d.
-                    whereClause += " (DIVISION.DESIGNATION not like '%TEMPO%'  or DIVISION.DESIGNATION is null) ";
+                    whereClause += " (d.DESIGNATION not like '%TEMPO%'  or d.DESIGNATION is null) ";
                 }
 
                 if (listIndivParams.otherWhereClause != null && listIndivParams.otherWhereClause != "")
