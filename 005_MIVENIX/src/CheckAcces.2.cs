@@ -1,5 +1,7 @@
+using System;
 using System.Data;
 using DMI;
+using FirebirdSql.Data.FirebirdClient;
 
 namespace MIVENIX
 {
@@ -36,6 +38,25 @@ namespace MIVENIX
         {
             GetPrestations();
             prestation = prestations.Count > 0 ? prestations[0] : null;
+        }
+
+        /// <summary>
+        /// The meal price of the ticket wallet for getSoldesIndividu, which loads no tariff: the
+        /// price of the person's restaurant ticket tariffs this year. Several prices give no single
+        /// meal credit (TarifMultiple).
+        /// </summary>
+        private void setMontantTicket(int individuID)
+        {
+            FbCommand cmd = new FbCommand("select distinct t.MONTANT from TARIF t join INDIVIDU i on i.REGIME = t.REGIME" +
+                " join PRESTATION p on p.ID = t.PRESTATION where i.ID = @individu and p.SERVICE = @service" +
+                " and t.FORFAIT_TICKET = @ticket and t.ANNEE = (select ANNEECOURANTE from PARAMETRES_GENERAUX)");
+            cmd.Parameters.AddWithValue("@individu", individuID);
+            cmd.Parameters.AddWithValue("@service", (int)Service.C_Restauration);
+            cmd.Parameters.AddWithValue("@ticket", (int)FORFAIT_OR_TICKET.ticket);
+            DataTable dt = getDataConnection().Select(cmd);
+            PM.PMTicket.TarifMultiple = dt.Rows.Count > 1;
+            if (dt.Rows.Count == 1 && dt.Rows[0][0] != DBNull.Value)
+                PM.PMTicket.montantUnitaire = Convert.ToDecimal(dt.Rows[0][0]);
         }
     }
 }

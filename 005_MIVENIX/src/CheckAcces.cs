@@ -643,6 +643,7 @@ namespace MIVENIX
                 ticket.solde = PM.PMTicket.getSolde();
                 ticket.sous_service = 2;
                 ticket.service = Service.C_Restauration;
+                setMontantTicket(individu.ID);
                 ticket.creditPassage = PM.PMTicket.GetCreditRepas();
                 ticket.prepaiement = PM.PMTicket.Prepaiement;
                 result.soldeServices[0] = ticket;

@@ -37,7 +37,7 @@ namespace MIVENIX
             if (CheckAccesGeneralParams.generalParams == null)
                 CheckAccesGeneralParams.generalParams = new CheckAccesGeneralParams();
             CheckAccesGeneralParams.generalParams.loadFrombase(dataConnection);
-            QuotientFamilial.loadQuotientFamilialParams(dataConnection);
+            QuotientFamilial.forceloadQuotientFamilialParams(dataConnection);
             lock (_lockcurrentDate)
                 currentDate = DateTime.Now.Date;
             lock (_lockcurrentTrimestre)

@@ -119,6 +119,13 @@ namespace MIVENIX
 			}
 		}
 
+		/// <summary>Reads the parameters again, whatever was loaded before.</summary>
+		public static void forceloadQuotientFamilialParams(DataConnectionOCS v_dataConnection)
+		{
+			_useQuotientFamilial = - 1;
+			loadQuotientFamilialParams(v_dataConnection);
+		}
+
 		public static bool useQuotientFamilialDefined
 		{
 			get
