@@ -26,6 +26,7 @@ namespace MIVENIX
         public static void loadGeneralParams(DataConnectionOCS dataConnection)
         {
             ReservationControl.forceloadgeneralParamsFrombase(dataConnection);
+            PreEncaissementCheck.forceload();
 
             IndivInfo.forceloadStaticInfos(dataConnection);
             TrimestreInfo.trimestreInfo = new TrimestreInfo(dataConnection, true);

@@ -11,9 +11,15 @@ namespace MIVENIX
     {
 
         /// <summary>
-        /// Cached for the whole process and never reset.
+        /// Cached until forceload, which GeneralParams.loadGeneralParams calls.
         /// </summary>
         private static DMI.DMIBool _activated = DMI.DMIBool.Unknown;
+
+        /// <summary>The next check reads again whether pre-payment is in use.</summary>
+        public static void forceload()
+        {
+            _activated = DMI.DMIBool.Unknown;
+        }
 
         public static bool PassageAuthorised(DataConnectionOCS  v_dataConnection, 
                 int individu, DMI.DMIBool isTicket, bool v_addPassage, Service service )
@@ -52,7 +58,7 @@ namespace MIVENIX
 
 
         /// <summary>
-        /// A query failure disables prepayment for the rest of the process.
+        /// A query failure disables prepayment until the next forceload.
         /// </summary>
         private static bool activated(DataConnectionOCS  v_dataConnection)
         {
