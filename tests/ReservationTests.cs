@@ -51,7 +51,7 @@ namespace Tests
             CheckAccesModule module = new CheckAccesModule(db);
             DateTime day1 = DateTime.Today.AddDays(1), day2 = DateTime.Today.AddDays(2);
 
-            IndividuResaInfos saved = module.saveIndividuResa(Requests(day1, day2));
+            IndividuResaInfos saved = module.saveIndividuResa(Requests(day2, day1));
 
             Assert.All(saved.resas.Cast<ResaInfos>(), ri => Assert.Equal(codeAcces.Passage_Autorise, ri.codeRetour));
             Assert.Equal(2, db.SelectInt("select count(*) from PASSAGE where INDIVIDU = 10 and SERVICE = 4 and REFUS = 0 and PRESTATION = 1"));
@@ -60,14 +60,12 @@ namespace Tests
             IndividuResaInfos listed = module.getIndividuResaInfos(input);
             Assert.Equal(new[] { day1, day2 }, listed.resas.Cast<ResaInfos>().Select(ri => ri.jourReserved).OrderBy(d => d));
 
-            ResaInfos second = listed.resas.Cast<ResaInfos>().Single(ri => ri.jourReserved == day2);
-            second.doDelete = true;
-            module.saveIndividuResa(listed);
-            Assert.Single(listed.resas);
             ResaDeletedInfos next = module.deleteNextResa(10, 1);
-
             Assert.Equal(ResaDeletedInfos.Result.OK, next.result);
             Assert.Equal(day1, next.date_repas_resa);
+            listed.resas.Cast<ResaInfos>().Single(ri => ri.jourReserved == day2).doDelete = true;
+            module.saveIndividuResa(listed);
+
             Assert.Equal(0, db.SelectInt("select count(*) from PASSAGE"));
         }
 
@@ -106,16 +104,22 @@ namespace Tests
         }
 
         [Fact]
-        public void ConsumedBookingIsNotDeleted()
+        public void BookingIsNotCancelledOnceConsumedOrClosed()
         {
-            DataConnectionOCS db = Bookable(Booking(1, 10, DateTime.Today), Booking(3, 10, DateTime.Today.AddDays(1)),
+            DataConnectionOCS db = Bookable(Booking(1, 10, DateTime.Today), Booking(3, 10, DateTime.Today.AddDays(1)), Booking(4, 10, DateTime.Today),
                 "insert into PASSAGE (ID, INDIVIDU, JOUR, SERVICE, PRESTATION, REFUS, RESERVATION) values (2, 10, current_date, 1, 1, 0, 1)");
             CheckAccesModule module = new CheckAccesModule(db);
+            IndividuResaInfos cancel = Requests(DateTime.Today);
+            ResaInfos closed = (ResaInfos)cancel.resas[0];
+            closed.id_ocs = 4;
+            closed.doDelete = true;
 
+            module.saveIndividuResa(cancel);
+
+            Assert.Equal(codeAcces.Resa_Fermee, closed.codeRetour);
             Assert.False(module.deleteReservation(1));
             Assert.True(module.deleteReservation(3));
-
-            Assert.Equal(new[] { 1, 2 }, db.Select("select ID from PASSAGE order by ID").Rows.Cast<System.Data.DataRow>().Select(r => (int)r[0]));
+            Assert.Equal(new[] { 1, 2, 4 }, db.Select("select ID from PASSAGE order by ID").Rows.Cast<System.Data.DataRow>().Select(r => (int)r[0]));
         }
 
         [Fact]
