@@ -56,13 +56,13 @@ namespace Tests
                 "update INDIVIDU set ETABLISSEMENT = 1",
                 "insert into COMPTE (ID, SERVICE) values (1, 1)",
                 "insert into COMPTE (ID, SERVICE, SOUS_SERVICE, ETABLISSEMENT) values (2, 1, 2, 1)",
-                "insert into COMPTE (ID, SERVICE, SOUS_SERVICE, STATUT, TRIMESTRE_COMPTE, ETABLISSEMENT) values (3, 1, 2, 1, 0, 1)",
-                "insert into COMPTE (ID, SERVICE, SOUS_SERVICE, STATUT, TRIMESTRE_COMPTE, ETABLISSEMENT) values (4, 1, 2, 1, 0, 2)",
+                "insert into COMPTE (ID, SERVICE, SOUS_SERVICE, STATUT, TRIMESTRE_COMPTE, ETABLISSEMENT) values (3, 1, 2, 1, 0, 2)",
+                "insert into COMPTE (ID, SERVICE, SOUS_SERVICE, STATUT, TRIMESTRE_COMPTE, ETABLISSEMENT) values (4, 1, 2, 1, 0, 1)",
                 "insert into COMPTE (ID, SERVICE, FRAIS) values (5, 2, 7)");
             EncaissementModule module = new EncaissementModule(db);
             int lastYear = System.DateTime.Today.Year - 1;
 
-            Assert.Equal(new[] { 3, 2, 1, 5, 0 }, new[] {
+            Assert.Equal(new[] { 4, 2, 1, 5, 0 }, new[] {
                 module.getCompte(10, 1, 2),
                 module.getCompte(10, 1, 2, 1, lastYear, 0),
                 module.getCompte(10, 1, 1),
