@@ -26,6 +26,7 @@ namespace MIVENIX
         public static void loadGeneralParams(DataConnectionOCS dataConnection)
         {
             ReservationControl.forceloadgeneralParamsFrombase(dataConnection);
+            PreEncaissementCheck.forceload();
 
             IndivInfo.forceloadStaticInfos(dataConnection);
             TrimestreInfo.trimestreInfo = new TrimestreInfo(dataConnection, true);
@@ -37,7 +38,7 @@ namespace MIVENIX
             if (CheckAccesGeneralParams.generalParams == null)
                 CheckAccesGeneralParams.generalParams = new CheckAccesGeneralParams();
             CheckAccesGeneralParams.generalParams.loadFrombase(dataConnection);
-            QuotientFamilial.loadQuotientFamilialParams(dataConnection);
+            QuotientFamilial.forceloadQuotientFamilialParams(dataConnection);
             lock (_lockcurrentDate)
                 currentDate = DateTime.Now.Date;
             lock (_lockcurrentTrimestre)
@@ -248,8 +249,7 @@ namespace MIVENIX
                 {
                     if (whereClause != "")
                         whereClause += " and ";
-                    // This filter names the DIVISION table, but the FROM clause aliases it as d.
-                    whereClause += " (DIVISION.DESIGNATION not like '%TEMPO%'  or DIVISION.DESIGNATION is null) ";
+                    whereClause += " (d.DESIGNATION not like '%TEMPO%'  or d.DESIGNATION is null) ";
                 }
 
                 if (listIndivParams.otherWhereClause != null && listIndivParams.otherWhereClause != "")
