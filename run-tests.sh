@@ -6,4 +6,5 @@ cd "$(dirname "$0")"
 export MONO_IOMAP=all
 dotnet build AccessControl.slnx -nologo -v q
 bash db/create.sh
-mono "${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" bin/Tests.dll
+bash stubs/serial/ports.sh
+LD_PRELOAD=$PWD/stubs/serial/libptyioctl.so mono "${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" bin/Tests.dll
