@@ -63,6 +63,12 @@ namespace DMI
             return date.ToString("HH:mm dd/MM", CultureInfo.InvariantCulture);
         }
 
+        /// <summary>Whether at least ms milliseconds have passed since the time given.</summary>
+        public static bool delayPassedMs(DateTime since, int ms)
+        {
+            return (DateTime.Now - since).TotalMilliseconds >= ms;
+        }
+
         public static bool isZero(DateTime date)
         {
             return date == DateTime.MinValue;

@@ -29,6 +29,12 @@ namespace DMI
             return (cut >= start ? path.Substring(0, cut + 1) : path.Substring(0, start)) + newName;
         }
 
+        /// <summary>The file name of a path, after its last '\\' or '/'.</summary>
+        public static string ExtractFileName(string path)
+        {
+            return path.Substring(Math.Max(path.LastIndexOf('\\'), path.LastIndexOf('/')) + 1);
+        }
+
         /// <summary>The name of the running program.</summary>
         public static string GetApplicationName()
         {

@@ -34,5 +34,22 @@ namespace DMI
         {
             return DMIFirebird.quotedStr(s);
         }
+
+        /// <summary>"null" for 0, else the number.</summary>
+        public static string NullIfZero(int value)
+        {
+            return value == 0 ? "null" : value.ToString();
+        }
+
+        /// <summary>"1" or "0".</summary>
+        public static string boolToString(bool value)
+        {
+            return value ? "1" : "0";
+        }
+
+        public static int boolToInt(bool value)
+        {
+            return value ? 1 : 0;
+        }
     }
 }

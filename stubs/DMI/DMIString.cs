@@ -29,6 +29,22 @@ namespace DMI
             return result.ToString().Normalize(NormalizationForm.FormC);
         }
 
+        /// <summary>The same as replaceAccent.</summary>
+        public static string RemoveAccent(string s)
+        {
+            return replaceAccent(s);
+        }
+
+        /// <summary>The text with only its letters and digits.</summary>
+        public static string DelNoAlphaNum(string s)
+        {
+            StringBuilder result = new StringBuilder();
+            foreach (char c in s)
+                if (isAlphaNum(c))
+                    result.Append(c);
+            return result.ToString();
+        }
+
         /// <summary>Exactly n characters: padded on the left with pad, or cut.</summary>
         public static string padLeftOrTrunc(string s, int n, char pad)
         {
