@@ -1,4 +1,3 @@
-using OCSCommon.MyEnvironment;
 
 namespace HandKeyControl
 {

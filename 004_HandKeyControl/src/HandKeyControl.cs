@@ -134,7 +134,7 @@ namespace HandKeyControl
 			}
             set
             {
-                if (value == MIVENIX.States.FAILURE_CONTROL)
+                if (value == MIVENIX.States.Reponse_OK)
                 {
                     // Sinon un badge non booké pendant un demarrage peut 
                     // ne pas etre débooké
@@ -224,20 +224,20 @@ namespace HandKeyControl
 		{
 			get
 			{
-				return !(this.State == MIVENIX.States.INACTIVE);
+				return !(this.State == MIVENIX.States.Non_actif);
 			}
 			set
 			{
-				// Activating changes state only from INACTIVE, so an error state is not
-				// overwritten. Deactivating always forces INACTIVE.
-				if (value & this.State == MIVENIX.States.INACTIVE)
+				// Activating changes state only from Non_actif, so an error state is not
+				// overwritten. Deactivating always forces Non_actif.
+				if (value & this.State == MIVENIX.States.Non_actif)
 				{
-					this.State = MIVENIX.States.ACTIVE;
+					this.State = MIVENIX.States.Non_init;
 				}
 				else
 				{
 					if ((value == false))
-						this.State = MIVENIX.States.INACTIVE;
+						this.State = MIVENIX.States.Non_actif;
 				}
 			}
 		}
@@ -397,28 +397,28 @@ namespace HandKeyControl
                     RSI_STATUS status = new RSI_STATUS();
                     if (this.CmdGetStatus(status))
                     {
-                        // In this class, FAILURE_CONTROL is the state for "the reader answers"
-                        // (see ReponseOK), and DEFAULT_CONTROL is the state for "no answer". The
+                        // In this class, Reponse_OK is the state for "the reader answers"
+                        // (see ReponseOK), and Non_Reponse is the state for "no answer". The
                         // clock is set only on the transition into the answering state, not on
                         // every poll.
-                        if (this.State != MIVENIX.States.FAILURE_CONTROL)
+                        if (this.State != MIVENIX.States.Reponse_OK)
                         {
-                            this.State = MIVENIX.States.FAILURE_CONTROL;
+                            this.State = MIVENIX.States.Reponse_OK;
                             this.SetDateTime();
                             
                         }
                     }
                     else
                     {
-                        if (this.State != MIVENIX.States.DEFAULT_CONTROL) this.State = MIVENIX.States.DEFAULT_CONTROL;
+                        if (this.State != MIVENIX.States.Non_Reponse) this.State = MIVENIX.States.Non_Reponse;
                     }
                 }
                 catch
                 {
                     // Any communication exception is treated as no answer.
-                    this.State = MIVENIX.States.DEFAULT_CONTROL;
+                    this.State = MIVENIX.States.Non_Reponse;
                 }
-            return this.State == MIVENIX.States.FAILURE_CONTROL;
+            return this.State == MIVENIX.States.Reponse_OK;
     	}
 
         /// <summary>
@@ -755,7 +755,7 @@ namespace HandKeyControl
         /// </summary>
         public void ActiveReader()
         {
-            this.State = MIVENIX.States.ACTIVE;
+            this.State = MIVENIX.States.Non_init;
             this.SetDateTime();
             this.OpenBadgeReader();
         }
@@ -765,7 +765,7 @@ namespace HandKeyControl
         /// </summary>
         public void InactiveReader()
         {
-            this.State = MIVENIX.States.INACTIVE;
+            this.State = MIVENIX.States.Non_actif;
             this.CloseBadgeReader();
         }
 
@@ -1096,8 +1096,8 @@ namespace HandKeyControl
 			{
 				strBus = " - Bus " + this.Bus;
 			}
-            // The state is left out only for an unconnected reader that is not INACTIVE.
-            if (this.State != MIVENIX.States.INACTIVE & this.GetNetwork() == null)
+            // The state is left out only for an unconnected reader that is not Non_actif.
+            if (this.State != MIVENIX.States.Non_actif & this.GetNetwork() == null)
             {
                 Result =  this.Designation + strBus;
             }
@@ -1255,9 +1255,9 @@ namespace HandKeyControl
         /// </summary>
         public bool ReponseOK()
         {
-            // This uses the same mapping as CheckResponse: FAILURE_CONTROL means the reader
+            // This uses the same mapping as CheckResponse: Reponse_OK means the reader
             // answered.
-            return this.State == MIVENIX.States.FAILURE_CONTROL;
+            return this.State == MIVENIX.States.Reponse_OK;
         }
         #endregion
 	}
@@ -1441,13 +1441,13 @@ namespace HandKeyControl
 
         public void SendCount(int count)
         {
-            if (base.state != MIVENIX.States.DEFAULT_CONTROL)
+            if (base.state != MIVENIX.States.Non_Reponse)
                 SendMessage("0C" + count.ToString().PadLeft(4, '0'));
         }
 
         private bool SendMessage(string s)
         {
-            if (base.state == MIVENIX.States.DEFAULT_CONTROL)
+            if (base.state == MIVENIX.States.Non_Reponse)
                 return false;
 
             if (s != "0SZ")
@@ -1470,17 +1470,17 @@ namespace HandKeyControl
                 iresponse = _serial.ReadByte();
 
                 // Only the single byte 5 counts as an acknowledgement. Any other byte, or a read
-                // timeout, sets DEFAULT_CONTROL. While the state is DEFAULT_CONTROL, SendMessage
+                // timeout, sets Non_Reponse. While the state is Non_Reponse, SendMessage
                 // and SendCount send nothing, and no method of this class moves the state out of
                 // it.
                 if (iresponse != 5)
                 {
-                    base.state = MIVENIX.States.DEFAULT_CONTROL;
+                    base.state = MIVENIX.States.Non_Reponse;
                     return false;
                 }
                 else
                 {
-                    base.state = MIVENIX.States.FAILURE_CONTROL;
+                    base.state = MIVENIX.States.Reponse_OK;
                     return true;
                 }
             }
@@ -1488,7 +1488,7 @@ namespace HandKeyControl
             {
                 try
                 {
-                    base.state = MIVENIX.States.DEFAULT_CONTROL;
+                    base.state = MIVENIX.States.Non_Reponse;
                 }
                 catch { }
                 return false;

@@ -119,7 +119,7 @@ namespace HandKeyControl
             SerialNetwork network = getSerialNetwork(r);
 
             if (r.IsActif==false)
-                r.State = States.inactif;
+                r.State = States.Non_actif;
 
             r.SetAddress(r.Bus);
             r.SetName(r.GetName());
@@ -153,7 +153,7 @@ namespace HandKeyControl
         {
             DMIHandReader r = new DMIHandReader();
             if (Actif == false)
-                r.State = States.inactif;
+                r.State = States.Non_actif;
 
             r.SetAddress( (byte)BusID);
             r.SetName (name);
@@ -193,7 +193,7 @@ namespace HandKeyControl
         {
            ArrayList readers = new ArrayList();
            foreach(DMIHandReader r in _readers)
-               if (r.State != States.inactif)
+               if (r.State != States.Non_actif)
                    readers.Add(r);
            return readers;
         }
@@ -307,11 +307,11 @@ namespace HandKeyControl
 
         private void ReaderStateChange(DMIHandReader r, MIVENIX.States OldState)
         {
-            // State transitions into or out of inactif attach or detach the reader before
+            // State transitions into or out of Non_actif attach or detach the reader before
             // listeners are told.
-            if (OldState == States.inactif && r.IsActif)
+            if (OldState == States.Non_actif && r.IsActif)
                 ActiveReader(r, true);
-            else if (OldState != States.inactif && r.IsActif==false)
+            else if (OldState != States.Non_actif && r.IsActif==false)
                 ActiveReader(r, false);
 
             if (this.OnReaderStateChange != null)
@@ -346,9 +346,9 @@ namespace HandKeyControl
                         using (LockToken token = synchLock.Lock())
                         {
                             // The scan skips silent readers unless ScanLecteurNoResponse is set.
-                            // Once a reader drops to noresponse, it can then only come back
+                            // Once a reader drops to Non_Reponse, it can then only come back
                             // through ResetNoReponse.
-                            if (Reader.State == MIVENIX.States.noresponse & !Params.Parametres.ScanLecteurNoResponse)
+                            if (Reader.State == MIVENIX.States.Non_Reponse & !Params.Parametres.ScanLecteurNoResponse)
                                 continue;
                             RSI_STATUS status = new RSI_STATUS();
                             // The status request uses a short receive timeout, so a dead reader
@@ -368,12 +368,12 @@ namespace HandKeyControl
 
                             if (OK)
                             {
-                                // A reader returning to handReady gets its clock reset.
+                                // A reader returning to Reponse_OK gets its clock reset.
                                 // IsNowDatalog compares log timestamps against the PC clock, so
                                 // drift would make good passes look stale.
-                                if (Reader.State != MIVENIX.States.handReady)
+                                if (Reader.State != MIVENIX.States.Reponse_OK)
                                 {
-                                    Reader.State = MIVENIX.States.handReady;
+                                    Reader.State = MIVENIX.States.Reponse_OK;
                                     Reader.SetDateTime();
                                 }
                                 // Only one log entry is handled per tick. A backlog drains one
@@ -387,9 +387,9 @@ namespace HandKeyControl
                             }
                             else
                             {
-                                if (Reader.State != MIVENIX.States.noresponse )
+                                if (Reader.State != MIVENIX.States.Non_Reponse )
                                 {
-                                    Reader.State = MIVENIX.States.noresponse; 
+                                    Reader.State = MIVENIX.States.Non_Reponse; 
                                 }
                             }
                         }
@@ -398,7 +398,7 @@ namespace HandKeyControl
                     {
                         // Errors are reported only for readers currently ready, which keeps a
                         // silent reader from flooding the log on every tick.
-                        if (Reader.State == MIVENIX.States.handReady)
+                        if (Reader.State == MIVENIX.States.Reponse_OK)
                             DoOnError("ERREUR LOCK lors Scan du lecteur " + Reader.Designation + " (" + error.Message + ")");
                     }
                 }
@@ -536,7 +536,7 @@ namespace HandKeyControl
                             if (IsAdmin((long)int.Parse(num.ToString())) == false)
                                 _CheckAcces.SavePassageDone(num.ToString(), RSI_DATALOG_DMI.ToDateTime(r.Datalog), r.LecteurID);
 
-                            if (_CheckAcces.CodeRetour == codeAcces.ok)
+                            if (_CheckAcces.CodeRetour == codeAcces.Passage_Autorise)
                                 DoOnMessage(r, " Passage enregistré : " + _CheckAcces._userInfos.GetFullUserInfos(), MessageType.badge);
                             else
                                 DoOnMessage(r, _CheckAcces._userInfos.GetUserDisplay() + " : " + _CheckAcces.GetMessage(), MessageType.badge);
@@ -700,11 +700,11 @@ namespace HandKeyControl
                 _CheckAcces.NotCheckAcces = !Reader.AccesChecked;
                 _CheckAcces.NotCheckDroit = !Reader.CreditChecked;
                 _CheckAcces.CheckPass(vNum, Reader.LecteurID, isbadge, DateTime.Now);
-                if (_CheckAcces.CodeRetour == codeAcces.ok)
+                if (_CheckAcces.CodeRetour == codeAcces.Passage_Autorise)
                 {
                     // A badge can be used while the hand reader is offline. The pass is still
                     // counted, but no door or display command is sent to the unreachable reader.
-                    if (isbadge && Reader.State != States.handReady)
+                    if (isbadge && Reader.State != States.Reponse_OK)
                         DoOnMessage(Reader, " Passage d'un badge, le lecteur n'est pas connecté. Pas d'envoi de commandes au lecteur Handkey", MessageType.badge);
                     else
                     {
@@ -722,7 +722,7 @@ namespace HandKeyControl
                 }
                 else
                 {
-                    if (isbadge && Reader.State != States.handReady)
+                    if (isbadge && Reader.State != States.Reponse_OK)
                         DoOnMessage(Reader, " Passage d'un badge, le lecteur n'est pas connecté. Pas d'envoi de commandes au lecteur Handkey", MessageType.badge);
                     else
                         DisplayMessage_and_beep(Reader, 
@@ -751,7 +751,7 @@ namespace HandKeyControl
                 if (Reader != null)
                     idLecteur= Reader.LecteurID;
                 _CheckAcces.CheckPass(vNum, idLecteur, isbadge, DateTime.Now);
-                if (_CheckAcces.CodeRetour == codeAcces.ok)
+                if (_CheckAcces.CodeRetour == codeAcces.Passage_Autorise)
                 {
                     _countPassageOfCurrentRepas += 1;
                     if (Reader != null)
@@ -835,7 +835,7 @@ namespace HandKeyControl
 
         public void PurgeReaderDataLog(DMIHandReader r, bool SaveEnroll, bool savePurge)
         {
-             if (r.State == States.noresponse)
+             if (r.State == States.Non_Reponse)
                 return;
              if (!r.IsActif) return;
              bool DataLogNotEmpty = true;
@@ -848,7 +848,7 @@ namespace HandKeyControl
             {
                 // The loop ends when the log is empty or the reader stops answering. The reader
                 // stays blocked until then, and the finally block always unblocks it.
-                while (DataLogNotEmpty && r.State != States.noresponse)
+                while (DataLogNotEmpty && r.State != States.Non_Reponse)
                 {
 
                     RSI_STATUS status = new RSI_STATUS();
@@ -867,9 +867,9 @@ namespace HandKeyControl
 
                     if (OK)
                     {
-                        if (r.State != MIVENIX.States.handReady)
+                        if (r.State != MIVENIX.States.Reponse_OK)
                         {
-                            r.State = MIVENIX.States.handReady;
+                            r.State = MIVENIX.States.Reponse_OK;
                             r.SetDateTime(); 
                         }
 
@@ -885,8 +885,8 @@ namespace HandKeyControl
                     }
                     else
                     {
-                        if (r.State != States.noresponse)
-                            r.State = States.noresponse;
+                        if (r.State != States.Non_Reponse)
+                            r.State = States.Non_Reponse;
                     }
 
                 }
@@ -901,12 +901,12 @@ namespace HandKeyControl
         {
             foreach (DMIHandReader Reader in this.GetReadersActif())
             {
-                if (Reader.State == MIVENIX.States.noresponse)
-                    Reader.State = MIVENIX.States.actif;
+                if (Reader.State == MIVENIX.States.Non_Reponse)
+                    Reader.State = MIVENIX.States.Non_init;
             }
             foreach (CompteurHandkey c in this.Compteurs)
             {
-                if (c.state == States.noresponse) c.state = States.actif;
+                if (c.state == States.Non_Reponse) c.state = States.Non_init;
             }
         }
         #region Utilitaires
@@ -948,7 +948,7 @@ namespace HandKeyControl
                 // Deletion is copied to every other live reader. The originating reader has
                 // already deleted the user itself.
                 if (r.LecteurID != FromR.LecteurID)
-                    if (r.State != States.noresponse)
+                    if (r.State != States.Non_Reponse)
                         if (!r.RemoveUser(usernum))
                             DoOnError("Impossible de supprimmer le User " + usernum.ToString() + " du lecteur " + r.GetName());
             }
@@ -968,10 +968,10 @@ namespace HandKeyControl
                 foreach (DMIHandReader r in this.GetReadersActif())
                 {
                     // The source reader is skipped, because it already holds the template. Readers
-                    // marked noresponse are also skipped, so they miss this update until the next
+                    // marked Non_Reponse are also skipped, so they miss this update until the next
                     // full synchronisation.
                     if (r.LecteurID != FromR.LecteurID)
-                        if (r.State != States.noresponse)
+                        if (r.State != States.Non_Reponse)
                             if (!r.SendUserToLecteur(User))
                                 DoOnError("Impossible d'envoyer User " + User._IDRead + " vers lecteur " + r.GetName());
                 }
@@ -1144,7 +1144,7 @@ namespace HandKeyControl
 
         private void CompteurCuisine_OnStateChange(object sender, StateChangeEventArgs e)
         {
-            if (sender != null && ((CompteurHandkey)sender).state == States.noresponse)
+            if (sender != null && ((CompteurHandkey)sender).state == States.Non_Reponse)
                 DoOnError(((CompteurHandkey)sender).ToString() + " ne répond pas");
         }
         #endregion
@@ -1195,16 +1195,16 @@ namespace HandKeyControl
                         }
                         catch { }
 
-                        if (badgeRead != null && badgeRead.Type == MIVENIX.BadgeType.gestion)
+                        if (badgeRead != null && badgeRead.Type == MIVENIX.BadgeType.BadgeTechnique)
                         {
                             switch (badgeRead.Fonction)
                             {
-                                case MIVENIX.BadgeFonction.compteur:
+                                case MIVENIX.BadgeFonction.FB_Compteur:
                                     DisplayMessage_and_beep(lecteur, "Nbr Passages", this.GetCountPassage().ToString(), (byte)2, true);
                                     DoOnMessage(lecteur, "Compteur " + this.GetCountPassage(), MessageType.badge);
                                     break;
 
-                                case MIVENIX.BadgeFonction.acces:
+                                case MIVENIX.BadgeFonction.FB_CleControleAcces:
                                     {
                                         // Management badges toggle per-reader settings. Each swipe
                                         // inverts the current state, so a second swipe restores
@@ -1220,7 +1220,7 @@ namespace HandKeyControl
                                     }
                                     break;
 
-                                case MIVENIX.BadgeFonction.controleFinancier:
+                                case MIVENIX.BadgeFonction.FB_CleControleDebit:
                                     {
 
                                         lecteur.CreditChecked = !lecteur.CreditChecked;
@@ -1234,7 +1234,7 @@ namespace HandKeyControl
                                     }
                                     break;
 
-                                case MIVENIX.BadgeFonction.essai:
+                                case MIVENIX.BadgeFonction.FB_EssaiOuverture:
                                     lecteur.OpenDoor();
                                     DisplayMessage_and_beep(lecteur, "Badge Essai ouverture", (byte)3, true);
                                     DoOnMessage(lecteur, "Badge Essai ouverture", MessageType.badge);
@@ -1254,7 +1254,7 @@ namespace HandKeyControl
                     catch (Exception error)
                     {
                         DoOnError(lecteur, "Erreur passage badge : " + badge + " (" + error.Message + ")");
-                        if (lecteur.State == States.handReady)
+                        if (lecteur.State == States.Reponse_OK)
                         {
                             DisplayMessage_and_beep(lecteur, error.Message, " ", 2, false);
                         }

@@ -38,7 +38,8 @@ namespace HandKeyControl
         }
         public void LoadReaders(ArrayList vreaders)
         {
-            // The list is passed on as given and is not stored in _readers.
+            // The list is passed on as given and kept in _readers for Enregistrer.
+            _readers = vreaders;
             readersComponent1.LoadReaders(vreaders);
         }
 
@@ -125,7 +126,7 @@ namespace HandKeyControl
 
         private void buttonSave_Click(object sender, EventArgs e)
         {
-
+            DataHK.Data.SaveReadersToBase(_readers);
         }
 
     }

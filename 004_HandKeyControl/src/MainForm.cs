@@ -1,0 +1,130 @@
+using System;
+using System.Windows.Forms;
+
+namespace HandKeyControl
+{
+    /// <summary>
+    /// The window of the running program: the hand readers, the passages of the meal, the log of
+    /// the readers and of the database, and the button that opens ReadersForm. The events can come
+    /// from other threads; they are shown on the window's.
+    /// </summary>
+    public class MainForm : Form
+    {
+        private ReadersComponent readersComponent1;
+        private Panel panelButtons;
+        private Button buttonReaders;
+        private Label labelCount;
+        private ListBox listBoxLog;
+
+        public MainForm()
+        {
+            InitializeComponent();
+        }
+
+        public void AddLog(string val, MessageType msgType)
+        {
+            if (InvokeRequired)
+            {
+                BeginInvoke(new EventMsg(AddLog), val, msgType);
+                return;
+            }
+            listBoxLog.Items.Add(DateTime.Now.ToString("HH:mm:ss ") + val);
+            listBoxLog.TopIndex = listBoxLog.Items.Count - 1;
+        }
+
+        public void ShowReaders()
+        {
+            if (InvokeRequired)
+            {
+                BeginInvoke(new MethodInvoker(ShowReaders));
+                return;
+            }
+            readersComponent1.LoadReaders(HandReaderControl.Control.GetReaders());
+        }
+
+        public void ReaderStateChange(DMIHandReader r, MIVENIX.States OldState)
+        {
+            ShowReaders();
+        }
+
+        public void CountPassage(int count, DMIHandReader r)
+        {
+            if (InvokeRequired)
+            {
+                BeginInvoke(new HandReaderControl.EventCountPassage(CountPassage), count, r);
+                return;
+            }
+            labelCount.Text = "Passages du repas : " + count;
+            ShowReaders();
+        }
+
+        private void buttonReaders_Click(object sender, EventArgs e)
+        {
+            ReadersForm form = new ReadersForm();
+            form.LoadReaders(HandReaderControl.Control.GetReaders());
+            form.ShowDialog(this);
+            ShowReaders();
+        }
+
+        private void InitializeComponent()
+        {
+            this.readersComponent1 = new HandKeyControl.ReadersComponent();
+            this.panelButtons = new System.Windows.Forms.Panel();
+            this.buttonReaders = new System.Windows.Forms.Button();
+            this.labelCount = new System.Windows.Forms.Label();
+            this.listBoxLog = new System.Windows.Forms.ListBox();
+            this.panelButtons.SuspendLayout();
+            this.SuspendLayout();
+            // 
+            // readersComponent1
+            // 
+            this.readersComponent1.Dock = System.Windows.Forms.DockStyle.Top;
+            this.readersComponent1.Name = "readersComponent1";
+            this.readersComponent1.Size = new System.Drawing.Size(640, 140);
+            this.readersComponent1.TabIndex = 0;
+            // 
+            // buttonReaders
+            // 
+            this.buttonReaders.Location = new System.Drawing.Point(3, 4);
+            this.buttonReaders.Name = "buttonReaders";
+            this.buttonReaders.Size = new System.Drawing.Size(160, 23);
+            this.buttonReaders.TabIndex = 0;
+            this.buttonReaders.Text = "Propriétés des lecteurs";
+            this.buttonReaders.Click += new System.EventHandler(this.buttonReaders_Click);
+            // 
+            // labelCount
+            // 
+            this.labelCount.Location = new System.Drawing.Point(180, 8);
+            this.labelCount.Name = "labelCount";
+            this.labelCount.Size = new System.Drawing.Size(300, 18);
+            this.labelCount.Text = "Passages du repas : 0";
+            // 
+            // panelButtons
+            // 
+            this.panelButtons.Controls.Add(this.buttonReaders);
+            this.panelButtons.Controls.Add(this.labelCount);
+            this.panelButtons.Dock = System.Windows.Forms.DockStyle.Top;
+            this.panelButtons.Name = "panelButtons";
+            this.panelButtons.Size = new System.Drawing.Size(640, 31);
+            this.panelButtons.TabIndex = 1;
+            // 
+            // listBoxLog
+            // 
+            this.listBoxLog.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.listBoxLog.HorizontalScrollbar = true;
+            this.listBoxLog.Name = "listBoxLog";
+            this.listBoxLog.TabIndex = 2;
+            // 
+            // MainForm
+            // 
+            this.ClientSize = new System.Drawing.Size(640, 460);
+            this.Controls.Add(this.listBoxLog);
+            this.Controls.Add(this.panelButtons);
+            this.Controls.Add(this.readersComponent1);
+            this.Name = "MainForm";
+            this.Text = "HandKeyControl";
+            this.panelButtons.ResumeLayout(false);
+            this.ResumeLayout(false);
+        }
+    }
+}
