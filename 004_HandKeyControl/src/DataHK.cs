@@ -358,9 +358,9 @@ namespace HandKeyControl
             }
          }
          UsersDA.UpdateCommand = new FbCommand("update HANDKEY_USERS set " + SQLSets + " where ID=@ID", Connection);
-         // The same parameter objects are added again here after the insert command got them. The
-         // update command sets every column, ID included, and finds the row through @ID.
-         foreach (FbParameter tmpParam in tmpParams)
+         // The update command gets its own parameter objects (one cannot belong to two commands).
+         // It sets every column, ID included, and finds the row through @ID.
+         foreach (FbParameter tmpParam in this.GetTableUsersFieldList())
             UsersDA.UpdateCommand.Parameters.Add(tmpParam);
          UsersDA.DeleteCommand = new FbCommand("delete from HANDKEY_USERS where ID=@ID", Connection);
          UsersDA.DeleteCommand.Parameters.Add("@ID", FbDbType.Integer, 4, "ID");
