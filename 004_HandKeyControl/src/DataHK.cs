@@ -1072,9 +1072,8 @@ namespace HandKeyControl
                sql += " and service = 1";
             }
          }
-         // Firebird count(*) must come back as an Int32 for this unbox. Any other type throws
-         // InvalidCastException.
-         return (Int32)this.SQLSelectScalar(sql);
+         // Firebird count(*) comes back as an Int64 in dialect 3, so it is converted, not unboxed.
+         return Convert.ToInt32(this.SQLSelectScalar(sql));
 
       }
       /*
