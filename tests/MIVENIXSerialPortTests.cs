@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    [Collection("serial")]
+    [Collection("database")]
     public class MIVENIXSerialPortTests
     {
         [Fact]

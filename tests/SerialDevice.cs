@@ -8,15 +8,10 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>The tests that open serial ports run one after the other, in the folder of the ports.</summary>
-    [CollectionDefinition("serial", DisableParallelization = true)]
-    public class SerialCollection
-    {
-    }
-
     /// <summary>
     /// A serial device played on the DEVn end of a pty pair (stubs/serial/ports.sh) while the code
-    /// under test opens COMn in the current folder, which the device makes a folder of its own.
+    /// under test opens COMn in the current folder, which the device makes a folder of its own
+    /// (the tests that use one are in the "database" collection, so one at a time).
     /// </summary>
     public sealed class SerialDevice : IDisposable
     {
@@ -25,7 +20,10 @@ namespace Tests
         readonly string previousFolder = Environment.CurrentDirectory;
         public readonly SerialPort Port;
 
-        public SerialDevice(int com, int baud)
+        readonly StringBuilder received = new StringBuilder();
+
+        /// <summary>The device; with an answer, it sends that byte after each frame it receives (ETX).</summary>
+        public SerialDevice(int com, int baud, int answer = -1)
         {
             this.com = com;
             string script = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "stubs", "serial", "ports.sh");
@@ -33,16 +31,35 @@ namespace Tests
             Environment.CurrentDirectory = folder;
             Port = new SerialPort(Path.Combine(folder, "DEV" + com), baud);
             Port.Open();
+            new Thread(() =>
+            {
+                try
+                {
+                    for (; Port.IsOpen; Thread.Sleep(10))
+                        while (Port.BytesToRead > 0)
+                        {
+                            int b = Port.ReadByte();
+                            lock (received)
+                                received.Append((char)b);
+                            if (b == 3 && answer >= 0)
+                                Port.Write(new byte[] { (byte)answer }, 0, 1);
+                        }
+                }
+                catch (Exception) { }
+            }) { IsBackground = true }.Start();
         }
 
-        /// <summary>What the device received, one byte a character, until the text holds expected or the time is out.</summary>
-        public string Received(string expected, int ms = 5000)
+        /// <summary>What the device received, one byte a character, once it holds expected or the time is out.</summary>
+        public string Received(string expected, int ms = 8000)
         {
-            StringBuilder text = new StringBuilder();
-            for (DateTime end = DateTime.Now.AddMilliseconds(ms); DateTime.Now < end && !text.ToString().Contains(expected); Thread.Sleep(20))
-                while (Port.BytesToRead > 0)
-                    text.Append((char)Port.ReadByte());
-            return text.ToString();
+            for (DateTime end = DateTime.Now.AddMilliseconds(ms); DateTime.Now < end && !Text.Contains(expected); )
+                Thread.Sleep(20);
+            return Text;
+        }
+
+        public string Text
+        {
+            get { lock (received) return received.ToString(); }
         }
 
         public void Dispose()

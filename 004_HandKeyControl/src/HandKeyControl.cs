@@ -978,9 +978,10 @@ namespace HandKeyControl
                 // The receive handler is chosen once, when the port object is created. Changing
                 // lecteurIsProx later has no effect until DebugResetComBadge recreates the port.
                 if (Params.Parametres.lecteurIsProx)
-                    _serialBadge.DataReceived += new SerialDataReceivedEventHandler(PROX_getdataIn);
+                    _serialBadgeDataIn = new SerialDataReceivedEventHandler(PROX_getdataIn);
                 else
-                    _serialBadge.DataReceived += new SerialDataReceivedEventHandler(getSerialBadgeTextIn);
+                    _serialBadgeDataIn = new SerialDataReceivedEventHandler(getSerialBadgeTextIn);
+                _serialBadge.DataReceived += _serialBadgeDataIn;
                 
                 _serialBadge.ErrorReceived += new SerialErrorReceivedEventHandler(getSerialBadgeError);
 
@@ -999,8 +1000,28 @@ namespace HandKeyControl
             if (_serialBadge != null)
             {
                 if (!_serialBadge.IsOpen)
+                {
                     _serialBadge.Open();
+                    new Thread(readSerialBadge) { IsBackground = true }.Start(_serialBadge);
+                }
             }
+        }
+
+        private SerialDataReceivedEventHandler _serialBadgeDataIn;
+
+        /// <summary>
+        /// Mono never raises SerialPort.DataReceived: while the port is open, what arrives is handed
+        /// to the same handler.
+        /// </summary>
+        private void readSerialBadge(object port)
+        {
+            try
+            {
+                for (SerialPort serial = (SerialPort)port; serial.IsOpen; Thread.Sleep(20))
+                    if (serial.BytesToRead > 0)
+                        _serialBadgeDataIn(serial, null);
+            }
+            catch (InvalidOperationException) { }
         }
 
         /// <summary>

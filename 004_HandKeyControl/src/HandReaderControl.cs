@@ -1325,7 +1325,7 @@ namespace HandKeyControl
                 afficheur = new MIVENIX.AfficheurPos(comNum);
                 afficheur.permanentMessageL1 = "  Tapez votre code";
                 afficheur.permanentMessageL2 = "et posez votre main";
-                this.afficheurSetListLecteurs(Params.Parametres.AfficheurListLecteurs);
+                this.afficheurSetListLecteurs(Params.Parametres.AfficheurListLecteurs, comNum);
                 afficheur.displayWaitMessage();
                 DoOnMessage("Afficheur supplémentaire connecté sur com " + comNum.ToString(), MessageType.info);
             }
@@ -1367,19 +1367,28 @@ namespace HandKeyControl
         }
 
         private int[] _afficheurListLecteur;
-        private void afficheurSetListLecteurs(string listID)
+        private void afficheurSetListLecteurs(string listID, int comNum)
         {
-            // An empty or null list means every reader is shown. The list is IDs separated by ';',
-            // and a non-numeric entry throws in int.Parse.
+            // An empty or null list means every reader is shown. Entries are separated by ';': a
+            // reader ID, or "com:IDs" with the readers of the display on that com separated by ','.
+            // "23:2;2:0,32,56" gives reader 2 to the display on COM23 and readers 0, 32 and 56 to
+            // the one on COM2. A non-numeric entry throws in int.Parse.
             if (listID == "" || listID == null)
             {
                 _afficheurListLecteur = new int[0];
                 return;
             }
-            string[] lecteurs = listID.Split(';');
-            _afficheurListLecteur = new int[lecteurs.Length];
-            for (int i = 0; i < lecteurs.Length; i++)
-                _afficheurListLecteur[i] = int.Parse(lecteurs[i]);
+            List<int> lecteurs = new List<int>();
+            foreach (string entry in listID.Split(';'))
+            {
+                string[] comLecteurs = entry.Split(':');
+                if (comLecteurs.Length == 1)
+                    lecteurs.Add(int.Parse(entry));
+                else if (int.Parse(comLecteurs[0]) == comNum)
+                    foreach (string id in comLecteurs[1].Split(','))
+                        lecteurs.Add(int.Parse(id));
+            }
+            _afficheurListLecteur = lecteurs.ToArray();
         }
 
         public bool afficheurIsToAffiche(int lecteurID)
