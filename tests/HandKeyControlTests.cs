@@ -28,7 +28,8 @@ namespace Tests
         public void StartConnectsBothReadersAndBooksTheHandKeptInADatalog()
         {
             EnsureDisplay();
-            DataConnectionOCS db = CheckAccesModuleTests.Restaurant(
+            // Her rights are gone since: the pass kept in the datalog already happened, it is booked all the same.
+            DataConnectionOCS db = CheckAccesModuleTests.Restaurant("delete from ACCES where ID = 2",
                 "insert into LECTEUR (ID, DESIGNATION, SERVICE) values (2, 'Self 2', 1)",
                 "insert into LECTEUR_HANDKEY (ID, BUSID, COMNUM, ACTIF) values (1, 1, 0, 1)",
                 "insert into LECTEUR_HANDKEY (ID, BUSID, COMNUM, ACTIF) values (2, 2, 0, 1)");

@@ -46,14 +46,21 @@ namespace HandKeyControl
         /// </summary>
         public void CheckPass(string num, int lecteurID, bool isBadge, DateTime when)
         {
+            Check(num, lecteurID, isBadge, when, false);
+        }
+
+        /// <summary>With done, the pass already happened: it is recorded with every check off, as CheckAccesModule.savePassageDone does.</summary>
+        private void Check(string num, int lecteurID, bool isBadge, DateTime when, bool done)
+        {
             _userInfos = new UserInfos();
             _userInfos._IDRead = num;
             _message = "";
             try
             {
                 CheckAcces obj = new CheckAcces(_dataConnection);
-                obj.NotCheckAcces = _NotCheckAcces;
-                obj.NotCheckDroit = _NotCheckDroit;
+                obj.NotCheckAcces = _NotCheckAcces || done;
+                obj.NotCheckDroit = _NotCheckDroit || done;
+                obj.NotCheckResaObligatoire = done;
                 obj.SetJourHeure(when);
                 obj.CheckBadge(num, lecteurID, isBadge);
                 if (obj.doSavePassage())
@@ -83,7 +90,7 @@ namespace HandKeyControl
         /// <summary>A hand pass the reader kept in its datalog, booked at the time it happened.</summary>
         public void SavePassageDone(string num, DateTime datalogTime, int lecteurID)
         {
-            CheckPass(num, lecteurID, false, datalogTime);
+            Check(num, lecteurID, false, datalogTime, true);
         }
 
         public string GetMessage()
