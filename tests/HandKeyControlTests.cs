@@ -15,7 +15,7 @@ namespace Tests
         /// The window's timer needs an X display: without one, a virtual one. Windows Forms
         /// connects to it first and stays connected, so Xvfb -terminate ends when this process does.
         /// </summary>
-        static void EnsureDisplay()
+        internal static void EnsureDisplay()
         {
             if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")))
                 return;

@@ -1056,7 +1056,7 @@ namespace HandKeyControl
                 {
                     if (r.ReponseOK())
                     {
-                        DataHK.Data.UpdateUsers(r.GetAllUsers(), false);                       
+                        DataHK.Data.UpdateUsers(r.GetAllUsers(), true);                       
                         DoOnMessage("Sauvegarde des users du lecteur '" + r.GetName() + "' terminée", MessageType.info);
                     }
                 }
