@@ -207,6 +207,30 @@ namespace Tests
         }
 
         [Fact]
+        public void UsersAreSavedAndArchivedDailyAndTheProgramRestartsAtTheListedHour()
+        {
+            DateTime later = DateTime.Now.AddHours(12);
+            File.WriteAllText(ini, "[options]\nrestartAutoHours=" + later.Hour + "\n[save]\nSaveAutoActivated=1\nArchiveActivated=1\nSaveAutoDirectory=" + dir + "\nSaveAutoTime=" + later.ToString("HH:mm") + "\n");
+            Start();
+            Present("1 enrolled 12345");
+            // Stop_handkey.exe is started from the current folder: one that only tells its arguments.
+            string stop = StopHandkeyTests.FakeProgram(Environment.CurrentDirectory, "Stop_handkey.exe");
+            try
+            {
+                form.AutoTasks(DateTime.Now.AddDays(1));
+                Assert.Equal("restart delay_sec=2", StopHandkeyTests.WaitArgs(stop));
+            }
+            finally
+            {
+                File.Delete(stop);
+                File.Delete(stop + ".args");
+            }
+
+            Assert.Equal(2, Directory.GetFiles(dir, "Self*.xml").Length);
+            Assert.Equal(2, db.SelectInt("select count(*) from HANDKEY_USERS_ARCHIVE where ID = 12345 and LECTEUR in (1, 2)"));
+        }
+
+        [Fact]
         public void ManagementBadgesShowTheCountSwitchTheChecksAndOpenTheDoor()
         {
             Start();

@@ -19,8 +19,8 @@ namespace Tests
             try { Directory.Delete(dir, true); } catch (Exception) { }
         }
 
-        /// <summary>Writes a program that writes its arguments to &lt;its name&gt;.args and waits.</summary>
-        string FakeProgram(string exeName)
+        /// <summary>Writes into dir a program that writes its arguments to &lt;its name&gt;.args and waits.</summary>
+        internal static string FakeProgram(string dir, string exeName)
         {
             string path = Path.Combine(dir, exeName);
             CompilerParameters p = new CompilerParameters { GenerateExecutable = true, OutputAssembly = path };
@@ -36,7 +36,7 @@ namespace Tests
             return Process.Start(info);
         }
 
-        static string WaitArgs(string exe)
+        internal static string WaitArgs(string exe)
         {
             for (int i = 0; i < 100 && !File.Exists(exe + ".args"); i++)
                 Thread.Sleep(100);
@@ -51,9 +51,9 @@ namespace Tests
         [Fact]
         public void StopEndsEveryHandkeycontrolAndNothingElse()
         {
-            Process lower = StartMono(FakeProgram("handkeycontrol.exe"), "", dir);
-            Process upper = StartMono(FakeProgram("HandKeyControl.exe"), "", dir);
-            Process other = StartMono(FakeProgram("other.exe"), "", dir);
+            Process lower = StartMono(FakeProgram(dir, "handkeycontrol.exe"), "", dir);
+            Process upper = StartMono(FakeProgram(dir, "HandKeyControl.exe"), "", dir);
+            Process other = StartMono(FakeProgram(dir, "other.exe"), "", dir);
             WaitArgs(Path.Combine(dir, "handkeycontrol.exe"));
             WaitArgs(Path.Combine(dir, "HandKeyControl.exe"));
             WaitArgs(Path.Combine(dir, "other.exe"));
@@ -73,7 +73,7 @@ namespace Tests
             string install = Directory.CreateDirectory(Path.Combine(dir, "install")).FullName;
             foreach (string f in new string[] { "Stop_handkey.exe", "DMI.dll" })
                 File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, f), Path.Combine(install, f));
-            File.Move(FakeProgram("handkeycontrol.exe"), Path.Combine(install, "handkeycontrol.exe"));
+            File.Move(FakeProgram(dir, "handkeycontrol.exe"), Path.Combine(install, "handkeycontrol.exe"));
 
             // Started from another folder: the bare name fails, the file beside Stop_handkey.exe is started.
             Process stop = StartMono(Path.Combine(install, "Stop_handkey.exe"), "RESTART a b", dir);

@@ -1,12 +1,14 @@
 using System;
+using System.Collections;
 using System.Windows.Forms;
 
 namespace HandKeyControl
 {
     /// <summary>
     /// The window of the running program: the hand readers, the passages of the meal, the log of
-    /// the readers and of the database, and the button that opens ReadersForm. The events can come
-    /// from other threads; they are shown on the window's.
+    /// the readers and of the database, and the button that opens ReadersForm; its timer runs the
+    /// automatic restart and the daily save of the users. The events can come from other threads;
+    /// they are shown on the window's.
     /// </summary>
     public class MainForm : Form
     {
@@ -15,10 +17,79 @@ namespace HandKeyControl
         private Button buttonReaders;
         private Label labelCount;
         private ListBox listBoxLog;
+        private Timer timerAuto;
+        private DateTime nextRestart = DateTime.MaxValue;
+        private DateTime nextSave = DateTime.MaxValue;
 
         public MainForm()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// Plans from the settings the restart at the next hour of restartAutoHours and, with
+        /// SaveAutoActivated, the daily save of the users at SaveAutoTime; the timer looks each second.
+        /// </summary>
+        public void StartAutoTasks()
+        {
+            TimeSpan restart = Params.Parametres.getNextRestart();
+            if (restart != TimeSpan.MaxValue)
+                nextRestart = DateTime.Now + restart;
+            if (Params.Parametres.SaveAutoActivated)
+                nextSave = NextSave(DateTime.Now);
+            timerAuto.Enabled = true;
+        }
+
+        private static DateTime NextSave(DateTime now)
+        {
+            DateTime next = now.Date + Params.Parametres.SaveAutoTime;
+            return next > now ? next : next.AddDays(1);
+        }
+
+        private void timerAuto_Tick(object sender, EventArgs e)
+        {
+            AutoTasks(DateTime.Now);
+        }
+
+        /// <summary>
+        /// What is due at now: the users of each reader that answers saved into SaveAutoDirectory
+        /// (DataHK.SaveUsersToFile) and, with ArchiveActivated, archived; then the restart through
+        /// Stop_handkey.
+        /// </summary>
+        public void AutoTasks(DateTime now)
+        {
+            if (now >= nextSave)
+            {
+                nextSave = NextSave(now);
+                bool polling = HandReaderControl.Control.IsPolling();
+                HandReaderControl.Control.StopPolling();
+                foreach (DMIHandReader r in HandReaderControl.Control.GetReaders())
+                {
+                    try
+                    {
+                        if (r.ReponseOK())
+                        {
+                            ArrayList users = r.GetAllUsers();
+                            DataHK.Data.SaveUsersToFile(r.GetName(), users, Params.Parametres.SaveAutoDirectory);
+                            if (Params.Parametres.ArchiveActivated)
+                                DataHK.Data.ArchiveUsers(r.LecteurID, users, now);
+                            AddLog("Sauvegarde automatique des users du lecteur " + r.GetName(), MessageType.info);
+                        }
+                    }
+                    catch (Exception error)
+                    {
+                        AddLog("-ERREUR : sauvegarde automatique du lecteur " + r.GetName() + " : " + error.Message, MessageType.error);
+                    }
+                }
+                if (polling)
+                    HandReaderControl.Control.RestartPolling();
+            }
+            if (now >= nextRestart)
+            {
+                nextRestart = DateTime.MaxValue;
+                AddLog("Redémarrage automatique", MessageType.info);
+                HKRestart.LancerStop_HandKey(true, false);
+            }
         }
 
         public void AddLog(string val, MessageType msgType)
@@ -73,6 +144,7 @@ namespace HandKeyControl
             this.buttonReaders = new System.Windows.Forms.Button();
             this.labelCount = new System.Windows.Forms.Label();
             this.listBoxLog = new System.Windows.Forms.ListBox();
+            this.timerAuto = new System.Windows.Forms.Timer();
             this.panelButtons.SuspendLayout();
             this.SuspendLayout();
             // 
@@ -114,6 +186,11 @@ namespace HandKeyControl
             this.listBoxLog.HorizontalScrollbar = true;
             this.listBoxLog.Name = "listBoxLog";
             this.listBoxLog.TabIndex = 2;
+            // 
+            // timerAuto
+            // 
+            this.timerAuto.Interval = 1000;
+            this.timerAuto.Tick += new System.EventHandler(this.timerAuto_Tick);
             // 
             // MainForm
             // 

@@ -67,6 +67,7 @@ namespace HandKeyControl
             if (Params.Parametres.AfficheurComNum != 0)
                 HandReaderControl.Control.afficheurPosAdd(Params.Parametres.AfficheurComNum);
             form.ShowReaders();
+            form.StartAutoTasks();
             return autostart;
         }
 
