@@ -163,6 +163,10 @@ namespace Tests
             Assert.Equal(new object[] { "777", (byte)5, (byte)200 }, new object[] { back._IDRead, back.authorityLevel, back.Template[8] });
             Assert.Equal(2, db.SelectInt("select count(*) from HANDKEY_USERS where ID = 12345 or ID = 777 and AUTHORITYLEVEL = 5 and T8 = 200"));
             Assert.Equal(2, db.SelectInt("select count(*) from HANDKEY_USERS_ARCHIVE where LECTEUR = 1 and DATE_ARCHIVE > dateadd(-2 minute to current_timestamp)"));
+            // After the archive, an enrolment still reaches the database.
+            Params.Parametres.MAJBaseOnEachUserChange = true;
+            Present("1 enrolled 4444");
+            Assert.Equal(1, db.SelectInt("select count(*) from HANDKEY_USERS where ID = 4444"));
         }
 
         [Fact]

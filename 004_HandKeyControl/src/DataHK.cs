@@ -955,6 +955,8 @@ namespace HandKeyControl
             }
 
             ArrayList Users = Data.GetUsersFromFile(filename);
+            // GetUsersFromFile leaves the file's users in TableUsers: the database's are loaded back.
+            Data.LoadUsersFromBase(false, "");
             Data.ArchiveUsers(readerID, Users, handDate);
 
          }
