@@ -237,7 +237,7 @@ namespace Tests
         [Fact]
         public void ManagementBadgesShowTheCountSwitchTheChecksAndOpenTheDoor()
         {
-            Start();
+            Start("delete from ACCES where ID = 2");
             DMIHandReader r = Reader(1);
 
             string shown = Readers(() =>
@@ -250,6 +250,9 @@ namespace Tests
             Assert.False(r.AccesChecked || r.CreditChecked);
             Assert.Equal(1, db.SelectInt("select count(*) from LECTEUR_HANDKEY where ID = 1 and NO_CONTROL_ACCES = 1 and NO_CONTROL_CREDIT = 1"));
             Assert.Contains("bus 1] door output: unlocked", shown);
+            // Without the access check, her hand passes though she has no right today.
+            Present("1 good_pass 12345");
+            Assert.Equal(1, db.SelectInt("select count(*) from PASSAGE where INDIVIDU = 10 and REFUS = 0"));
         }
     }
 }
