@@ -7,4 +7,7 @@ export MONO_IOMAP=all
 dotnet build AccessControl.slnx -nologo -v q
 bash db/create.sh
 bash stubs/serial/ports.sh
-LD_PRELOAD=$PWD/stubs/serial/libptyioctl.so mono "${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" bin/Tests.dll
+# The window tests need an X display; the stand-in hand readers take hands from RECOGSYS_INPUT.
+export RECOGSYS_INPUT=$(mktemp)
+[ -n "$DISPLAY" ] || run="xvfb-run -a"
+LD_PRELOAD=$PWD/stubs/serial/libptyioctl.so $run mono "${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" bin/Tests.dll

@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Windows.Forms;
 using HandKeyControl;
@@ -12,29 +11,25 @@ namespace Tests
     public class HandKeyControlTests
     {
         /// <summary>
-        /// The window's timer needs an X display: without one, a virtual one. Windows Forms
-        /// connects to it first and stays connected, so Xvfb -terminate ends when this process does.
+        /// The file the stand-in readers take hands from (RECOGSYS_INPUT, which run-tests.sh sets, as
+        /// it sets the X display the window's timer needs), emptied.
         /// </summary>
-        internal static void EnsureDisplay()
+        internal static string Hands()
         {
-            if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")))
-                return;
-            Process x = Process.Start(new ProcessStartInfo("Xvfb", "-displayfd 1 -terminate -nolisten tcp") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
-            Environment.SetEnvironmentVariable("DISPLAY", ":" + x.StandardOutput.ReadLine());
-            Application.DoEvents();
+            string hands = Environment.GetEnvironmentVariable("RECOGSYS_INPUT");
+            File.WriteAllText(hands, "");
+            return hands;
         }
 
         [Fact]
         public void StartConnectsBothReadersAndBooksTheHandKeptInADatalog()
         {
-            EnsureDisplay();
             // Her rights are gone since: the pass kept in the datalog already happened, it is booked all the same.
             DataConnectionOCS db = CheckAccesModuleTests.Restaurant("delete from ACCES where ID = 2",
                 "insert into LECTEUR (ID, DESIGNATION, SERVICE) values (2, 'Self 2', 1)",
                 "insert into LECTEUR_HANDKEY (ID, BUSID, COMNUM, ACTIF) values (1, 1, 0, 1)",
                 "insert into LECTEUR_HANDKEY (ID, BUSID, COMNUM, ACTIF) values (2, 2, 0, 1)");
-            string hands = Path.GetTempFileName();
-            Environment.SetEnvironmentVariable("RECOGSYS_INPUT", hands);
+            string hands = Hands();
             TextWriter console = Console.Out;
             StringWriter readers = new StringWriter();
             Console.SetOut(readers);
@@ -49,7 +44,6 @@ namespace Tests
             finally
             {
                 Console.SetOut(console);
-                File.Delete(hands);
             }
 
             Assert.Equal(2, HandReaderControl.Control.GetReaders().Count);

@@ -17,7 +17,7 @@ namespace Tests
     [Collection("database")]
     public class HandKeyJobsTests : IDisposable
     {
-        readonly string hands = Path.GetTempFileName();
+        readonly string hands = HandKeyControlTests.Hands();
         readonly string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "hkjobs" + Guid.NewGuid().ToString("N"))).FullName;
         readonly string ini = DMI.DMIFileNameFunctions.AddToApplicationPath("HandKeyControl.ini");
         MainForm form;
@@ -27,19 +27,16 @@ namespace Tests
         {
             if (form != null)
                 Program.Stop();
-            File.Delete(hands);
             File.Delete(ini);
             Directory.Delete(dir, true);
         }
 
         void Start(params string[] sql)
         {
-            HandKeyControlTests.EnsureDisplay();
             db = CheckAccesModuleTests.Restaurant("insert into LECTEUR (ID, DESIGNATION, SERVICE) values (2, 'Self 2', 1)",
                 "insert into LECTEUR_HANDKEY (ID, BUSID, COMNUM, ACTIF) values (1, 1, 0, 1)",
                 "insert into LECTEUR_HANDKEY (ID, BUSID, COMNUM, ACTIF) values (2, 2, 0, 1)");
             TestDatabase.Exec(db, sql);
-            Environment.SetEnvironmentVariable("RECOGSYS_INPUT", hands);
             Program.Start(new string[] { "no_load" }, form = new MainForm());
             HandReaderControl.Control.StartPolling();
         }

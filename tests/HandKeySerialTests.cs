@@ -20,13 +20,12 @@ namespace Tests
         /// <summary>Person 10 (badge 12345) with rights, hand readers 1 (badge port COM9) and 2, then the program started with these settings.</summary>
         DataConnectionOCS Start(string settings)
         {
-            HandKeyControlTests.EnsureDisplay();
             DataConnectionOCS db = CheckAccesModuleTests.Restaurant("insert into SITES (ID) values (1)",
                 "insert into LECTEUR (ID, DESIGNATION, SERVICE) values (2, 'Self 2', 1)",
                 "insert into LECTEUR_HANDKEY (ID, BUSID, COMNUM, COMBADGE, ACTIF) values (1, 1, 0, 9, 1)",
                 "insert into LECTEUR_HANDKEY (ID, BUSID, COMNUM, ACTIF) values (2, 2, 0, 1)");
             File.WriteAllText(ini, settings);
-            Environment.SetEnvironmentVariable("RECOGSYS_INPUT", Path.GetTempFileName());
+            HandKeyControlTests.Hands();
             Console.SetOut(readers);
             Program.Start(new string[] { "autostart", "no_load" }, new MainForm());
             HandReaderControl.Control.OnMsg += (msg, type) => { lock (log) log.Add(msg); };
