@@ -11,7 +11,6 @@ namespace ACTIVESKINLib
     /// Caption the default member for late-bound callers.
     /// </summary>
     [ComImport, DefaultMember("Caption"), Guid("4921908C-7090-4D37-A6B3-FC447F08378A"), TypeLibType((short) 0x1040)]
-    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface ISkinLabel
     {
         /// <summary>
@@ -22,8 +21,7 @@ namespace ACTIVESKINLib
         void let_Font([In, MarshalAs(UnmanagedType.Interface), ComAliasName("stdole.IFontDisp")] stdole.IFontDisp pFont);
 
         /// <summary>
-        /// The members AxSkinLabel uses, with the DispIds it gives them. Their vtable order is not
-        /// known, so the interface is called through IDispatch, by DispId.
+        /// The members AxSkinLabel uses, with the DispIds it gives them.
         /// </summary>
         [DispId(-512)]
         stdole.IFontDisp Font { [return: MarshalAs(UnmanagedType.Interface)] get; [param: In, MarshalAs(UnmanagedType.Interface)] set; }

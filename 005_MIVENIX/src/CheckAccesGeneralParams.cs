@@ -1,5 +1,4 @@
 using System;
-using DMI;
 
 namespace MIVENIX
 {
@@ -35,19 +34,14 @@ namespace MIVENIX
 
         public void loadFrombase(DataConnectionOCS dataConnection)
         {
-            usePrestationNoControl = fieldExists(dataConnection, "PRESTATION", "NO_CONTROL");
-            compteurForMidiSoir = fieldExists(dataConnection, "REGIME", "N_PASSAGES_SEMAINE_MIDI_SOIR");
-            alarmCreditRepasExists = fieldExists(dataConnection, "REGIME", "ALARM_CREDITREPAS");
+            usePrestationNoControl = DataOCSLoader.fieldExistsInTable(dataConnection, "PRESTATION", "NO_CONTROL");
+            compteurForMidiSoir = DataOCSLoader.fieldExistsInTable(dataConnection, "REGIME", "N_PASSAGES_SEMAINE_MIDI_SOIR");
+            alarmCreditRepasExists = DataOCSLoader.fieldExistsInTable(dataConnection, "REGIME", "ALARM_CREDITREPAS");
             _calendrierIsActif = DataOCSLoader.tableExists(dataConnection, "CALENDRIER_ACCES");
             restoUseMaxPass = setting(dataConnection, "select RESTO_USE_MAX_PASS from PARAMETRES_GENERAUX");
             resaCheckFinance = setting(dataConnection, "select RESA_CHECK_FINANCE from PARAMETRES_GENERAUX");
             bloquer_debiteur_forfait = setting(dataConnection, "select BLOQUER_DEBITEUR_FORFAIT from PARAMETRES_GENERAUX");
             badgeTempoActif = setting(dataConnection, "select BADGE_TEMPO_ACTIF from PARAM_APPLI");
-        }
-
-        private static bool fieldExists(DataConnectionOCS dataConnection, string table, string field)
-        {
-            return dataConnection.SelectInt(DMIFirebird.fieldExistsInTable_sql(table, field)) > 0;
         }
 
         private static bool setting(DataConnectionOCS dataConnection, string sql)

@@ -14,7 +14,6 @@ namespace MIVENIX
         /// <summary>TARIF.PREPAIEMENT: 1 prepaid, 0 postpaid, null as the wallet's automatic debit decides.</summary>
         public enum PaiementType { prepaiement, postpaiement, selonPrelevement }
 
-        public int Id;
         public int Prestation;
         public bool Forfait;
         public decimal Montant;
@@ -66,7 +65,6 @@ namespace MIVENIX
             if (dt.Rows.Count == 0)
                 throw new AccesException(codeAcces.Tarif_Indisponible);
             DataRow row = dt.Rows[0];
-            Id = DMIDataRow.getInt(row, "ID");
             Prestation = DMIDataRow.getInt(row, "PRESTATION");
             Forfait = DMIDataRow.getInt(row, "FORFAIT_TICKET") == (int)FORFAIT_OR_TICKET.forfait;
             Montant = row["MONTANT"] == DBNull.Value ? 0 : Convert.ToDecimal(row["MONTANT"]);
