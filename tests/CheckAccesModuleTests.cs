@@ -153,6 +153,27 @@ namespace Tests
         }
 
         [Fact]
+        public void PassageDoneOutsideThePrestationsHoursIsRecordedWithoutATariff()
+        {
+            DataConnectionOCS db = Restaurant("update HEURE_ACCES set HEURE_DEBUT = '1899-12-30 11:00:00', HEURE_FIN = '1899-12-30 14:00:00'");
+            PassageInfos done = new PassageInfos { userID = 10, readerID = 1, jourHeure = DateTime.Today.AddDays(-1).AddHours(16) };
+
+            Assert.Equal(codeAcces.Passage_Autorise, new CheckAccesModule(db).savePassageDone(done, false));
+            Assert.Equal(1, db.SelectInt("select count(*) from PASSAGE where INDIVIDU = 10 and REFUS = 0 and LECTEUR = 1 and PRESTATION is null"));
+        }
+
+        [Fact]
+        public void RefusalOfAKnownPersonMayBeForced()
+        {
+            DataConnectionOCS db = Restaurant("delete from ACCES where ID = 2");
+
+            CheckAccesInfos refused = new CheckAccesModule(db).checkAcces(Person(10, 1));
+
+            Assert.Equal(codeAcces.Mauvais_Jour, refused.codeRetour);
+            Assert.True(refused.forceAccessAllowed);
+        }
+
+        [Fact]
         public void RefusedPassageIsForcedOnItsReader()
         {
             DataConnectionOCS db = Restaurant("delete from ACCES where ID = 2");

@@ -27,5 +27,22 @@ namespace Tests
             CompteurResaDejeuner.CompteResaInfos resas = CompteurResaDejeuner.getCountResasRestantOfDejeuner(db);
             Assert.Equal(new[] { 1, 1 }, new[] { resas.resaRestantes, resas.resaUsed });
         }
+
+        [Fact]
+        public void AfterTheMealChangesAReaderWithoutPassageInTheNewMealCountsNone()
+        {
+            DataConnectionOCS db = TestDatabase.Empty(
+                "insert into REPAS (ID, HEURE_DEBUT, HEURE_FIN) values (2, '1899-12-30 11:00:00', '1899-12-30 14:00:00')",
+                "insert into REPAS (ID, HEURE_DEBUT, HEURE_FIN) values (3, '1899-12-30 18:00:00', '1899-12-30 21:00:00')");
+            string passage = "insert into PASSAGE (ID, SERVICE, JOUR, REFUS, TYPE_PASSAGE, LECTEUR, IDREPAS) values (gen_id(PASSAGE, 1), 1, current_date, 0, 0, ";
+            TestDatabase.Exec(db, passage + "3, 2)", passage + "3, 2)");
+            PassageCompteur compteur = new PassageCompteur(db, Service.C_Restauration, null);
+            Assert.Equal(2, compteur.getCountPassage(DateTime.Today.AddHours(12)).getCount(3));
+
+            TestDatabase.Exec(db, passage + "1, 3)", passage + "1, 3)");
+            PassageCompteurOnreaderList dinner = compteur.getCountPassage(DateTime.Today.AddHours(19));
+
+            Assert.Equal(new[] { 2, 0, 2 }, new[] { dinner.getCount(1), dinner.getCount(3), dinner.getCount() });
+        }
     }
 }

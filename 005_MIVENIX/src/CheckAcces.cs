@@ -1363,6 +1363,10 @@ namespace MIVENIX
             // A tariff set on the matching access row of the regime takes priority over the
             // regime's tariff for the prestation.
             tarif = new Tarif();
+            // With the checks off, a passage outside every prestation's hours is recorded
+            // without a tariff: nothing to load, nothing charged.
+            if (prestation == null)
+                return;
             int tarifOfRegime = getAccesTarifOfRegime();
             if (tarifOfRegime != 0)
                 tarif.loadFromBase(getDataConnection(),tarifOfRegime, TrimestreInfo.trimestreInfo.trimestre);

@@ -697,6 +697,7 @@ namespace MIVENIX {
 				ca.alarmCreditRepas=aa.alarmCreditRepas;
 				ca.montantRepas=aa.montantRepas;
 				ca.finDroits=aa.FinDroits;
+				ca.forceAccessAllowed=aa.forceAccessAllowed;
 
 				if(aa.ErrorMsg!="")
 					ca.message=aa.ErrorMsg;

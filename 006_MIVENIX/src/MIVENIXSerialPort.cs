@@ -210,8 +210,10 @@ namespace MIVENIX
             // Envoyer la taille
             this.Write(lengthBytes, 0, lengthBytes.Length);
 
-            // Reads the echoed length into the same array; the bytes are not compared with what
-            // was sent.
+            // Waits with no timeout for the echoed length, read into the same array; the bytes
+            // are not compared with what was sent.
+            while (this.BytesToRead < 4)
+                System.Threading.Thread.Sleep(20);
             this.Read(lengthBytes, 0, 4);
 
             int cntEnvoi = 0;
@@ -369,8 +371,9 @@ namespace MIVENIX
             {
                 int lengthBuf;
                 byte[] lengthBytes = new byte[4];
-                // Reads the length without first waiting for 4 bytes, so it relies on the port's
-                // ReadTimeout.
+                // Waits with no timeout until the 4 length bytes have arrived.
+                while (this.BytesToRead < 4)
+                    System.Threading.Thread.Sleep(20);
                 this.Read(lengthBytes, 0, lengthBytes.Length); // Première valeur : Taille
                 lengthBuf = lengthBytes[3] * 16777216 + lengthBytes[2] * 65536 + lengthBytes[1] * 256 + lengthBytes[0];
 
@@ -380,9 +383,8 @@ namespace MIVENIX
 
                 DateTime start = DateTime.Now;
 
-                // The loop stops once one byte short of the length is read; a length of 0 or 1
-                // ends it at once.
-                while (cntLus < (lengthBuf - 1))
+                // A length of 0 ends the loop at once.
+                while (cntLus < lengthBuf)
                 {
                     int nbBytes = this.BytesToRead;
                     if (nbBytes > 0)

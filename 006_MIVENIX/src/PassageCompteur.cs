@@ -107,6 +107,8 @@ namespace MIVENIX
                 b_need_recalcul= newPassageAdded();
             if (b_need_recalcul)
             {
+                // A reader without passage in this meal (or day) counts none.
+                _passageOnreaderList = new PassageCompteurOnreaderList();
                 int[,] resuTable = DataOCSLoader.getCountPassageByReader(_dataconnection, _service, jourheure);
 
                 //      0      ;   1
