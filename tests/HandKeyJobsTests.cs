@@ -3,6 +3,7 @@ using System.Collections;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using HandKeyControl;
 using MIVENIX;
@@ -166,15 +167,22 @@ namespace Tests
             Assert.Equal(1, db.SelectInt("select count(*) from HANDKEY_USERS where ID = 4444"));
         }
 
+        /// <summary>The readers window shown, and the row of reader id in its grid.</summary>
+        internal static DataGridViewRow ReadersWindowRow(out ReadersForm readers, int id)
+        {
+            readers = new ReadersForm();
+            readers.LoadReaders(HandReaderControl.Control.GetReaders());
+            readers.Show();
+            DataGridView grid = (DataGridView)readers.Controls.Find("dataGridView1", true)[0];
+            return grid.Rows.Cast<DataGridViewRow>().Single(r => ((DMIHandReader)r.Tag).LecteurID == id);
+        }
+
         [Fact]
         public void ReaderEditedInTheReadersWindowIsThereAtTheNextStart()
         {
             Start();
-            ReadersForm readers = new ReadersForm();
-            readers.LoadReaders(HandReaderControl.Control.GetReaders());
-            readers.Show();
-            DataGridView grid = (DataGridView)readers.Controls.Find("dataGridView1", true)[0];
-            DataGridViewRow row = grid.Rows.Cast<DataGridViewRow>().Single(r => ((DMIHandReader)r.Tag).LecteurID == 2);
+            ReadersForm readers;
+            DataGridViewRow row = ReadersWindowRow(out readers, 2);
 
             row.Cells["Designation"].Value = "Sortie";
             row.Cells["CreditChecked"].Value = false;
@@ -214,21 +222,34 @@ namespace Tests
             File.WriteAllText(ini, "[options]\nrestartAutoHours=" + later.Hour + "\n[save]\nSaveAutoActivated=1\nArchiveActivated=1\nSaveAutoDirectory=" + dir + "\nSaveAutoTime=" + later.ToString("HH:mm") + "\n");
             Start();
             Present("1 enrolled 12345");
-            // Stop_handkey.exe is started from the current folder: one that only tells its arguments.
-            string stop = StopHandkeyTests.FakeProgram(Environment.CurrentDirectory, "Stop_handkey.exe");
-            try
-            {
-                form.AutoTasks(DateTime.Now.AddDays(1));
-                Assert.Equal("restart delay_sec=2", StopHandkeyTests.WaitArgs(stop));
-            }
-            finally
-            {
-                File.Delete(stop);
-                File.Delete(stop + ".args");
-            }
 
+            form.AutoTasks(DateTime.Now.AddDays(1));
+
+            // The built Stop_handkey.exe beside the program starts handkeycontrol.exe again.
+            Assert.Equal("autostart delay_sec=2", Restarted());
             Assert.Equal(2, Directory.GetFiles(dir, "Self*.xml").Length);
             Assert.Equal(2, db.SelectInt("select count(*) from HANDKEY_USERS_ARCHIVE where ID = 12345 and LECTEUR in (1, 2)"));
+        }
+
+        /// <summary>
+        /// The arguments of the handkeycontrol.exe that Stop_handkey started (its command line in
+        /// /proc), which is ended at once, before its delay is over.
+        /// </summary>
+        static string Restarted()
+        {
+            for (int i = 0; i < 300; i++, Thread.Sleep(100))
+                foreach (string proc in Directory.GetDirectories("/proc"))
+                {
+                    string[] cmd;
+                    try { cmd = File.ReadAllText(Path.Combine(proc, "cmdline")).Split(new[] { '\0' }, StringSplitOptions.RemoveEmptyEntries); }
+                    catch (Exception) { continue; }
+                    int exe = Array.FindIndex(cmd, a => Path.GetFileName(a) == "handkeycontrol.exe");
+                    if (exe < 0)
+                        continue;
+                    DMI.ProcessTools.KillProcess("handkeycontrol.exe");
+                    return string.Join(" ", cmd, exe + 1, cmd.Length - exe - 1);
+                }
+            return null;
         }
 
         [Fact]

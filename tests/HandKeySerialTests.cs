@@ -79,6 +79,35 @@ namespace Tests
         }
 
         [Fact]
+        public void ReaderSwitchedOffInTheReadersWindowReadsNoBadgeAndSwitchedOnAgainAnswersAndDoes()
+        {
+            using (SerialDevice badgePort = new SerialDevice(9, 9600))
+            {
+                DataConnectionOCS db = Start("[general]\ncom=1\n");
+                try
+                {
+                    string passages = "select count(*) from PASSAGE where INDIVIDU = 10 and REFUS = 0";
+                    ReadersForm window;
+                    DataGridViewRow row = HandKeyJobsTests.ReadersWindowRow(out window, 1);
+                    row.Cells["IsActif"].Value = false;
+                    badgePort.Port.Write(Barcode(1, 12345) + "\r");
+                    Assert.False(Until(() => db.SelectInt(passages) > 0, 1500));
+
+                    row.Cells["IsActif"].Value = true;
+                    window.Close();
+                    badgePort.Port.Write(Barcode(1, 12345) + "\r");
+
+                    Assert.True(Until(() => db.SelectInt(passages) > 0));
+                    Assert.True(Until(() => HandReaderControl.Control.GetReader(1).State == States.Reponse_OK));
+                }
+                finally
+                {
+                    Stop();
+                }
+            }
+        }
+
+        [Fact]
         public void ProxReaderIgnoresTheSameBadgeWithinASecond()
         {
             using (SerialDevice badgePort = new SerialDevice(9, 9600))

@@ -75,7 +75,7 @@ namespace Tests
                 File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, f), Path.Combine(install, f));
             File.Move(FakeProgram(dir, "handkeycontrol.exe"), Path.Combine(install, "handkeycontrol.exe"));
 
-            // Started from another folder: the bare name fails, the file beside Stop_handkey.exe is started.
+            // Started from another folder: the bare name is found beside Stop_handkey.exe.
             Process stop = StartMono(Path.Combine(install, "Stop_handkey.exe"), "RESTART a b", dir);
             Assert.True(stop.WaitForExit(30000));
 

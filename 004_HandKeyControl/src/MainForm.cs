@@ -6,9 +6,9 @@ namespace HandKeyControl
 {
     /// <summary>
     /// The window of the running program: the hand readers, the passages of the meal, the log of
-    /// the readers and of the database, and the button that opens ReadersForm; its timer runs the
-    /// automatic restart and the daily save of the users. The events can come from other threads;
-    /// they are shown on the window's.
+    /// the readers and of the database, the button that opens ReadersForm and the menu of the users'
+    /// actions; its timer runs the automatic restart and the daily save of the users. The events can
+    /// come from other threads; they are shown on the window's.
     /// </summary>
     public class MainForm : Form
     {
@@ -18,6 +18,7 @@ namespace HandKeyControl
         private Label labelCount;
         private ListBox listBoxLog;
         private Timer timerAuto;
+        private MenuStrip menuStrip;
         private DateTime nextRestart = DateTime.MaxValue;
         private DateTime nextSave = DateTime.MaxValue;
 
@@ -129,6 +130,39 @@ namespace HandKeyControl
             ShowReaders();
         }
 
+        /// <summary>The users of the reader selected in the grid into the file chosen in the dialog, read with polling stopped.</summary>
+        private void SaveSelectedReaderUsers()
+        {
+            DMIHandReader r = readersComponent1.SelectedReader;
+            bool polling = HandReaderControl.Control.IsPolling();
+            HandReaderControl.Control.StopPolling();
+            try
+            {
+                DataHK.Data.SaveUsersToFile(r.GetName(), r.GetAllUsers(), true);
+            }
+            finally
+            {
+                if (polling)
+                    HandReaderControl.Control.RestartPolling();
+            }
+        }
+
+        /// <summary>An item of the menu for a user's action; what the action throws goes to the log.</summary>
+        private void AddMenuItem(ToolStripMenuItem menu, string text, MethodInvoker action)
+        {
+            menu.DropDownItems.Add(text, null, delegate
+            {
+                try
+                {
+                    action();
+                }
+                catch (Exception error)
+                {
+                    AddLog("-ERREUR : " + error.Message, MessageType.error);
+                }
+            });
+        }
+
         private void buttonReaders_Click(object sender, EventArgs e)
         {
             ReadersForm form = new ReadersForm();
@@ -145,8 +179,24 @@ namespace HandKeyControl
             this.labelCount = new System.Windows.Forms.Label();
             this.listBoxLog = new System.Windows.Forms.ListBox();
             this.timerAuto = new System.Windows.Forms.Timer();
+            this.menuStrip = new System.Windows.Forms.MenuStrip();
             this.panelButtons.SuspendLayout();
             this.SuspendLayout();
+            // 
+            // menuStrip
+            // 
+            ToolStripMenuItem menuUsers = new ToolStripMenuItem("Utilisateurs");
+            AddMenuItem(menuUsers, "Synchroniser les lecteurs", delegate { HandReaderControl.Control.SynchroLecteurs(); });
+            AddMenuItem(menuUsers, "Sauvegarder les utilisateurs du lecteur sélectionné...", SaveSelectedReaderUsers);
+            AddMenuItem(menuUsers, "Remplacer les utilisateurs de la base par un fichier...", delegate { DataHK.Data.SaveFileUserToBase_DeleteExisting(); });
+            AddMenuItem(menuUsers, "Archiver un fichier d'utilisateurs...", delegate { DataHK.Data.ArchiveUsersFile(); });
+            AddMenuItem(menuUsers, "Seuil de rejet à zéro pour tous les utilisateurs", delegate { DataHK.Data.setRejectTo_zero_forAllUsers(); });
+            ToolStripMenuItem menuProgram = new ToolStripMenuItem("Programme");
+            AddMenuItem(menuProgram, "Redémarrer", delegate { HKRestart.LancerStop_HandKey(true, false); });
+            AddMenuItem(menuProgram, "Arrêter", delegate { HKRestart.LancerStop_HandKey(); });
+            this.menuStrip.Items.Add(menuUsers);
+            this.menuStrip.Items.Add(menuProgram);
+            this.menuStrip.Name = "menuStrip";
             // 
             // readersComponent1
             // 
@@ -198,6 +248,8 @@ namespace HandKeyControl
             this.Controls.Add(this.listBoxLog);
             this.Controls.Add(this.panelButtons);
             this.Controls.Add(this.readersComponent1);
+            this.Controls.Add(this.menuStrip);
+            this.MainMenuStrip = this.menuStrip;
             this.Name = "MainForm";
             this.Text = "HandKeyControl";
             this.panelButtons.ResumeLayout(false);

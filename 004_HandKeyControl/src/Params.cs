@@ -498,8 +498,8 @@ namespace HandKeyControl
                     param += " no_load";
             }
                 
-            // The helper's path is relative, so it is resolved the way ProcessTools.CreateProcess
-            // resolves paths, not from the application folder.
+            // The helper's path is relative: ProcessTools.CreateProcess looks for it beside this
+            // program, then in the current folder.
             return ProcessTools.CreateProcess(pathStop, param);
         }
     }

@@ -40,11 +40,19 @@ namespace HandKeyControl
             }
         }
 
+        /// <summary>The reader of the selected row, or null.</summary>
+        public DMIHandReader SelectedReader
+        {
+            get { return dataGridView1.CurrentRow == null ? null : (DMIHandReader)dataGridView1.CurrentRow.Tag; }
+        }
+
+        /// <summary>Shows the readers; the row selected stays selected.</summary>
         public void LoadReaders(ArrayList readers)
         {
             _loading = true;
             try
             {
+                int selected = dataGridView1.CurrentRow == null ? 0 : dataGridView1.CurrentRow.Index;
                 dataGridView1.Rows.Clear();
                 foreach (DMIHandReader r in readers)
                 {
@@ -52,6 +60,8 @@ namespace HandKeyControl
                     dataGridView1.Rows[i].Tag = r;
                     ShowReader(dataGridView1.Rows[i]);
                 }
+                if (selected < dataGridView1.Rows.Count)
+                    dataGridView1.CurrentCell = dataGridView1.Rows[selected].Cells[0];
             }
             finally
             {
@@ -91,7 +101,7 @@ namespace HandKeyControl
                     case "Bus": r.Bus = Convert.ToByte(value); break;
                     case "ComNum": r.ComNum = Convert.ToInt32(value); break;
                     case "ComBadge": r.ComBadge = Convert.ToInt32(value); break;
-                    case "IsActif": r.IsActif = Convert.ToBoolean(value); break;
+                    case "IsActif": HandReaderControl.Control.ActiveReader(r, Convert.ToBoolean(value)); break;
                     case "NoControl": r.NoControl = Convert.ToBoolean(value); break;
                     case "AccesChecked": r.AccesChecked = Convert.ToBoolean(value); break;
                     case "CreditChecked": r.CreditChecked = Convert.ToBoolean(value); break;
@@ -110,7 +120,8 @@ namespace HandKeyControl
 
         private void dataGridView1_CurrentCellDirtyStateChanged(object sender, EventArgs e)
         {
-            // A check box change is applied at once, not when the cell is left.
+            // A check box change is applied at once, not when the cell is left (or, under Mono, which
+            // raises no CurrentCellDirtyStateChanged, at the next click: the click commits it too).
             if (dataGridView1.CurrentCell is DataGridViewCheckBoxCell)
                 dataGridView1.CommitEdit(DataGridViewDataErrorContexts.Commit);
         }
@@ -138,6 +149,7 @@ namespace HandKeyControl
             this.dataGridView1.Name = "dataGridView1";
             this.dataGridView1.CellValueChanged += new System.Windows.Forms.DataGridViewCellEventHandler(this.dataGridView1_CellValueChanged);
             this.dataGridView1.CurrentCellDirtyStateChanged += new System.EventHandler(this.dataGridView1_CurrentCellDirtyStateChanged);
+            this.dataGridView1.CellContentClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.dataGridView1_CurrentCellDirtyStateChanged);
             AddColumn(new DataGridViewTextBoxColumn(), "Designation", "Lecteur", 120);
             AddColumn(new DataGridViewTextBoxColumn(), "LecteurID", "ID", 40);
             AddColumn(new DataGridViewTextBoxColumn(), "Bus", "Bus", 40);

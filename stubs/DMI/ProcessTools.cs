@@ -67,11 +67,20 @@ namespace DMI
             }
         }
 
-        /// <summary>Starts fileName with the command line arguments; false, without throwing, when it cannot be started.</summary>
+        /// <summary>
+        /// Starts fileName with the command line arguments; false, without throwing, when it cannot be started.
+        /// A relative name is looked for as Windows does: in the folder of the running program, then in
+        /// the current folder; the full path is started.
+        /// </summary>
         public static bool CreateProcess(string fileName, string arguments)
         {
             try
             {
+                if (!Path.IsPathRooted(fileName))
+                {
+                    string beside = DMIFileNameFunctions.AddToApplicationPath(fileName);
+                    fileName = File.Exists(beside) ? beside : Path.GetFullPath(fileName);
+                }
                 ProcessStartInfo info = new ProcessStartInfo(fileName, arguments);
                 info.UseShellExecute = false;
                 return Process.Start(info) != null;
