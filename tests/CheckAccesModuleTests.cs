@@ -102,6 +102,7 @@ namespace Tests
             CheckAccesInfos result = new CheckAccesModule(db).checkAcces(Person(10, 1));
 
             Assert.Equal(expected, result.codeRetour);
+            Assert.True(result.forceAccessAllowed);
             Assert.Equal(1, db.SelectInt("select count(*) from PASSAGE where INDIVIDU = 10 and ID <> 90 and REFUS = " + (int)expected));
         }
 
@@ -160,17 +161,6 @@ namespace Tests
 
             Assert.Equal(codeAcces.Passage_Autorise, new CheckAccesModule(db).savePassageDone(done, false));
             Assert.Equal(1, db.SelectInt("select count(*) from PASSAGE where INDIVIDU = 10 and REFUS = 0 and LECTEUR = 1 and PRESTATION is null"));
-        }
-
-        [Fact]
-        public void RefusalOfAKnownPersonMayBeForced()
-        {
-            DataConnectionOCS db = Restaurant("delete from ACCES where ID = 2");
-
-            CheckAccesInfos refused = new CheckAccesModule(db).checkAcces(Person(10, 1));
-
-            Assert.Equal(codeAcces.Mauvais_Jour, refused.codeRetour);
-            Assert.True(refused.forceAccessAllowed);
         }
 
         [Fact]

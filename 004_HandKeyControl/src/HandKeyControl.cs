@@ -1011,7 +1011,7 @@ namespace HandKeyControl
 
         /// <summary>
         /// Mono never raises SerialPort.DataReceived: while the port is open, what arrives is handed
-        /// to the same handler; a port closed or gone ends the reading.
+        /// to the same handler.
         /// </summary>
         private void readSerialBadge(object port)
         {
@@ -1022,7 +1022,6 @@ namespace HandKeyControl
                         _serialBadgeDataIn(serial, null);
             }
             catch (InvalidOperationException) { }
-            catch (IOException) { }
         }
 
         /// <summary>

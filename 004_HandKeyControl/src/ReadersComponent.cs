@@ -120,8 +120,8 @@ namespace HandKeyControl
 
         private void dataGridView1_CurrentCellDirtyStateChanged(object sender, EventArgs e)
         {
-            // A check box change is applied at once, not when the cell is left (or, under Mono, which
-            // raises no CurrentCellDirtyStateChanged, at the next click: the click commits it too).
+            // A check box change is applied at once, not when the cell is left. Mono raises no
+            // CurrentCellDirtyStateChanged, so the click (CellContentClick) commits it too.
             if (dataGridView1.CurrentCell is DataGridViewCheckBoxCell)
                 dataGridView1.CommitEdit(DataGridViewDataErrorContexts.Commit);
         }
