@@ -46,7 +46,8 @@ namespace ACTIVESKINLib {
 		}
 		public void remove_ScrollTrack(_ISkinEvents_ScrollTrackEventHandler handler) {
 			lock (this) {
-				int cnt = m_aEventSinkHelpers.Count;
+				// No list before the first add nor after the last remove: nothing to unsubscribe.
+				int cnt = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
 				for (int i = 0; i < cnt; i++) {
 					_ISkinEvents_SinkHelper helper = (_ISkinEvents_SinkHelper)m_aEventSinkHelpers[i];
 					// Each helper carries the delegate for one event only, so this test matches
@@ -95,7 +96,7 @@ namespace ACTIVESKINLib {
 		/// </summary>
 		public void remove_Scroll(_ISkinEvents_ScrollEventHandler handler) {
 			lock (this) {
-				int cnt = m_aEventSinkHelpers.Count;
+				int cnt = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
 				for (int i = 0; i < cnt; i++) {
 					_ISkinEvents_SinkHelper helper = (_ISkinEvents_SinkHelper)m_aEventSinkHelpers[i];
 					if (helper.m_ScrollDelegate != null && helper.m_ScrollDelegate.Equals(handler)) {
@@ -126,7 +127,7 @@ namespace ACTIVESKINLib {
 		}
 		public void remove_MouseMove(_ISkinEvents_MouseMoveEventHandler handler) {
 			lock (this) {
-				int cnt = m_aEventSinkHelpers.Count;
+				int cnt = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
 				for (int i = 0; i < cnt; i++) {
 					_ISkinEvents_SinkHelper helper = (_ISkinEvents_SinkHelper)m_aEventSinkHelpers[i];
 					if (helper.m_MouseMoveDelegate != null && helper.m_MouseMoveDelegate.Equals(handler)) {
@@ -157,7 +158,7 @@ namespace ACTIVESKINLib {
 		}
 		public void remove_MouseOut(_ISkinEvents_MouseOutEventHandler handler) {
 			lock (this) {
-				int cnt = m_aEventSinkHelpers.Count;
+				int cnt = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
 				for (int i = 0; i < cnt; i++) {
 					_ISkinEvents_SinkHelper helper = (_ISkinEvents_SinkHelper)m_aEventSinkHelpers[i];
 					if (helper.m_MouseOutDelegate != null && helper.m_MouseOutDelegate.Equals(handler)) {
@@ -188,7 +189,7 @@ namespace ACTIVESKINLib {
 		}
 		public void remove_MouseIn(_ISkinEvents_MouseInEventHandler handler) {
 			lock (this) {
-				int cnt = m_aEventSinkHelpers.Count;
+				int cnt = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
 				for (int i = 0; i < cnt; i++) {
 					_ISkinEvents_SinkHelper helper = (_ISkinEvents_SinkHelper)m_aEventSinkHelpers[i];
 					if (helper.m_MouseInDelegate != null && helper.m_MouseInDelegate.Equals(handler)) {
@@ -219,7 +220,7 @@ namespace ACTIVESKINLib {
 		}
 		public void remove_MouseUp(_ISkinEvents_MouseUpEventHandler handler) {
 			lock (this) {
-				int cnt = m_aEventSinkHelpers.Count;
+				int cnt = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
 				for (int i = 0; i < cnt; i++) {
 					_ISkinEvents_SinkHelper helper = (_ISkinEvents_SinkHelper)m_aEventSinkHelpers[i];
 					if (helper.m_MouseUpDelegate != null && helper.m_MouseUpDelegate.Equals(handler)) {
@@ -250,7 +251,7 @@ namespace ACTIVESKINLib {
 		}
 		public void remove_MouseDown(_ISkinEvents_MouseDownEventHandler handler) {
 			lock (this) {
-				int cnt = m_aEventSinkHelpers.Count;
+				int cnt = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
 				for (int i = 0; i < cnt; i++) {
 					_ISkinEvents_SinkHelper helper = (_ISkinEvents_SinkHelper)m_aEventSinkHelpers[i];
 					if (helper.m_MouseDownDelegate != null && helper.m_MouseDownDelegate.Equals(handler)) {
@@ -281,7 +282,7 @@ namespace ACTIVESKINLib {
 		}
 		public void remove_DblClick(_ISkinEvents_DblClickEventHandler handler) {
 			lock (this) {
-				int cnt = m_aEventSinkHelpers.Count;
+				int cnt = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
 				for (int i = 0; i < cnt; i++) {
 					_ISkinEvents_SinkHelper helper = (_ISkinEvents_SinkHelper)m_aEventSinkHelpers[i];
 					if (helper.m_DblClickDelegate != null && helper.m_DblClickDelegate.Equals(handler)) {
@@ -312,7 +313,7 @@ namespace ACTIVESKINLib {
 		}
 		public void remove_Click(_ISkinEvents_ClickEventHandler handler) {
 			lock (this) {
-				int cnt = m_aEventSinkHelpers.Count;
+				int cnt = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
 				for (int i = 0; i < cnt; i++) {
 					_ISkinEvents_SinkHelper helper = (_ISkinEvents_SinkHelper)m_aEventSinkHelpers[i];
 					if (helper.m_ClickDelegate != null && helper.m_ClickDelegate.Equals(handler)) {
@@ -343,7 +344,7 @@ namespace ACTIVESKINLib {
 		}
 		public void remove_SkinTimer(_ISkinEvents_SkinTimerEventHandler handler) {
 			lock (this) {
-				int cnt = m_aEventSinkHelpers.Count;
+				int cnt = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
 				for (int i = 0; i < cnt; i++) {
 					_ISkinEvents_SinkHelper helper = (_ISkinEvents_SinkHelper)m_aEventSinkHelpers[i];
 					if (helper.m_SkinTimerDelegate != null && helper.m_SkinTimerDelegate.Equals(handler)) {
@@ -374,7 +375,7 @@ namespace ACTIVESKINLib {
 		}
 		public void remove_Render(_ISkinEvents_RenderEventHandler handler) {
 			lock (this) {
-				int cnt = m_aEventSinkHelpers.Count;
+				int cnt = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
 				for (int i = 0; i < cnt; i++) {
 					_ISkinEvents_SinkHelper helper = (_ISkinEvents_SinkHelper)m_aEventSinkHelpers[i];
 					if (helper.m_RenderDelegate != null && helper.m_RenderDelegate.Equals(handler)) {
@@ -405,7 +406,7 @@ namespace ACTIVESKINLib {
 		}
 		public void remove_SkinEvent(_ISkinEvents_SkinEventEventHandler handler) {
 			lock (this) {
-				int cnt = m_aEventSinkHelpers.Count;
+				int cnt = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
 				for (int i = 0; i < cnt; i++) {
 					_ISkinEvents_SinkHelper helper = (_ISkinEvents_SinkHelper)m_aEventSinkHelpers[i];
 					if (helper.m_SkinEventDelegate != null && helper.m_SkinEventDelegate.Equals(handler)) {
