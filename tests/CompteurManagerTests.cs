@@ -30,6 +30,10 @@ namespace Tests
             Assert.Equal(1, shown[1]);
             Assert.Equal(1, shown[2]);
             Assert.Equal(States.Reponse_OK, serial.state);
+
+            CompteurDMI noDisplay = new CompteurDMI(new CompteurConfig { id = 3, service = 1 });
+            Assert.True(noDisplay.start() && noDisplay.test());
+            noDisplay.stop();
         }
     }
 }

@@ -69,5 +69,20 @@ namespace Tests
                 module.getCompte(10, 2, 0, 0, 0, 7),
                 module.getCompte(10, 2, 0) });
         }
+
+        [Fact]
+        public void WithoutASchoolColumnTheAccountIsFound()
+        {
+            DataConnectionOCS db = CheckAccesModuleTests.Restaurant("insert into COMPTE (ID, SERVICE, SOUS_SERVICE) values (2, 1, 2)");
+            db.Exec("alter table COMPTE drop ETABLISSEMENT");
+            try
+            {
+                Assert.Equal(2, new EncaissementModule(db).getCompte(10, 1, 2));
+            }
+            finally
+            {
+                db.Exec("alter table COMPTE add ETABLISSEMENT INTEGER");
+            }
+        }
     }
 }

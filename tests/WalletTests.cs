@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using MIVENIX;
 using Xunit;
 
@@ -60,6 +61,39 @@ namespace Tests
             Assert.Equal(82.60m, solde.soldeService(Service.C_Restauration, 2).solde);
         }
 
+        [Fact]
+        public void AClosedForfaitOwesItsClosingAmountAndATicketAmountIsItsMealPrice()
+        {
+            PorteMonnaieForfait closed = new PorteMonnaieForfait { Payed = 100, MontantCloture = 60, IsCurrentPorteMonnaie = false };
+            closed.montant = 90;
+            PorteMonnaieTicket ticket = new PorteMonnaieTicket { Payed = 10 };
+            ticket.montant = 3.25m;
+
+            Assert.Equal(new object[] { 40m, 10m, 3 }, new object[] { closed.getSolde(), ticket.getSolde(), ticket.GetCreditRepas() });
+        }
+
+        /// <summary>Marie has a grant of 30 to deduct, paid out beyond her debts; her wallets owe nothing.</summary>
+        [Fact]
+        public void EachCalculationStartsAfreshAndNoReceiptProratesToZero()
+        {
+            DataConnectionOCS db = CheckAccesModuleTests.Restaurant(
+                "insert into BOURSES_DEF (ID, DESIGNATION, REDUCTION, PAYE) values (1, 'Nationale', 0, 0)",
+                "insert into BOURSES (BOURSE, INDIVIDU, TRAITER, MONTANT, ACTIF) values (1, 10, 0, 30, 1)",
+                "insert into BOURSE_INDIV (ID, INDIVIDU, PAYE_EXCEDANT, REMISE_PRINCIPE) values (1, 10, 1, 0)");
+            new CheckAccesModule(db);
+            PorteMonnaiesIndiv wallets = new PorteMonnaiesIndiv(db);
+            Tarif prepaid = new Tarif { paiementType = Tarif.PaiementType.prepaiement };
+
+            wallets.CalculSolde(10, prepaid);
+            Assert.Equal(30m, wallets.ExcedentBoursePayable);
+            wallets.CalculSolde(10, new Tarif { paiementType = Tarif.PaiementType.postpaiement });
+            Assert.Equal(new object[] { true, 0m }, new object[] { wallets.nocheckFinanceDoneSuitePostpaiement, wallets.ExcedentBoursePayable });
+            wallets.CalculSolde(10, prepaid);
+            Assert.Equal(new object[] { false, 30m }, new object[] { wallets.nocheckFinanceDoneSuitePostpaiement, wallets.ExcedentBoursePayable });
+
+            Assert.Equal(0m, wallets.calculRO_FromNJoursEncaissements(wallets.PMForfait.IDPorteMonnaie, 200));
+        }
+
         static string[] Bands(params string[] more)
         {
             string[] bands = {
@@ -97,6 +131,23 @@ namespace Tests
                 new object[] { marie.QFIndiv, marie.montantRepasTicket, marie.montantRepasForfait, marie.montantBaseTicket, marie.montantBaseForfait });
             // no band: the default band 10, above the base tariff, is its own base
             Assert.Equal(new object[] { 10, 4.20m, 4.20m }, new object[] { paul.QFIndiv, paul.montantRepasTicket, paul.montantBaseTicket });
+        }
+
+        /// <summary>Band 1 of last year is stored before this year's.</summary>
+        [Fact]
+        public void TheBandAndItsPricesAreThePersonsOwnForThisYear()
+        {
+            string lastYear = "insert into QUOTIENT_FAMILIAL (ID, ANNEE, MONTANT, MONTANT_TICKET) values (1, " + (Year - 1) + ", 0.90, 1.10)";
+            DataConnectionOCS db = CheckAccesModuleTests.Restaurant(new[] { lastYear }.Concat(Bands("update PARAMETRES_GENERAUX set USE_QUOTIENT_FAMILIAL = 1")).ToArray());
+            new CheckAccesModule(db);
+            QuotientFamilial qf = Loaded(db, 10);
+            qf.loadIndividu(11); // Paul has no band: the default band, not Marie's 2
+
+            Assert.Equal(new object[] { 10, 4.20m }, new object[] { qf.QFIndiv, qf.montantRepasTicket });
+            TestDatabase.Exec(db, "update PARAMETRES_GENERAUX set QUOTIENT_FAMILIAL_DATE = 1", "insert into QUOTIENT_FAMILIAL_INDIVIDU (INDIVIDU, QUOTIENT) values (10, 1)");
+            new CheckAccesModule(db);
+            QuotientFamilial marie = Loaded(db, 10);
+            Assert.Equal(new object[] { 1, 1.20m, 1.00m }, new object[] { marie.QFIndiv, marie.montantRepasTicket, marie.montantRepasForfait });
         }
 
         [Fact]

@@ -31,12 +31,12 @@ namespace MIVENIX
 		public bool IsCurrentPorteMonnaie;
 		public bool AvecSoldeAnterieur;
 		
-		protected decimal getmontant()
+		protected virtual decimal getmontant()
 		{
 			return Fmontant;
 		}
 
-		protected void SetMontant(decimal value)
+		protected virtual void SetMontant(decimal value)
 		{
 			Fmontant = value;
 		}
@@ -253,7 +253,7 @@ namespace MIVENIX
 		public decimal RemiseOrdreMvt;
 		public decimal NJoursRemiseOrdreMvt;
 		
-		protected decimal getmontant()
+		protected override decimal getmontant()
 		{
 			if (IsCurrentPorteMonnaie)
 				return Fmontant;
@@ -344,7 +344,7 @@ namespace MIVENIX
 		
 		public decimal montantUnitaire;
 		
-		protected void SetMontant(decimal value)
+		protected override void SetMontant(decimal value)
 		{
 			montantUnitaire = value;
 		}

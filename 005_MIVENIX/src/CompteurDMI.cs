@@ -113,9 +113,12 @@ namespace MIVENIX
         }
 
 
+        /// <summary>
+        /// A counter without a display has nothing to start, stop or test: it counts and succeeds.
+        /// </summary>
         public bool start()
         {
-            if (_displayCompteur.start())
+            if (_displayCompteur == null || _displayCompteur.start())
             {
                 this.state = States.Reponse_OK;
                 return true;
@@ -130,13 +133,14 @@ namespace MIVENIX
 
         public void stop()
         {
-            _displayCompteur.stop();
+            if (_displayCompteur != null)
+                _displayCompteur.stop();
 
         }
 
         public override bool test()
         {
-            return _displayCompteur.test();
+            return _displayCompteur == null || _displayCompteur.test();
         }
 
         public override string ToString()

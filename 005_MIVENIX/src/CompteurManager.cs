@@ -92,13 +92,17 @@ namespace MIVENIX
                     }
                 }
 
-                if (_timer == null)
-                    return;
+                // Under lock_timer, so that a finishing callback never re-arms a disposed timer.
+                lock (lock_timer)
+                {
+                    if (_timer == null)
+                        return;
 
-                // Stopped before Dispose so no further callback is scheduled.
-                _timer.Change(-1, -1); //INF	Désactive l'appel de la méthode de rappel
-                _timer.Dispose();
-                _timer = null;
+                    // Stopped before Dispose so no further callback is scheduled.
+                    _timer.Change(-1, -1); //INF	Désactive l'appel de la méthode de rappel
+                    _timer.Dispose();
+                    _timer = null;
+                }
             }
             catch (Exception e)
             {
@@ -132,6 +136,11 @@ namespace MIVENIX
         /// Static, so forced checks and timer checks from every manager are serialised.
         /// </summary>
         private static object lock_checkCount = new object();
+
+        /// <summary>
+        /// Guards _timer between stop and the callback that re-arms it.
+        /// </summary>
+        private object lock_timer = new object();
 
         public void checkCountForce()
         {
@@ -241,8 +250,9 @@ namespace MIVENIX
 
             }
             // Re-armed with a fixed 1000 ms, not _timerInterval_ms.
-            if (_timer != null)
-                _timer.Change(1000, -1);
+            lock (lock_timer)
+                if (_timer != null)
+                    _timer.Change(1000, -1);
         }
 
 

@@ -92,14 +92,16 @@ namespace MIVENIX {
 				};
 
 				// First pass: accounts for the individual's school. If there are none, the filter
-				// switches to accounts of other schools or of no school.
+				// switches to accounts of other schools or of no school. Without a school column,
+				// every account passes the school filter.
 				if (withEtab) {
 					if (comptes.Columns.Contains("etablissement")) {
 						filtreEtab=" etablissement = "+etablissement;
 						addFiltre(filtreEtab);
 						rows=comptes.Select(filtre);
-					}
-					if (rows.Length==0)
+					} else
+						filtreEtab=" true ";
+					if (rows!=null && rows.Length==0)
 						filtreEtab=" (etablissement <> "+etablissement+" OR etablissement is null) ";
 				} else
 					filtreEtab=" (etablissement <> "+etablissement+" OR etablissement is null) ";

@@ -88,12 +88,12 @@ namespace MIVENIX
         /// <summary>
         /// Prorates the flat rate by the fraction of days paid on this wallet's receipts. For
         /// example, receipts of 30/60 and 15/60 days give 0.75, and 0.75 × 200 = 150. With no
-        /// receipts the SUM is NULL, and the cast to decimal then fails.
+        /// receipts the SUM is NULL, read as 0.
         /// </summary>
         public decimal calculRO_FromNJoursEncaissements(int pmid, decimal mtForfait)
         {
 
-            decimal FromEncaiss = (decimal)getDataConnection().SelectValue(@" select sum(cast(f.NB_JOURS as numeric(10, 3)) / cast(f.JOURS_THEO as numeric(10, 3) )) 
+            decimal FromEncaiss = getDataConnection().SelectDecimal(@" select sum(cast(f.NB_JOURS as numeric(10, 3)) / cast(f.JOURS_THEO as numeric(10, 3) )) 
   from VENTILATION v join FINANCES f on v.ENCAISSEMENT = f.id and f.TYPE_ENREG = 2 
   where v.PORTE_MONNAIE = " + pmid.ToString());
 
@@ -112,6 +112,8 @@ namespace MIVENIX
 
             PMForfait = new PorteMonnaieForfait();
             PMTicket = new PorteMonnaieTicket();
+            nocheckFinanceDoneSuitePostpaiement = false;
+            ExcedentBoursePayable = 0m;
 
             FIndividu = vindividu;
             DataTable dt;
@@ -566,9 +568,8 @@ namespace MIVENIX
         }
 
         /// <summary>
-        /// Returns each aid part rounded to currency. If an error occurs partway, the parts
-        /// computed so far are kept. That error also turns off USE_AIDES_POURCENT in the shared
-        /// settings for every later calculation.
+        /// Returns each aid part rounded to currency. An error is passed to the caller, so that
+        /// no partial aid is taken for the whole.
         /// </summary>
         private AidesTotal CalculAidesTotal(decimal MontantNetForfait)
         {
@@ -602,8 +603,7 @@ namespace MIVENIX
                         + " and individu = " + FIndividu.ToString()
                         );
 
-                    // SUM with no rows returns DBNull, not null. That makes the cast throw, which
-                    // lands in the catch and turns off percentage aid.
+                    // SUM with no rows is NULL, which SelectValue returns as null.
                     if (aux != null)
                         result.TotalAidesDirect = (decimal)aux;
 
@@ -697,7 +697,7 @@ namespace MIVENIX
             }
             catch
             {
-                ParamBourses.paramBourses.USE_AIDES_POURCENT = false;
+                throw;
             }
 
             result.TotalAidesTicketRepas = OCS_Common.RoundCurrency(result.TotalAidesTicketRepas);

@@ -176,9 +176,9 @@ namespace MIVENIX
                 Montant = ResteBourseDeduit + OldResteBourseDeduit;
             else   //on recupere l'excedent
             {
-                if ((DeductionForced - DejaDeduit) > 0 && PayerExcedant && ResteBourseDeduit > 0)
+                if ((DeductionForced - DejaDeduit) - TotalDeduit() > 0 && PayerExcedant && ResteBourseDeduit > 0)
                 {
-                    if (ResteBourseDeduit > (DeductionForced - TotalDeduit()))
+                    if (ResteBourseDeduit > (DeductionForced - DejaDeduit) - TotalDeduit())
                     {
                         Montant = (DeductionForced - DejaDeduit) - TotalDeduit();
                         ExcedentPayable = ResteBourseDeduit - Montant;

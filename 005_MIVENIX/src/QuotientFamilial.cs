@@ -184,18 +184,21 @@ namespace MIVENIX
 		// Chargement des données correspondant à un individu
 		public void  loadIndividu(int v_individu)
 		{
-			// With the module off, or when the query returns no row, every amount keeps its
-			// previous value.
+			// With the module off, every amount keeps its previous value. Otherwise the band and
+			// amounts start from their defaults, as on a new instance, whatever was loaded before.
 			if (!QuotientFamilial.useQuotientFamilial)
 				return ;
 			_individu = v_individu;
+			QFIndiv = - 1;
+			regimeOGIL = "";
+			montantRepasTicket = montantRepasForfait = montantBaseTicket = montantBaseForfait = 0;
 			
 			string sql = "";
-			// In date-validation mode the band comes from QUOTIENT_FAMILIAL_INDIVIDU with no year
-			// filter. This query has no regime or college columns, so those stay at their
-			// defaults.
+			// In date-validation mode the band comes from QUOTIENT_FAMILIAL_INDIVIDU, priced by the
+			// current year's band row. This query has no regime or college columns, so those stay at
+			// their defaults.
 			if (useQuotientFamilialDateValidation)
-				sql = "select qfi.quotient as QUOTIENT_FAMILIAL, qf.montant_ticket, qf.montant  from QUOTIENT_FAMILIAL_INDIVIDU qfi  join individu i on i.id = qfi.individu  join QUOTIENT_FAMILIAL qf on qf.id = qfi.QUOTIENT " + " where i.id = " + _individu;
+				sql = "select qfi.quotient as QUOTIENT_FAMILIAL, qf.montant_ticket, qf.montant  from QUOTIENT_FAMILIAL_INDIVIDU qfi  join individu i on i.id = qfi.individu  join QUOTIENT_FAMILIAL qf on qf.id = qfi.QUOTIENT and qf.annee = (select anneecourante from parametres_generaux) " + " where i.id = " + _individu;
 			else
 			{
 				// This runs before the select so that the query reads the band after any
