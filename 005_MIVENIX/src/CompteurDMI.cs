@@ -179,16 +179,16 @@ namespace MIVENIX
         {
 
             long i = DataOCSLoader.lastPassageAdded(vdataconnection);
-            if (i > _lastPassageID)
+            lock(lock_lastPassageID)
             {
-                lock(lock_lastPassageID)
+                if (i > _lastPassageID)
                 {
                     _lastPassageID = i;
+                    return true;
                 }
-                return true;
-            }
                 else
                     return false;
+            }
         }
 
         private static object lock_lastPassageID = new object();

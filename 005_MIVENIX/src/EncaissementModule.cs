@@ -201,7 +201,7 @@ namespace MIVENIX {
 			};
 			try {
 				// The second pass, without school, is always reached when the first finds nothing,
-				// because foundValue stays false until a match.
+				// because foundValue stays false until a match. An error reaches the caller.
 				selectFunc(true);
 				if (!foundValue)
 					selectFunc(false);
@@ -210,7 +210,7 @@ namespace MIVENIX {
 				// FoundException is only thrown once rows is non-empty, so rows[0] exists.
 				return (int)rows[0]["id"];
 			} catch {
-				return 0;
+				throw;
 			}
 			return 0;
 		}

@@ -8,8 +8,8 @@ namespace MIVENIX
     {
         /// <summary>
         /// Finds the wallet, creating it if missing. Restaurant wallets are keyed by person,
-        /// service, sous-service, quarter and year. Calculatrice and Boisson wallets use person,
-        /// service and year only. Any other service throws.
+        /// service, sous-service, quarter and year. Boisson wallets use person, service and year
+        /// only. Any other service throws.
         /// </summary>
         public static int getPorteMonnaieID(DataConnectionOCS dataConnection, int IndividuId,
                                     int ServiceId, int SousServiceId, int Trimestre, int Annee)
@@ -22,14 +22,14 @@ namespace MIVENIX
                 case (int)Service.C_Restauration:
                     reqWhere= " Individu = " + IndividuId.ToString() +
                         " and Service = " + ServiceId.ToString() +
-                        " and Sous_Service = " + SousServiceId.ToString() +
-                        " and trimestre=" + Trimestre.ToString() +
-                        " and Annee=" + Annee.ToString();
+                        " and coalesce(Sous_Service, 0) = " + SousServiceId.ToString() +
+                        " and coalesce(trimestre, 0)=" + Trimestre.ToString() +
+                        " and coalesce(Annee, 0)=" + Annee.ToString();
                     break;
                 case (int)Service.C_boisson:
                     reqWhere = " Individu = " + IndividuId.ToString() +
                         " and Service = " + ServiceId.ToString() +
-                        " and Annee=" + Annee.ToString();
+                        " and coalesce(Annee, 0)=" + Annee.ToString();
                     SousServiceId=0;
                     Trimestre=0;
                     break;
@@ -50,7 +50,8 @@ namespace MIVENIX
                 long portemonnaieid = dataConnection.getID("porte_monnaie");
 
                 // New wallets start with PREPAIEMENT = 1 and RESPECT_REGIME = 1. Zero
-                // sous-service, quarter and year go through NullIfZero.
+                // sous-service, quarter and year go through NullIfZero, and the search above
+                // reads such a NULL as 0.
                 dataConnection.Exec(@" insert into PORTE_MONNAIE (id,individu,service,sous_service,trimestre,annee,PREPAIEMENT,RESPECT_REGIME)
                         values (" + portemonnaieid.ToString() + "," + IndividuId.ToString() + "," 
                                 + ServiceId.ToString()  + "," +
