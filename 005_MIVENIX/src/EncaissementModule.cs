@@ -92,14 +92,16 @@ namespace MIVENIX {
 				};
 
 				// First pass: accounts for the individual's school. If there are none, the filter
-				// switches to accounts of other schools or of no school.
+				// switches to accounts of other schools or of no school. Without a school column,
+				// every account passes the school filter.
 				if (withEtab) {
 					if (comptes.Columns.Contains("etablissement")) {
 						filtreEtab=" etablissement = "+etablissement;
 						addFiltre(filtreEtab);
 						rows=comptes.Select(filtre);
-					}
-					if (rows.Length==0)
+					} else
+						filtreEtab=" true ";
+					if (rows!=null && rows.Length==0)
 						filtreEtab=" (etablissement <> "+etablissement+" OR etablissement is null) ";
 				} else
 					filtreEtab=" (etablissement <> "+etablissement+" OR etablissement is null) ";
@@ -199,7 +201,7 @@ namespace MIVENIX {
 			};
 			try {
 				// The second pass, without school, is always reached when the first finds nothing,
-				// because foundValue stays false until a match.
+				// because foundValue stays false until a match. An error reaches the caller.
 				selectFunc(true);
 				if (!foundValue)
 					selectFunc(false);
@@ -208,7 +210,7 @@ namespace MIVENIX {
 				// FoundException is only thrown once rows is non-empty, so rows[0] exists.
 				return (int)rows[0]["id"];
 			} catch {
-				return 0;
+				throw;
 			}
 			return 0;
 		}
