@@ -122,9 +122,51 @@ namespace Tests
             Present("1 enrolled 12345");
             UserInfos onReader2 = Reader(2).GetUser(12345);
             Assert.Equal(1, db.SelectInt("select count(*) from HANDKEY_USERS where ID = 12345 and T0 = " + onReader2.Template[0] + " and T8 = " + onReader2.Template[8]));
+            // Users read from a file meanwhile (e.g. to archive them) keep no enrolment or deletion from the database.
+            DataHK.Data.SaveUsersToFile("Self", new ArrayList { onReader2 }, dir);
+            string file = Directory.GetFiles(dir).Single();
+            DataHK.Data.GetUsersFromFile(file);
+            Present("1 enrolled 4444");
+            DataHK.Data.GetUsersFromFile(file);
 
             Assert.Contains("bus 1] user 12345 removed", Present("2 deleted 12345"));
-            Assert.Equal(0, db.SelectInt("select count(*) from HANDKEY_USERS"));
+            Assert.Equal(0, db.SelectInt("select count(*) from HANDKEY_USERS where ID = 12345"));
+            Assert.Equal(1, db.SelectInt("select count(*) from HANDKEY_USERS where ID = 4444"));
+        }
+
+        [Fact]
+        public void ReplacingTheUsersByAFileKeepsThemWhenTheDialogIsCancelled()
+        {
+            Start("insert into HANDKEY_USERS (ID) values (500)");
+            // The file dialog is closed as soon as it shows.
+            System.Windows.Forms.Timer cancel = new System.Windows.Forms.Timer { Interval = 300, Enabled = true };
+            cancel.Tick += delegate { foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f != form).ToArray()) f.Close(); };
+
+            Assert.Equal("Traitement abandonné", Assert.ThrowsAny<Exception>(() => DataHK.Data.SaveFileUserToBase_DeleteExisting()).Message);
+            cancel.Dispose();
+
+            Assert.Equal(1, db.SelectInt("select count(*) from HANDKEY_USERS where ID = 500"));
+        }
+
+        [Fact]
+        public void SynchronisationThatTheDatabaseRefusesLeavesTheReadersPolled()
+        {
+            Start("insert into HANDKEY_USERS (ID) values (500)");
+            Reader(1).SendUserToLecteur(new UserInfos { _IDRead = "500" });
+            // Another workstation is changing user 500.
+            DataConnectionOCS other = new DataConnectionOCS();
+            other.StartTransaction();
+            other.Exec("update HANDKEY_USERS set REJECTTHRESHOLD = 1 where ID = 500");
+            try
+            {
+                HandReaderControl.Control.SynchroLecteurs();
+            }
+            finally
+            {
+                other.Rollback();
+            }
+
+            Assert.True(HandReaderControl.Control.IsPolling());
         }
 
         [Fact]

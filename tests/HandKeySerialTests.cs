@@ -17,13 +17,14 @@ namespace Tests
         readonly StringWriter readers = new StringWriter();
         readonly List<string> log = new List<string>();
 
-        /// <summary>Person 10 (badge 12345) with rights, hand readers 1 (badge port COM9) and 2, then the program started with these settings.</summary>
-        DataConnectionOCS Start(string settings)
+        /// <summary>Person 10 (badge 12345) with rights, hand readers 1 (badge port COM9) and 2, the statements run, then the program started with these settings.</summary>
+        DataConnectionOCS Start(string settings, params string[] sql)
         {
             DataConnectionOCS db = CheckAccesModuleTests.Restaurant("insert into SITES (ID) values (1)",
                 "insert into LECTEUR (ID, DESIGNATION, SERVICE) values (2, 'Self 2', 1)",
                 "insert into LECTEUR_HANDKEY (ID, BUSID, COMNUM, COMBADGE, ACTIF) values (1, 1, 0, 9, 1)",
                 "insert into LECTEUR_HANDKEY (ID, BUSID, COMNUM, ACTIF) values (2, 2, 0, 1)");
+            TestDatabase.Exec(db, sql);
             File.WriteAllText(ini, settings);
             HandKeyControlTests.Hands();
             Console.SetOut(readers);
@@ -99,6 +100,29 @@ namespace Tests
 
                     Assert.True(Until(() => db.SelectInt(passages) > 0));
                     Assert.True(Until(() => HandReaderControl.Control.GetReader(1).State == States.Reponse_OK));
+                }
+                finally
+                {
+                    Stop();
+                }
+            }
+        }
+
+        [Fact]
+        public void ReaderConnectedWithABadgePortReadsItAgainAfterAStopThoughAnotherPortCannotOpen()
+        {
+            using (SerialDevice badgePort = new SerialDevice(8, 9600))
+            {
+                // Reader 1's badge port COM4 has no device.
+                DataConnectionOCS db = Start("[general]\ncom=1\n", "update LECTEUR_HANDKEY set COMBADGE = 4 where ID = 1");
+                try
+                {
+                    HandReaderControl.Control.ConnectReader(0, "Self 3", 3, 8, 2, true);
+                    HandReaderControl.Control.StopPolling();
+                    HandReaderControl.Control.RestartPolling();
+
+                    badgePort.Port.Write(Barcode(1, 12345) + "\r");
+                    Assert.True(Until(() => db.SelectInt("select count(*) from PASSAGE where INDIVIDU = 10 and LECTEUR = 2 and REFUS = 0") == 1));
                 }
                 finally
                 {

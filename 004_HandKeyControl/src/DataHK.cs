@@ -505,15 +505,15 @@ namespace HandKeyControl
 
       }
       /// <summary>
-      /// Deletes every database user before the file is read. If the file dialog is cancelled or
-      /// the XML fails to load, the table is left empty.
+      /// Reads the file, then deletes every database user. If the file dialog is cancelled or
+      /// the XML fails to load, the database users stay.
       /// </summary>
       public void SaveFileUserToBase_DeleteExisting()
       {
 
-         this.DeleteAllUsersFromBase();
-
          DataTable Users = GetTableUserFromFile();
+
+         this.DeleteAllUsersFromBase();
          // Gives an empty TableUsers with the database schema and adapter commands. Rows imported
          // from the file are then inserted by SendMAJToBase.
          this.InitTableUserVide();
@@ -736,7 +736,8 @@ namespace HandKeyControl
             // Checks that the ID is numeric first, so a bad ID goes to the catch and displayError
             // before any table is touched.
             int.Parse(User._IDRead);
-            if (this.TableUsers == null)
+            // A table read from a file has no key for Find and no adapter: the database's is loaded.
+            if (this.TableUsers == null || this.IsLoadedFromFile)
             {
                this.LoadUsersFromBase(false, "");
             }
@@ -782,7 +783,7 @@ namespace HandKeyControl
       {
          try
          {
-            if (this.TableUsers == null)
+            if (this.TableUsers == null || this.IsLoadedFromFile)
             {
                this.LoadUsersFromBase(false, "");
             }
@@ -797,8 +798,7 @@ namespace HandKeyControl
             //Au cas ou la table de user soit locale
             try
             {
-               // Also deletes by SQL, for when TableUsers was loaded from a file, where
-               // SendMAJToBase does nothing, or when the row was not in memory. When the row was
+               // Also deletes by SQL, for when the row was not in memory. When the row was
                // already sent, this delete affects no rows and its failure is ignored.
                ExecSQL("delete from HANDKEY_USERS where ID=" + userId.ToString());
             }
@@ -1207,8 +1207,7 @@ namespace HandKeyControl
 
       /// <summary>
       /// Returns the new ID after an insert and 0 after an update. A failed insert is rolled back
-      /// without a message, and r.LecteurID keeps the generated ID even though no rows were
-      /// written.
+      /// and its error thrown again; r.LecteurID keeps the generated ID.
       /// </summary>
       public int AddOrUpdateLecteur(DMIHandReader r)
       {
@@ -1229,6 +1228,7 @@ namespace HandKeyControl
             catch
             {
                DataOCS.Rollback();
+               throw;
             }
 
             return r.LecteurID;
@@ -1259,7 +1259,7 @@ namespace HandKeyControl
          try
          {
             // The LECTEUR_HANDKEY row is deleted before its LECTEUR row, and the transaction rolls
-            // both back if either delete fails. Errors are ignored.
+            // both back if either delete fails; the error is thrown again.
             ExecSQL("delete from LECTEUR_HANDKEY where id=" + id);
             ExecSQL("delete from LECTEUR where id=" + id);
             DataOCS.Commit();
@@ -1268,6 +1268,7 @@ namespace HandKeyControl
          catch
          {
             DataOCS.Rollback();
+            throw;
          }
       }
    }

@@ -849,12 +849,12 @@ namespace HandKeyControl
                         serialBadgeText += c;
                 }
 
-                // Over 16 characters is reported as an error. The text is still passed to
-                // TreatBadgeIn below because badge is not cleared.
+                // Over 16 characters is reported as an error and not passed to TreatBadgeIn.
                 if (badge.Length > 16)
                 {
                     DoOnError("Chaine recue sur port badge incorrect " + badge);
                     serialBadgeText = "";
+                    badge = "";
                 }
                 ;
                 if (badge != "")
@@ -1293,7 +1293,7 @@ namespace HandKeyControl
 		CRsiNetwork _Network;
 		CRsiComSerial _Serial;
 		int _comNum;
-		List<DMIHandReader> _readers = new List<DMIHandReader>();
+		List<CRsiReader> _readers = new List<CRsiReader>();
 
 		/// <summary>
 		/// Constructeur
@@ -1335,11 +1335,13 @@ namespace HandKeyControl
 		public void Attach(CRsiReader aReader)
 		{
 			this._Network.Attach(aReader);
+			_readers.Add(aReader);
 		}
 
         public void Detach(CRsiReader aReader)
         {
 			this._Network.Detach(aReader);
+			_readers.Remove(aReader);
         }
 
         public void DetachReaders()
@@ -1453,8 +1455,8 @@ namespace HandKeyControl
 
         public void CloseCom()
         {
-            // OpenCom must have run first, because _serial stays null until then.
-            if (_serial.IsOpen)
+            // Before OpenCom, _serial is null and there is nothing to close.
+            if (_serial != null && _serial.IsOpen)
             {
                 _serial.Close();
             }

@@ -159,6 +159,7 @@ namespace HandKeyControl
             r.SetName (name);
             r.LecteurID = vlecteurID;
             r.ComNum = comNum;
+            r.ComBadge = comBadge;
 
             ConnectReader(r);
 
@@ -174,6 +175,10 @@ namespace HandKeyControl
             }
             catch
             {}
+            r.OnError -= new DMIHandReader.EventOnMsg(this.DoOnError);
+            r.OnLogReceiveText -= new DMIHandReader.EventOnMsg(this.DoOnMsgDebug);
+            r.OnStateChange -= new DMIHandReader.EventReaderStateChange(this.ReaderStateChange);
+            r.OnBadgePass -= new DMIHandReader.EventBadgePass(this.TreatBadgeIn);
             _readers.Remove(r);
         }
 
@@ -476,17 +481,16 @@ namespace HandKeyControl
         public void RestartPolling()
         {
             _timerPoll.Enabled = true;
-            try
+            foreach (DMIHandReader r in GetReadersActif())
             {
-
-                foreach (DMIHandReader r in GetReadersActif())
+                try
                 {
                     r.OpenBadgeReader();
                 }
-            }
-            catch (Exception error)
-            {
-                DoOnError("-ERREUR : connection au lecteur de badge impossible : " + error.Message);
+                catch (Exception error)
+                {
+                    DoOnError("-ERREUR : connection au lecteur de badge impossible : " + error.Message);
+                }
             }
         }
         
@@ -509,7 +513,7 @@ namespace HandKeyControl
             int val = (int)num;
             try
             {
-                return UserInfos.GetUser(val).IsAdmin;
+                return val == num && UserInfos.GetUser(val).IsAdmin;
             }
             catch
             {
@@ -1038,9 +1042,9 @@ namespace HandKeyControl
             catch { }
             this.CheckLecteursResponse();
             SetTimeOutLong();
+            bool PollingStarted = false;
             try
             {
-                bool PollingStarted = false;
                 if (IsPolling())
                 {
                     DoOnMessage("Arrêt du scan des lecteurs", MessageType.info);
@@ -1104,6 +1108,8 @@ namespace HandKeyControl
             catch (Exception error)
             {
                 DoOnError(error.Message);
+                if (PollingStarted)
+                    RestartPolling();
             }
             try
             {
