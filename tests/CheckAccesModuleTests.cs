@@ -184,6 +184,37 @@ namespace Tests
         }
 
         [Fact]
+        public void ForcingBadgeWithNothingToForceLeavesNoTransactionOpen()
+        {
+            DataConnectionOCS db = Restaurant("insert into PASSAGE (ID, INDIVIDU, JOUR, SERVICE, PRESTATION, REFUS, MONTANT, DATE_REPAS_RESA) values (1, 10, current_date, 4, 1, 0, 3.50, current_date + 1)");
+            CheckAccesModule module = new CheckAccesModule(db);
+            SendCheckAccesInfo forcingBadge = Badge(MIVENIX.Badge.BADGE_forcerRefus_std, 1);
+            forcingBadge.isFullBadgeNum = true;
+
+            Assert.Equal(codeAcces.Pas_De_Passage, module.checkAcces(forcingBadge).codeRetour);
+            Assert.True(module.deleteReservation(1));
+            int seenByAnotherConnection = new DataConnectionOCS().SelectInt("select count(*) from PASSAGE");
+            db.Commit();
+            Assert.Equal(0, seenByAnotherConnection);
+        }
+
+        [Fact]
+        public void AForcedRefusalHoldsForItsOwnPassageOnly()
+        {
+            DataConnectionOCS db = Restaurant("delete from ACCES where ID = 2");
+            CheckAcces check = new CheckAcces(db);
+            foreach (string badge in new[] { "12345", MIVENIX.Badge.BADGE_forcerRefus_std, "12345" })
+            {
+                check.CheckBadge(badge, 1, badge != "12345");
+                check.CreatePassage();
+            }
+
+            Assert.Equal(codeAcces.Mauvais_Jour, check.codeRetour);
+            Assert.Equal(1, db.SelectInt("select count(*) from PASSAGE where ID = (select max(ID) from PASSAGE) and FORCED = 0 and PASSAGE is null and REFUS = " + (int)codeAcces.Mauvais_Jour));
+            Assert.Equal(1, db.SelectInt("select count(*) from PASSAGE f join PASSAGE r on r.ID = f.PASSAGE and r.PASSAGE = f.ID where f.FORCED = 1"));
+        }
+
+        [Fact]
         public void ForgottenBadgeByPasswordAndByTicket()
         {
             // A printed ticket: Cryptage.Decrypte gives "778422202313", the "77" of a forgotten-badge ticket.

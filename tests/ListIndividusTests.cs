@@ -62,6 +62,19 @@ namespace Tests
         }
 
         [Fact]
+        public void PersonsMessageIsLoaded()
+        {
+            DataConnectionOCS db = CheckAccesModuleTests.Restaurant("update INDIVIDU set MESSAGES = 'Allergie' where ID = 10");
+            GeneralParams.loadGeneralParams(db);
+            IndivInfo marie = new IndivInfo();
+            marie.LoadIndivInfos(db, 10);
+
+            marie.LoadMessage(db);
+
+            Assert.Equal("Allergie", marie.message);
+        }
+
+        [Fact]
         public void PhotoAbove200kBIsReducedTo200x200Jpeg()
         {
             CheckAccesModuleTests.Restaurant();

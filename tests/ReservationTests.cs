@@ -75,6 +75,7 @@ namespace Tests
         [InlineData(1, 0, "insert into CONGE (DEBUT, FIN) values (current_date + 1, current_date + 1)", codeAcces.Resa_Fermee)]
         [InlineData(1, 0, "insert into PASSAGE (ID, INDIVIDU, JOUR, SERVICE, PRESTATION, REFUS, DATE_REPAS_RESA) values (1, 10, current_date, 4, 1, 0, current_date + 1)", codeAcces.Deja_Reserve)]
         [InlineData(1, 0, "update PRESTATION set NB_RESERVATION = 1; insert into PASSAGE (ID, INDIVIDU, JOUR, SERVICE, PRESTATION, REFUS, DATE_REPAS_RESA) values (1, 11, current_date, 4, 1, 0, current_date + 1)", codeAcces.Resa_max_Atteind)]
+        [InlineData(1, 0, "insert into CALENDRIER_ACCES (INDIVIDU, JOUR, NOACCES) values (10, current_date + 1, 1)", codeAcces.CalendrierNoAcces)]
         [InlineData(1, 0, "delete from ACCES where ID = 2", codeAcces.Mauvais_Jour)]
         [InlineData(1, 1, "update TARIF set PRESTATION = 2", codeAcces.Tarif_Indisponible)]
         [InlineData(1, 0, "update TARIF set PREPAIEMENT = 1, DEBIT_RESA = 1", codeAcces.Droits_Epuises)]

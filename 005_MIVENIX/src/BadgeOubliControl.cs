@@ -176,10 +176,10 @@ namespace MIVENIX
 			
 			// recup de la limitation
 			int limit =0;
-			// Assumes the join returns a row. The individual's limit overrides the regime's, and a
-			// limit that is NULL on both or 0 refuses.
+			// The left join gives a row for a person without a regime too. The individual's limit
+			// overrides the regime's, and a limit that is NULL on both or 0 refuses.
 			DataTable dt = _dataConnection.Select(
-				"select i.BADGE_OUBLI_N_MAX as max_Individu, r.BADGE_OUBLI_N_MAX as max_regime from INDIVIDU i join REGIME r on i.REGIME=r.ID where i.id="+individuID);
+				"select i.BADGE_OUBLI_N_MAX as max_Individu, r.BADGE_OUBLI_N_MAX as max_regime from INDIVIDU i left join REGIME r on i.REGIME=r.ID where i.id="+individuID);
 			
 			if (!(dt.Rows[0][0] is System.DBNull)) limit =(int)dt.Rows[0][0];
 			else if(!(dt.Rows[0][1] is System.DBNull)) limit=(int)dt.Rows[0][1];

@@ -36,6 +36,7 @@ namespace MIVENIX
 
         private bool forcer = false;
         private int PassageForceRefus = 0;
+        private bool _checkingForcerRefus = false;
         private int WaitSecondesBadgeForceRefus = 15;
         private bool ForcePassageAllowed = false;
 
@@ -181,6 +182,8 @@ namespace MIVENIX
                 getDataConnection().StartTransaction();
                 codeRetour = codeAcces.NotDefined;
                 ErrorMsg = "";
+                // A check is not forced, except the nested check of a forced refusal.
+                if (!_checkingForcerRefus) { forcer = false; PassageForceRefus = 0; }
                 _reader = new ReaderBase(vLecteurID);
                 DataOCSLoader.LoadReader(getDataConnection(), _reader);
                 _service = _reader.service;
@@ -260,6 +263,7 @@ namespace MIVENIX
                 getDataConnection().StartTransaction();
                 codeRetour = codeAcces.NotDefined;
                 ErrorMsg = "";
+                forcer = false; PassageForceRefus = 0;
                 _reader = new ReaderBase(vLecteurID);
                 DataOCSLoader.LoadReader(getDataConnection(), _reader);
                 if (vLecteurID != 0)
@@ -289,6 +293,7 @@ namespace MIVENIX
                 _lastCheck = DateTime.Now;
                 codeRetour = codeAcces.NotDefined;
                 ErrorMsg = "";
+                forcer = false; PassageForceRefus = 0;
 				_service = Service.C_Reservation;
                 // Reservations are checked by day only, so hour ranges in suspensions and rights
                 // are ignored.
@@ -339,6 +344,7 @@ namespace MIVENIX
                 getDataConnection().StartTransaction();
                 codeRetour = codeAcces.NotDefined;
                 ErrorMsg = "";
+                forcer = false; PassageForceRefus = 0;
                 _reader = new ReaderBase(vLecteurID);
                 DataOCSLoader.LoadReader(getDataConnection(), _reader);
                 _service = _reader.service;
@@ -416,9 +422,9 @@ namespace MIVENIX
                             // The refused passage they force is recorded by the forced person's
                             // own passage.
                             if (badge.Fonction != BadgeFonction.FB_LaisserPasser)
-                                return false;
+                                throw new ReturnException();
                             else if (codeRetour != codeAcces.Passage_Autorise)
-                                return false;
+                                throw new ReturnException();
                             break;
                         case BadgeType.BadgeClient:
                             if (individu==null)
@@ -501,7 +507,7 @@ namespace MIVENIX
                 (qf>0?", QUOTIENT_FAMILIAL ":"") +
                 ",PASSAGE, RESERVATION " +
                 (_service == Service.C_Reservation ? ",DATE_REPAS_RESA " : "") +
-                (resaInfos != null && resaInfos.id_web != 0 ? ",ID_WEB_RESA " : "") +
+                (_service == Service.C_Reservation && resaInfos != null && resaInfos.id_web != 0 ? ",ID_WEB_RESA " : "") +
                 " ) values ( "
                 + IdPassage.ToString() + "," + DMIFirebird.NullIfZero(IndID) + "," + DMIFirebird.NullIfZero(PorteMonnaieID) + "," + DMIFirebird.ToSQLJour(jourHeureFirst) + "," + DMIFirebird.ToSQLHeure(jourHeureFirst) + "," + DMIFirebird.NullIfZero(Num) + "," +
                  DMIFirebird.NullIfZero(regimeID) + "," + ((int)_service).ToString() + "," + DMIFirebird.NullIfZero(prestationId) +
@@ -1351,11 +1357,11 @@ namespace MIVENIX
             // A forced passage ignores the access calendar.
             if (forcer)
                 return;
-            // This compares with the database's current_date, not _jourHeure, so a reservation for
-            // another day is judged on today's calendar.
+            // The day checked is _jourHeure's: the passage's day, or the reserved day of a
+            // reservation.
             if (getDataConnection().SelectInt("select count(*) as N " +
                 " from CALENDRIER_ACCES " +
-                " where  individu=" + individu.ID.ToString() + " and jour=current_date and noacces=1") > 0)
+                " where  individu=" + individu.ID.ToString() + " and jour=" + DMIFirebird.ToSQLJour(_jourHeure) + " and noacces=1") > 0)
                 throw new AccesException(codeAcces.CalendrierNoAcces );
         }
         private void GetTarif()
@@ -1857,9 +1863,8 @@ namespace MIVENIX
             // which also takes it out of this query next time.
             PassageForceRefus = (int)rs.Rows[0][0];
 
-            // These flags stay set on this instance after the call. A later check on the same
-            // object also skips suspensions, rights, financial blocking and mandatory
-            // reservations.
+            // These flags hold for the nested check only: the caller's values come back after it.
+            bool notCheckAcces = _NotCheckAcces, notCheckDroit = _NotCheckDroit, notCheckResaObligatoire = _NotCheckResaObligatoire;
             _NotCheckAcces = true;
             _NotCheckDroit = true;
             _NotCheckResaObligatoire = true;
@@ -1867,7 +1872,10 @@ namespace MIVENIX
             // This is a nested CheckBadge on the refused person's badge number, passed as a plain
             // number (IsBadge false). It overwrites codeRetour, badge, individu, prestation and
             // _reader.
+            _checkingForcerRefus = true;
             CheckBadge(rs.Rows[0]["badge"].ToString(), lecteurID, false);
+            _checkingForcerRefus = false;
+            _NotCheckAcces = notCheckAcces; _NotCheckDroit = notCheckDroit; _NotCheckResaObligatoire = notCheckResaObligatoire;
             if (codeRetour == codeAcces.Passage_Autorise)
                 forcer = true;
             else

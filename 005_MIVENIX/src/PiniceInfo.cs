@@ -401,7 +401,7 @@ namespace MIVENIX
             try
             {
                 if (ID != 0)
-                    message = dataConnection.SelectValue("select MESSAGE from INDIVIDU where ID=" + ID).ToString();
+                    message = dataConnection.SelectValue("select MESSAGES from INDIVIDU where ID=" + ID).ToString();
             }
             catch
             { }
