@@ -14,7 +14,8 @@ namespace Tests
                 "insert into PASSAGE (ID, SERVICE, REFUS, FORCED, DATE_REPAS_RESA, IDREPAS) values (gen_id(PASSAGE, 1), 4, 0, 0, current_date, 2)");
             CompteurDMI serial = new CompteurDMI(new CompteurConfig { id = 1, com = 7, service = 1, lecteurs = "1" });
             CompteurDMI screen = new CompteurDMI(new CompteurConfig { id = 2, virtuel = true, service = 4 });
-            CompteurManager manager = new CompteurManager(db, new List<CompteurDMI> { serial, screen });
+            // The manager polls on its timer thread, with a connection of its own.
+            CompteurManager manager = new CompteurManager(new DataConnectionOCS(), new List<CompteurDMI> { serial, screen });
             Dictionary<int, int> shown = new Dictionary<int, int>();
             manager.OnCountChange += (sender, e) => { lock (shown) shown[e.compteurID] = e.count; };
             using (SerialDevice device = new SerialDevice(7, 1200))
