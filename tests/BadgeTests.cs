@@ -40,6 +40,10 @@ namespace Tests
 
             foreach (string read in new string[] { "123450004265", "0A00700425" })
                 Assert.Equal(read, CryptageTableBadge.decrypt(CryptageTableBadge.crypt(read)));
+
+            // badge settings not loaded: no site check, the prox read is still converted
+            Badge.badgeParams = null;
+            Assert.Equal("00507/000042 BadgeClient FB_PassageClient", Decoded(new Badge("0A00700425")));
         }
 
         [Fact]

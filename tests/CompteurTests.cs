@@ -26,6 +26,12 @@ namespace Tests
             Assert.Equal(1, CompteurResaDejeuner.getCountResasOfDejeuner(db, true));
             CompteurResaDejeuner.CompteResaInfos resas = CompteurResaDejeuner.getCountResasRestantOfDejeuner(db);
             Assert.Equal(new[] { 1, 1 }, new[] { resas.resaRestantes, resas.resaUsed });
+
+            // the program ran overnight: the lunch date it kept is yesterday's, today's lunch is not over
+            object compteurResa = typeof(CompteurResaDejeuner).GetField("_compteurResa", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            typeof(CompteurResaDejeuner).GetField("_currentDateRepasResa", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(compteurResa, DateTime.Now.AddDays(-1));
+            Assert.Equal(2, CompteurResaDejeuner.getCountResasOfDejeuner(db, false));
+            Assert.Equal(DateTime.Today, CompteurResaDejeuner.getCurrentDateRepasResa(db).Date);
         }
 
         [Fact]
@@ -43,6 +49,8 @@ namespace Tests
             PassageCompteurOnreaderList dinner = compteur.getCountPassage(DateTime.Today.AddHours(19));
 
             Assert.Equal(new[] { 2, 0, 2 }, new[] { dinner.getCount(1), dinner.getCount(3), dinner.getCount() });
+            // yesterday's dinner, with no passage since the last count
+            Assert.Equal(0, compteur.getCountPassage(DateTime.Today.AddDays(-1).AddHours(19)).getCount());
         }
     }
 }

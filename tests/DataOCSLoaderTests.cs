@@ -108,6 +108,10 @@ namespace Tests
             Assert.Equal(new DateTime(2024, 5, 6, 7, 8, 9), DataOCSLoader.havePhoto(photos, 10));
             Assert.Null(DataOCSLoader.GetPhoto(photos, 11));
             Assert.Equal(OCSCommon.getNullDate(), DataOCSLoader.havePhoto(photos, 11));
+            // the two reads left no transaction open on the connection: only the query's own one
+            DataOCSLoader.GetPhoto(photos, 10);
+            DataOCSLoader.GetPhoto(photos, 11);
+            Assert.Equal(1, photos.SelectInt("select count(*) from mon$transactions where mon$attachment_id = current_connection"));
         }
     }
 }

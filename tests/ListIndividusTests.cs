@@ -59,6 +59,8 @@ namespace Tests
             Assert.Equal(new DateTime(2024, 1, 2, 10, 0, 0), list.getIndividu(10).photoDate);
             Assert.False(list.getIndividu(11).havePhoto());
             Assert.Equal(10, list.findIndividuBybadgeLu("AB12").ID);
+            list.clear();
+            Assert.Null(list.findIndividuBybadgeLu("AB12"));
         }
 
         [Fact]

@@ -94,7 +94,15 @@ namespace Tests
                 SerializableDMI fromBytes = (SerializableDMI)Activator.CreateInstance(o.GetType());
                 SerializableDMIToByte.fromByte(SerializableDMIToByte.toByte(o), fromBytes);
                 Assert.Equal(Values(o), Values(fromBytes));
+                Assert.Equal(written.ToArray(), SerializableDMIToByte.toByte(o));
             }
+
+            // A person with balances written and read through a reference to its base class.
+            MemoryStream viaBase = new MemoryStream();
+            ((IndivInfoBase)solde).Serialize(viaBase);
+            IndivInfoBase soldeRead = new IndivInfoSolde();
+            soldeRead.Deserialize(new MemoryStream(viaBase.ToArray()));
+            Assert.Equal(Values(solde), Values(soldeRead));
 
             // PrestationInfos is only read: one complement with its id, service and weekly access rules.
             Complement complement = new Complement();

@@ -292,7 +292,7 @@ namespace MIVENIX
             {
                 if (value.Length < 5)
                     result = result = value;
-                else if (badgeParams.prox_badge_5_chiffres)
+                else if (badgeParams != null && badgeParams.prox_badge_5_chiffres)
                 {
                     result = value.Substring(4).PadLeft(12, '0');
                 }

@@ -127,7 +127,9 @@ namespace MIVENIX
         private DateTime currentDateRepasResa(DataConnectionOCS connection)
         {
             // Once today's lunch end has passed, move to the next meal day from the database.
-            // Before that the start date is now.
+            // Before that the date is today, also when the one kept was taken on an earlier day.
+            if (_currentDateRepasResa.Date < DateTime.Now.Date)
+                _currentDateRepasResa = DateTime.Now;
             if (_currentDateRepasResa.Date <= DateTime.Now.Date && _endDejeunerTime < DateTime.Now.TimeOfDay)
             {
                 lock (lock_currentDateRepasResa)

@@ -575,8 +575,9 @@ namespace MIVENIX
 
 		public void StartTransaction()
 		{
-			// Starting a new transaction commits the pending one first and ignores errors, so
-			// nested calls do not roll back.
+			// Starting a new transaction commits the pending one first, so nested calls do not
+			// roll back. A failed commit reaches the caller; the transaction is let go, and the
+			// caller's Rollback or Commit closes the connection, which ends it.
 			if (Transaction != null)
 			{
 				try
@@ -584,7 +585,10 @@ namespace MIVENIX
 					Transaction.Commit();
 				}
 				catch
-				{ }
+				{
+					Transaction = null;
+					throw;
+				}
 			}
 
 			if (Connection.State == ConnectionState.Closed)

@@ -312,9 +312,9 @@ namespace MIVENIX
             dataconnection.Connect();
             String SQL = "select photo, individu " +
                             " from PHOTO where individu=" + indivID.ToString();
-            FbCommand cmd = new FbCommand(SQL, dataconnection.Connection);
             // Only the first PHOTO row is read; with no row the result is null.
-            FbDataReader reader = cmd.ExecuteReader();
+            using (FbCommand cmd = new FbCommand(SQL, dataconnection.Connection))
+            using (FbDataReader reader = cmd.ExecuteReader())
             {
                 while (reader.Read())
                 {

@@ -226,7 +226,7 @@ namespace MIVENIX
         #region SerializableDMI Members
 
 
-        public void Serialize(Stream stream)
+        public virtual void Serialize(Stream stream)
         {
             BinaryWriter Writer = new BinaryWriter(stream);
             Serialize(Writer);
@@ -264,7 +264,7 @@ namespace MIVENIX
 
         }
 
-        public void Deserialize(Stream stream)
+        public virtual void Deserialize(Stream stream)
         {
             BinaryReader Reader = new BinaryReader(stream);
             Deserialize(Reader);

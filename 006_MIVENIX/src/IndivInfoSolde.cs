@@ -147,7 +147,7 @@ namespace MIVENIX
         /// Writes the base record, then the balance count and each balance, then codeRetour and
         /// NPreEncaissement. A null list is written as count 0.
         /// </summary>
-        public new void Serialize(Stream stream)
+        public override void Serialize(Stream stream)
         {
             BinaryWriter Writer = new BinaryWriter(stream);
 
@@ -168,7 +168,7 @@ namespace MIVENIX
             Writer.Flush();
         }
 
-        public new void Deserialize(Stream stream)
+        public override void Deserialize(Stream stream)
         {
             BinaryReader Reader = new BinaryReader(stream);
 

@@ -172,15 +172,13 @@ namespace MIVENIX
             }
         }
 
-        /// <summary>
-        /// badgesLu is not cleared here, so old read badges stay linked.
-        /// </summary>
         public void clear()
         {
             this._individus.Clear();
             this._Names.Clear();
             this._individusID.Clear();
             this._Badges.Clear();
+            this._badgesLu.Clear();
             this._divisions.Clear();
         }
 

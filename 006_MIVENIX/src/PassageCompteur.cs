@@ -55,7 +55,7 @@ namespace MIVENIX
     }
     /// <summary>
     /// Caches passage counts per reader for one service and reloads them only when a newer passage
-    /// ID appears.
+    /// ID appears or another day is asked.
     /// </summary>
     public class PassageCompteur
     {
@@ -82,6 +82,8 @@ namespace MIVENIX
 
         long _lastPassageID = 0;
 
+        DateTime _jourCompte;
+
         public PassageCompteur(DataConnectionOCS vdataconnection, Service v_service, List<int> v_lecteursIDInCount)
         {
             _dataconnection = vdataconnection;
@@ -96,7 +98,7 @@ namespace MIVENIX
         public PassageCompteurOnreaderList getCountPassage(DateTime jourheure)
         {
             // The first call always loads from the database; later calls reload only when new
-            // passages exist.
+            // passages exist or the day differs from the one counted.
             bool b_need_recalcul = false;
             if (_passageOnreaderList == null)
             {
@@ -104,11 +106,12 @@ namespace MIVENIX
                 b_need_recalcul = true;    
             }
             else
-                b_need_recalcul= newPassageAdded();
+                b_need_recalcul= newPassageAdded() || jourheure.Date != _jourCompte;
             if (b_need_recalcul)
             {
                 // A reader without passage in this meal (or day) counts none.
                 _passageOnreaderList = new PassageCompteurOnreaderList();
+                _jourCompte = jourheure.Date;
                 int[,] resuTable = DataOCSLoader.getCountPassageByReader(_dataconnection, _service, jourheure);
 
                 //      0      ;   1

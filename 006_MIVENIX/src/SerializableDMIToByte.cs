@@ -8,9 +8,8 @@ namespace MIVENIX
         {
             MemoryStream aStream = new MemoryStream();
             val.Serialize(aStream);
-            // GetBuffer returns the whole internal buffer, which can be longer than the serialized
-            // data and have trailing zeros.
-            return aStream.GetBuffer();
+            // Only the serialized bytes, not the stream's whole internal buffer.
+            return aStream.ToArray();
         }
 
         /// <summary>
