@@ -76,6 +76,8 @@ namespace MIVENIX
 				_com.Close();
 		}
 
+		// The temporary message's timer displays from another thread: one message at a time.
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
 		public void displayMessage(string line1, string line2)
 		{
 			// Lines are cut to 20 characters, then padded back to exactly 20 by formatLine.

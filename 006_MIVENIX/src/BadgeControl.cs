@@ -44,7 +44,7 @@ namespace MIVENIX
                     badge = new Badge(badgeLu, !(isBadge));
                     return badge;
                 }
-                // Keep the decoded number so that a refusal reports what the model produced, not
+                // Keep the decoded number so that a refusal reports what the model produced, before
                 // the fallback number.
                 int C_badge_save = badge.num;
                 // A decoded number of 0 is handled like a temporary badge and rebuilt by the
@@ -60,7 +60,7 @@ namespace MIVENIX
                             badge = new Badge(badgeLu, !(isBadge));
                             if (badge.Type == BadgeType.Puce_UID
                                 && dataconnection.SelectInt("select count(*) as N from INDIVIDU where " + badgeWhereClause(badge.num, badge_tempo_actif)) == 0)
-                                throw new AccesException(codeAcces.Badge_Inconnu, C_badge_save.ToString());
+                                throw new AccesException(codeAcces.Badge_Inconnu, badge.num.ToString());
                         }
                         catch (AccesException e)
                         {

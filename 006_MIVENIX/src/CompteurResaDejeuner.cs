@@ -14,11 +14,12 @@ namespace MIVENIX
 
         public static int getCountResasOfDejeuner(DataConnectionOCS dataconnection, bool onlyResaRestant)
         {
-            if (_compteurResa == null)
-            {
-                _compteurResa = new CompteurResaDejeuner();
-                _compteurResa.loadfrombase(dataconnection);
-            }
+            lock (lock_currentDateRepasResa)
+                if (_compteurResa == null)
+                {
+                    _compteurResa = new CompteurResaDejeuner();
+                    _compteurResa.loadfrombase(dataconnection);
+                }
             DateTime currentDateResa = _compteurResa.currentDateRepasResa(dataconnection);
             // COMPTE POUR LIMITE DE RESERVATION DES ETUDIANTS
             
@@ -47,11 +48,12 @@ namespace MIVENIX
         /// <returns></returns>
         public static DateTime getCurrentDateRepasResa(DataConnectionOCS connection)
         {
-            if (_compteurResa == null)
-            {
-                _compteurResa = new CompteurResaDejeuner();
-                _compteurResa.loadfrombase(connection);
-            }
+            lock (lock_currentDateRepasResa)
+                if (_compteurResa == null)
+                {
+                    _compteurResa = new CompteurResaDejeuner();
+                    _compteurResa.loadfrombase(connection);
+                }
             return _compteurResa.currentDateRepasResa(connection);
         }
         /// <summary>
@@ -61,11 +63,12 @@ namespace MIVENIX
         /// <returns></returns>
         public static CompteResaInfos getCountResasRestantOfDejeuner(DataConnectionOCS dataconnection)
         {
-            if (_compteurResa == null)
-            {
-                _compteurResa = new CompteurResaDejeuner();
-                _compteurResa.loadfrombase(dataconnection);
-            }
+            lock (lock_currentDateRepasResa)
+                if (_compteurResa == null)
+                {
+                    _compteurResa = new CompteurResaDejeuner();
+                    _compteurResa.loadfrombase(dataconnection);
+                }
             DateTime currentDateResa = _compteurResa.currentDateRepasResa(dataconnection);
             // COMPTE POUR LIMITE DE RESERVATION DES ETUDIANTS
 

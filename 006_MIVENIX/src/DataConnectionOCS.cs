@@ -517,7 +517,7 @@ namespace MIVENIX
 
 		public int Exec(FbCommand cmd)
 		{
-			_lastSQL = (cmd != null) ? cmd.ToString() : "";
+			_lastSQL = (cmd != null) ? cmd.CommandText : "";
 			
 			int lignesAffectees = 0;
 			if (Connection.State == ConnectionState.Closed)
@@ -525,10 +525,13 @@ namespace MIVENIX
 
 			try
 			{
-				// A null command returns 0, but the connection was already opened and still gets
-				// closed below.
+				// A null command returns 0; the connection opened above is closed again, as below.
 				if (cmd == null)
+				{
+					if (Transaction == null)
+						CloseConnection();
 					return 0;
+				}
 
 				if (cmd.Connection == null)
 					cmd.Connection = Connection;

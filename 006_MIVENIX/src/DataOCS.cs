@@ -338,8 +338,9 @@ namespace MIVENIX
                 // conversion fails the original bytes are kept.
                 if (photo.Length > 200000)
                 {
-                    Bitmap newphoto = DMI.ImageConverter.reduceToJpeg(DMI.ImageConverter.bytesToImage(photo), new Size(200, 200), 40);
-                    return DMI.ImageConverter.imageToBytes(newphoto);
+                    using (Image source = DMI.ImageConverter.bytesToImage(photo))
+                    using (Bitmap newphoto = DMI.ImageConverter.reduceToJpeg(source, new Size(200, 200), 40))
+                        return DMI.ImageConverter.imageToBytes(newphoto);
                 }
                 else
                     return photo;

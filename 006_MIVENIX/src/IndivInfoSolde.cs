@@ -74,7 +74,7 @@ namespace MIVENIX
         public int NPreEncaissement;
 
         /// <summary>
-        /// Uses sub-service 1 for a flat-rate (isForfait) person and 2 otherwise. Throws if
+        /// Uses sub-service 1 for a flat-rate (isForfait) person and 2 otherwise; 0 when
         /// soldeServices is null.
         /// </summary>
         public decimal soldeResto
@@ -82,7 +82,7 @@ namespace MIVENIX
             get
             {
                 decimal solde = 0;
-                foreach (SoldeService ss in _soldeServices)
+                foreach (SoldeService ss in _soldeServices ?? new SoldeService[0])
                 {
                     if (ss.service == Service.C_Restauration)
                         if (this._isForfait && ss.sous_service == 1)
@@ -102,7 +102,7 @@ namespace MIVENIX
         {
             get
             {
-                foreach (SoldeService ss in _soldeServices)
+                foreach (SoldeService ss in _soldeServices ?? new SoldeService[0])
                 {
                     if ((ss.service == Service.C_Restauration) && (ss.sous_service == 1))
                         return ss.solde;
@@ -115,7 +115,7 @@ namespace MIVENIX
         {
             get
             {
-                foreach (SoldeService ss in _soldeServices)
+                foreach (SoldeService ss in _soldeServices ?? new SoldeService[0])
                 {
                     if ((ss.service == Service.C_Restauration) && (ss.sous_service == 2))
                         return ss.solde;

@@ -133,6 +133,9 @@ namespace MIVENIX
                 {
                     return;
                 }
+                // A person whose ID is already in the list is refused before any index is touched.
+                if (v_indiv.ID != 0 && this._individusID.ContainsKey(v_indiv.ID))
+                    throw new ArgumentException("ID " + v_indiv.ID.ToString() + " déjà présent");
 
                 _individus.Add(v_indiv);
                 try
@@ -220,7 +223,7 @@ namespace MIVENIX
                     ReaderACK = new BinaryReader(stream);
                 }
 
-                Writer.Write(_versionClass);
+                Writer.Write(_versionSerialisation);
                 Writer.Write(this._lastListIndividuMAJ_Ticks);
                 // The count written comes first so Deserialize knows how many records to read.
                 Writer.Write(this._individus.Count);

@@ -59,9 +59,9 @@ namespace MIVENIX
         }
         static decimal TruncCentime(decimal val)
         {
-            // Truncates toward negative infinity at the cent: 12.349 gives round(1234.4 - 0.499) =
-            // round(1234.401) = 1234, so 12.34; -1.231 gives round(-123.599) = -124, so -1.24.
-            return(decimal) Math.Round(val * 100 -0.499m )/100;
+            // Truncates toward negative infinity at the cent: 12.349 gives 12.34, 12.3499 too, and
+            // -1.231 gives -1.24.
+            return(decimal) Math.Floor(val * 100)/100;
         }
 
         /// <summary>

@@ -12,13 +12,15 @@ namespace MIVENIX
         /// </summary>
         public static void addPeriph(Periph item)
         {
-            foreach (MIVENIX.Periph periph in _periphs)
-            {
-                if (periph.Id == item.Id)
-                    return;
-            }
             lock (_periphs)
+            {
+                foreach (MIVENIX.Periph periph in _periphs)
+                {
+                    if (periph.Id == item.Id)
+                        return;
+                }
                 _periphs.Add(item);
+            }
         }
     }
 }
