@@ -517,7 +517,7 @@ namespace MIVENIX
 
 		public int Exec(FbCommand cmd)
 		{
-			_lastSQL = (cmd != null) ? cmd.ToString() : "";
+			_lastSQL = (cmd != null) ? cmd.CommandText : "";
 			
 			int lignesAffectees = 0;
 			if (Connection.State == ConnectionState.Closed)
@@ -525,10 +525,13 @@ namespace MIVENIX
 
 			try
 			{
-				// A null command returns 0, but the connection was already opened and still gets
-				// closed below.
+				// A null command returns 0; the connection opened above is closed again, as below.
 				if (cmd == null)
+				{
+					if (Transaction == null)
+						CloseConnection();
 					return 0;
+				}
 
 				if (cmd.Connection == null)
 					cmd.Connection = Connection;
@@ -575,8 +578,9 @@ namespace MIVENIX
 
 		public void StartTransaction()
 		{
-			// Starting a new transaction commits the pending one first and ignores errors, so
-			// nested calls do not roll back.
+			// Starting a new transaction commits the pending one first, so nested calls do not
+			// roll back. A failed commit reaches the caller; the transaction is let go, and the
+			// caller's Rollback or Commit closes the connection, which ends it.
 			if (Transaction != null)
 			{
 				try
@@ -584,7 +588,10 @@ namespace MIVENIX
 					Transaction.Commit();
 				}
 				catch
-				{ }
+				{
+					Transaction = null;
+					throw;
+				}
 			}
 
 			if (Connection.State == ConnectionState.Closed)

@@ -312,9 +312,9 @@ namespace MIVENIX
             dataconnection.Connect();
             String SQL = "select photo, individu " +
                             " from PHOTO where individu=" + indivID.ToString();
-            FbCommand cmd = new FbCommand(SQL, dataconnection.Connection);
             // Only the first PHOTO row is read; with no row the result is null.
-            FbDataReader reader = cmd.ExecuteReader();
+            using (FbCommand cmd = new FbCommand(SQL, dataconnection.Connection))
+            using (FbDataReader reader = cmd.ExecuteReader())
             {
                 while (reader.Read())
                 {
@@ -338,8 +338,9 @@ namespace MIVENIX
                 // conversion fails the original bytes are kept.
                 if (photo.Length > 200000)
                 {
-                    Bitmap newphoto = DMI.ImageConverter.reduceToJpeg(DMI.ImageConverter.bytesToImage(photo), new Size(200, 200), 40);
-                    return DMI.ImageConverter.imageToBytes(newphoto);
+                    using (Image source = DMI.ImageConverter.bytesToImage(photo))
+                    using (Bitmap newphoto = DMI.ImageConverter.reduceToJpeg(source, new Size(200, 200), 40))
+                        return DMI.ImageConverter.imageToBytes(newphoto);
                 }
                 else
                     return photo;

@@ -74,7 +74,7 @@ namespace MIVENIX
         public int NPreEncaissement;
 
         /// <summary>
-        /// Uses sub-service 1 for a flat-rate (isForfait) person and 2 otherwise. Throws if
+        /// Uses sub-service 1 for a flat-rate (isForfait) person and 2 otherwise; 0 when
         /// soldeServices is null.
         /// </summary>
         public decimal soldeResto
@@ -82,7 +82,7 @@ namespace MIVENIX
             get
             {
                 decimal solde = 0;
-                foreach (SoldeService ss in _soldeServices)
+                foreach (SoldeService ss in _soldeServices ?? new SoldeService[0])
                 {
                     if (ss.service == Service.C_Restauration)
                         if (this._isForfait && ss.sous_service == 1)
@@ -102,7 +102,7 @@ namespace MIVENIX
         {
             get
             {
-                foreach (SoldeService ss in _soldeServices)
+                foreach (SoldeService ss in _soldeServices ?? new SoldeService[0])
                 {
                     if ((ss.service == Service.C_Restauration) && (ss.sous_service == 1))
                         return ss.solde;
@@ -115,7 +115,7 @@ namespace MIVENIX
         {
             get
             {
-                foreach (SoldeService ss in _soldeServices)
+                foreach (SoldeService ss in _soldeServices ?? new SoldeService[0])
                 {
                     if ((ss.service == Service.C_Restauration) && (ss.sous_service == 2))
                         return ss.solde;
@@ -147,7 +147,7 @@ namespace MIVENIX
         /// Writes the base record, then the balance count and each balance, then codeRetour and
         /// NPreEncaissement. A null list is written as count 0.
         /// </summary>
-        public new void Serialize(Stream stream)
+        public override void Serialize(Stream stream)
         {
             BinaryWriter Writer = new BinaryWriter(stream);
 
@@ -168,7 +168,7 @@ namespace MIVENIX
             Writer.Flush();
         }
 
-        public new void Deserialize(Stream stream)
+        public override void Deserialize(Stream stream)
         {
             BinaryReader Reader = new BinaryReader(stream);
 
