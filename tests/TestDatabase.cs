@@ -1,4 +1,5 @@
 using System.Data;
+using FirebirdSql.Data.FirebirdClient;
 using MIVENIX;
 using Xunit;
 
@@ -19,6 +20,9 @@ namespace Tests
         /// <summary>A connection to the main database after every table was emptied, then the statements run.</summary>
         public static DataConnectionOCS Empty(params string[] sql)
         {
+            // A program that a test started in this process may still have been running a check when it
+            // stopped and closed its connection: no pooled connection goes on to the next test.
+            FbConnection.ClearAllPools();
             DataConnectionOCS db = new DataConnectionOCS();
             foreach (DataRow table in db.Select("select rdb$relation_name from rdb$relations where rdb$system_flag = 0 and rdb$view_blr is null").Rows)
                 db.Exec("delete from " + table[0].ToString().Trim());
