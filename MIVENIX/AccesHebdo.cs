@@ -81,20 +81,20 @@ namespace MIVENIX
                 {
                     if (horaires.Length > 1)
                     {
-                        List<AccesJour> AJLmj=new List<AccesJour>();
+                        List<AccesJour> AJList=new List<AccesJour>();
                         // An unknown tag still parses its windows, but into a list that is then
                         // dropped.
                         switch (horaires[0])
                         {
-                            case "lun": lundi = AJLmj; break;
-                            case "mar": mardi = AJLmj; break;
-                            case "mer": mercredi = AJLmj; break;
-                            case "jeu": jeudi = AJLmj; break;
-                            case "ven": vendredi = AJLmj; break;
-                            case "sam": samedi = AJLmj; break;
-                            case "dim": dimanche = AJLmj; break;
+                            case "lun": lundi = AJList; break;
+                            case "mar": mardi = AJList; break;
+                            case "mer": mercredi = AJList; break;
+                            case "jeu": jeudi = AJList; break;
+                            case "ven": vendredi = AJList; break;
+                            case "sam": samedi = AJList; break;
+                            case "dim": dimanche = AJList; break;
                             // A day repeated in the string replaces the list built earlier for it.
-                            case "ferie": AJLmj=ferie = AJLmj; break;
+                            case "ferie": ferie = AJList; break;
                         }
                         for (int i = 1; i < horaires.Length; i++)
                         {
@@ -104,7 +104,7 @@ namespace MIVENIX
                             AccesJour aj = new AccesJour();
                             aj.debut = DMIDateTime.fromHeureStr(Hs[0]);
                             aj.fin = DMIDateTime.fromHeureStr(Hs[1]);
-                            AJLmj.Add(aj);
+                            AJList.Add(aj);
                         }
                     }
                 }
@@ -118,11 +118,11 @@ namespace MIVENIX
         public override string ToString()
         {
             String txt = "";
-            List<AccesJour> AJLmj;
+            List<AccesJour> AJList;
             AccesJour aj;
             if (lundi != null)
             {
-                AJLmj = lundi;
+                AJList = lundi;
                 txt += "lun";
                 foreach (AccesJour A in lundi)
                 {
@@ -133,9 +133,9 @@ namespace MIVENIX
             }
             if (mardi != null)
             {
-                AJLmj = mardi;
+                AJList = mardi;
                 txt += "mar";
-                foreach (AccesJour A in AJLmj)
+                foreach (AccesJour A in AJList)
                 {
                     aj = A;
                     txt += "," + DMIDateTime.toStringHeure(aj.debut) + "-"+DMIDateTime.toStringHeure(aj.fin);
@@ -144,9 +144,9 @@ namespace MIVENIX
             }
             if (mercredi != null)
             {
-                AJLmj = mercredi;
+                AJList = mercredi;
                 txt += "mer";
-                foreach (AccesJour A in AJLmj)
+                foreach (AccesJour A in AJList)
                 {
                     aj = A;
                     txt += "," + DMIDateTime.toStringHeure(aj.debut) + "-"+DMIDateTime.toStringHeure(aj.fin);
@@ -155,9 +155,9 @@ namespace MIVENIX
             }
             if (jeudi != null)
             {
-                AJLmj = jeudi;
+                AJList = jeudi;
                 txt += "jeu";
-                foreach (AccesJour A in AJLmj)
+                foreach (AccesJour A in AJList)
                 {
                     aj = A;
                     txt += "," + DMIDateTime.toStringHeure(aj.debut) + "-"+DMIDateTime.toStringHeure(aj.fin);
@@ -166,9 +166,9 @@ namespace MIVENIX
             }
             if (vendredi != null)
             {
-                AJLmj = vendredi;
+                AJList = vendredi;
                 txt += "ven";
-                foreach (AccesJour A in AJLmj)
+                foreach (AccesJour A in AJList)
                 {
                     aj = A;
                     txt += "," + DMIDateTime.toStringHeure(aj.debut) + "-"+DMIDateTime.toStringHeure(aj.fin);
@@ -177,9 +177,9 @@ namespace MIVENIX
             }
             if (samedi != null)
             {
-                AJLmj = samedi;
+                AJList = samedi;
                 txt += "sam";
-                foreach (AccesJour A in AJLmj)
+                foreach (AccesJour A in AJList)
                 {
                     aj = A;
                     txt += "," + DMIDateTime.toStringHeure(aj.debut) + "-"+DMIDateTime.toStringHeure(aj.fin);
@@ -188,9 +188,9 @@ namespace MIVENIX
             }
             if (dimanche != null)
             {
-                AJLmj = dimanche;
+                AJList = dimanche;
                 txt += "dim";
-                foreach (AccesJour A in AJLmj)
+                foreach (AccesJour A in AJList)
                 {
                     aj = A;
                     txt += "," + DMIDateTime.toStringHeure(aj.debut) + "-"+DMIDateTime.toStringHeure(aj.fin);
@@ -199,9 +199,9 @@ namespace MIVENIX
             }
             if (ferie != null)
             {
-                AJLmj = ferie;
+                AJList = ferie;
                 txt += "ferie";
-                foreach (AccesJour A in AJLmj)
+                foreach (AccesJour A in AJList)
                 {
                     aj = A;
                     txt += "," + DMIDateTime.toStringHeure(aj.debut) + "-"+DMIDateTime.toStringHeure(aj.fin);

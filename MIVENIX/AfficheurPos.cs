@@ -37,7 +37,7 @@ namespace MIVENIX
 			set { _permanentMessageL2 = value; }
 		}
 
-		private bool _firtsOpen = true;
+		private bool _firstOpen = true;
 
 		private SerialPort _com;
 		private Timer _timerTempMsg;
@@ -61,9 +61,9 @@ namespace MIVENIX
 			{
 				_com.Open();
 				// The wait message is shown only on the first open, not after later reopens.
-				if (_firtsOpen)
+				if (_firstOpen)
 				{
-					_firtsOpen = false;
+					_firstOpen = false;
 
 					displayWaitMessage();
 				}

@@ -258,7 +258,7 @@ namespace MIVENIX
             {
                 int lengthBuf;
                 byte[] lengthBytes = new byte[4];
-                byte[] c_lengthBytesAcK1 = new byte[1] { ACK };
+                byte[] ackBytes = new byte[1] { ACK };
 
                 // Waits with no timeout until the 4 length bytes have arrived.
                 while (this.BytesToRead < 4)
@@ -292,7 +292,7 @@ namespace MIVENIX
                             // Resets the count instead of subtracting 2048, so bytes read beyond
                             // the block are not counted toward the next ACK.
                             cntLusReq = 0; // Par mesure de précaution
-                            this.Write(c_lengthBytesAcK1, 0, c_lengthBytesAcK1.Length);
+                            this.Write(ackBytes, 0, ackBytes.Length);
                         }
                         ms.Write(buff, 0, nbRead);
                     }
@@ -308,7 +308,7 @@ namespace MIVENIX
                 }
 
                 // This final ACK is in addition to any ACK sent for the last full block.
-                this.Write(c_lengthBytesAcK1, 0, c_lengthBytesAcK1.Length);
+                this.Write(ackBytes, 0, ackBytes.Length);
 
                 // Returned positioned at its end; the caller has to rewind it before reading.
                 return ms;
