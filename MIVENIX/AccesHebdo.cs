@@ -57,8 +57,7 @@ namespace MIVENIX
         /// </summary>
         public bool OK(DateTime jourHeure)
         {
-            List<AccesJour> AJ = getAJ(DMIDateTime.DayOfWeek_Lundi1(jourHeure));
-            return inHeures(AJ, jourHeure);
+            return inHeures(getAJ(DMIDateTime.DayOfWeek_Lundi1(jourHeure)), jourHeure);
         }
         public AccesHebdo()
         {

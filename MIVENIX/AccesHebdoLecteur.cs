@@ -27,8 +27,7 @@ namespace MIVENIX
 		}
 		public override string ToString()
 		{
-			string s ="lecteur:"+idlecteur.ToString()+"|";
-			return s + base.ToString();
+			return "lecteur:"+idlecteur.ToString()+"|" + base.ToString();
 		}
 	}
 }

@@ -41,8 +41,7 @@ namespace MIVENIX
 			for (int i = 0; i < TabAccesHebdoLecteur.Length; i++ )
 				if (TabAccesHebdoLecteur[i] != string.Empty)
 			    {
-			    	AccesHebdoLecteur arl = new AccesHebdoLecteur(TabAccesHebdoLecteur[i]);
-			    	list.Add(arl);
+			    	list.Add(new AccesHebdoLecteur(TabAccesHebdoLecteur[i]));
 			    }
 		}
 

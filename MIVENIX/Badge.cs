@@ -291,7 +291,7 @@ namespace MIVENIX
             try
             {
                 if (value.Length < 5)
-                    result = result = value;
+                    result = value;
                 else if (badgeParams != null && badgeParams.prox_badge_5_chiffres)
                 {
                     result = value.Substring(4).PadLeft(12, '0');

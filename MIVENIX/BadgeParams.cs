@@ -98,7 +98,7 @@ namespace MIVENIX
                 BadgeModeleRange badgeRange;
                 foreach (DataRow r in table.Rows)
                 {
-                    row = (DataRow)r;
+                    row = r;
                     badgeRange = (new BadgeModeleRange());
                     if (!(row["badge_debut"] == System.DBNull.Value))
                         badgeRange.debut = (int)row["badge_debut"];

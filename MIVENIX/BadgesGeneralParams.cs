@@ -11,7 +11,7 @@ namespace MIVENIX
 		public int[] sites;
 
 		
-		private int _versionSerialisation = 1;
+		private int _versionSerialisation = _versionClass;
 		
 		public int getVersionSerialisation()
 		{

@@ -214,13 +214,11 @@ namespace MIVENIX
 			// Dialect 3 is required for the SQL semantics the queries assume.
 			connectionStringBuilder.Dialect = 3;
 
-			string mystructstring = connectionStringBuilder.ToString();
-
 			// Reuses the existing connection object so StateChange handlers stay attached;
 			// ResetConnexion nulls it to force a new one.
 			if (Connection == null)
 				CreateConnexionObject();
-			Connection.ConnectionString = mystructstring;
+			Connection.ConnectionString = connectionStringBuilder.ToString();
 		}
 
 		private void CreateConnexionObject()

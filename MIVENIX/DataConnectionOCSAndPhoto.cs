@@ -25,8 +25,7 @@ namespace MIVENIX
 		{
 			DatabaseConnectionParams p = new DatabaseConnectionParams();
 			p.dbConnect = DMIFileNameFunctions.ReplaceFileName(_mainBaseParams.dbConnect, "photos.gdb");
-			DataConnectionOCS dcp = new DataConnectionOCS(p);
-			return dcp;
+			return new DataConnectionOCS(p);
 		}
 
 		private DataConnectionOCS createDataConnectionPhoto()

@@ -323,8 +323,7 @@ namespace MIVENIX
                     long blobSize = reader.GetBytes(0, 0, null, 0, Int32.MaxValue);
                     Byte[] blob = new Byte[blobSize];
                     reader.GetBytes(0, 0, blob, 0, (Int32)blobSize);
-                    Byte[] toReturn = photoCheckSize(blob);
-                    return toReturn;
+                    return photoCheckSize(blob);
                }
             }
             return null;

@@ -204,7 +204,7 @@ namespace MIVENIX
         /// </summary>
         public string toText()
         {
-            string s = this._ID.ToString() + ";"
+            return this._ID.ToString() + ";"
                 + this._Badge.ToString() + ";"
                 + this._NomPrenom.ToString() + ";"
                 + this._division.ToString() + ";"
@@ -213,8 +213,6 @@ namespace MIVENIX
                 + DMI.DMIConvert.boolToInt(this._IsEleve).ToString() + ";"
                 + DMI.DMIConvert.boolToInt(this._isForfait).ToString() + ";"
                 + this._message;
-            
-            return s;
         }
 
         public override string ToString()
@@ -257,7 +255,6 @@ namespace MIVENIX
             writer.Write(s);
 
 
-            bool b = false;
             // The marker 1 tells Deserialize that a photo date follows; it is always written.
             writer.Write(1);
             writer.Write(_photoDate.Ticks);

@@ -85,9 +85,9 @@ namespace MIVENIX
                 foreach (SoldeService ss in _soldeServices ?? new SoldeService[0])
                 {
                     if (ss.service == Service.C_Restauration)
-                        if (this._isForfait && ss.sous_service == 1)
+                        if (this._isForfait && ss.sous_service == (int)FORFAIT_OR_TICKET.forfait)
                             solde += ss.solde;
-                        else if (!this._isForfait && ss.sous_service == 2)
+                        else if (!this._isForfait && ss.sous_service == (int)FORFAIT_OR_TICKET.ticket)
                             solde += ss.solde;
                             
                 }
@@ -104,7 +104,7 @@ namespace MIVENIX
             {
                 foreach (SoldeService ss in _soldeServices ?? new SoldeService[0])
                 {
-                    if ((ss.service == Service.C_Restauration) && (ss.sous_service == 1))
+                    if ((ss.service == Service.C_Restauration) && (ss.sous_service == (int)FORFAIT_OR_TICKET.forfait))
                         return ss.solde;
                 }
                 return 0;
@@ -117,7 +117,7 @@ namespace MIVENIX
             {
                 foreach (SoldeService ss in _soldeServices ?? new SoldeService[0])
                 {
-                    if ((ss.service == Service.C_Restauration) && (ss.sous_service == 2))
+                    if ((ss.service == Service.C_Restauration) && (ss.sous_service == (int)FORFAIT_OR_TICKET.ticket))
                         return ss.solde;
                 }
                 return 0;

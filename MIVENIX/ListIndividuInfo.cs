@@ -215,7 +215,6 @@ namespace MIVENIX
         {
             BinaryWriter Writer = new BinaryWriter(stream);
             BinaryReader ReaderACK = null;
-            int cntRetry = 0;
             try
             {
                 if (waitACK)
@@ -324,8 +323,7 @@ namespace MIVENIX
                 {
                     try
                     {
-                        IndivInfoBase ind = new IndivInfoBase(line);
-                        this.add(ind);
+                        this.add(new IndivInfoBase(line));
                     }
                     catch
                     { }

@@ -94,7 +94,7 @@ namespace MIVENIX
                             // Reads everything already buffered; bytes that arrived after the ETX
                             // in this same read are dropped with it.
                             byte[] buffRead = new byte[this.BytesToRead];
-                            int readCnt  =this.Read(buffRead, 0, buffRead.Length);
+                            this.Read(buffRead, 0, buffRead.Length);
                             int nbBytes = 0;
                             foreach (byte c in buffRead)
                             {
@@ -147,14 +147,11 @@ namespace MIVENIX
         {
             if (v_timeOut_ms == 0) v_timeOut_ms = this._timeOut_ms;
             bool ret = false;
-            DateTime start = DateTime.Now;
-            int loopCnt = 0;
             try
             {
                 // This sets the port's ReadTimeout and leaves it set for later reads on this port.
                 this.ReadTimeout = v_timeOut_ms;
-                int c = ReadByte();
-                ret = c == ACK;
+                ret = ReadByte() == ACK;
             }
             catch
             {
@@ -273,7 +270,6 @@ namespace MIVENIX
                 int cntLusReq = 0;
                 DateTime start = DateTime.Now;
                 int loopCnt = 0;
-                int nbPass = lengthBuf / c_bufferSize;
 
                 while (cntLus < lengthBuf)
                 {

@@ -61,7 +61,7 @@ namespace MIVENIX
         {
             // Truncates toward negative infinity at the cent: 12.349 gives 12.34, 12.3499 too, and
             // -1.231 gives -1.24.
-            return(decimal) Math.Floor(val * 100)/100;
+            return Math.Floor(val * 100)/100;
         }
 
         /// <summary>

@@ -16,8 +16,7 @@ namespace MIVENIX
         }
         public static void CreateOCSSkin(string filename)
         {
-            object skin = new object();
-            _ocsSkin = new OCSSkin(skin, filename);
+            _ocsSkin = new OCSSkin(new object(), filename);
         }
 
         /// <summary>

@@ -71,7 +71,7 @@ namespace MIVENIX
         Service _service = Service.C_Restauration;
 
         /// <summary>
-        /// Not read in the code shown here.
+        /// Never read.
         /// </summary>
         int _currentCountOnService = -1;
 

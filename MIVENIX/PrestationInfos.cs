@@ -19,9 +19,7 @@ namespace MIVENIX
 		public void Deserialize(Stream stream)
 		{
 			BinaryReader r = new BinaryReader(stream);
-			string complement=r.ReadString();
-			
-			Complement cplt = new Complement(complement); 
+			Complement cplt = new Complement(r.ReadString()); 
 			if (cplt.keyExists("id"))
 				_id=int.Parse(cplt.getValue("id"));
 			if (cplt.keyExists("service"))

@@ -30,7 +30,7 @@ namespace MIVENIX
         public int getVersionSerialisation() { return _versionSerialisation; }
         public void setVersionSerialisation(int value) { _versionSerialisation = value; }
         private static int _versionClass = 1;
-        private int _versionSerialisation = 1;
+        private int _versionSerialisation = _versionClass;
 
         public ResaDeletedInfos()
         {
@@ -63,8 +63,7 @@ namespace MIVENIX
 				// streams.
 				if (stream.CanTimeout) stream.ReadTimeout = 2000;
 				System.IO.BinaryReader br = new System.IO.BinaryReader(stream);
-				String txt = br.ReadString();
-				Complement c = new Complement(txt);
+				Complement c = new Complement(br.ReadString());
 				// Missing keys keep their current values, so an older sender can omit fields.
 				if (c.keyExists("result")) result = (ResaDeletedInfos.Result)int.Parse(c.getValue("result"));
 				if (c.keyExists("codeRetour")) codeRetour = (codeAcces)int.Parse(c.getValue("codeRetour"));

@@ -45,8 +45,7 @@ namespace MIVENIX
             {
                 // Gives the offset in days of fin from date0, not a weekday. For fin = date0 + 1
                 // day at 10:30 it returns 1.
-                int j_fin = fin.Subtract(Resa_jours_list.date0).Days;
-                return j_fin;
+                return fin.Subtract(Resa_jours_list.date0).Days;
             }
             /// <summary>
             /// Date de début d'un jour a reserver par rapport a une date de resa
@@ -162,9 +161,7 @@ namespace MIVENIX
             {
                 if (item.jour_reserver == jour_a_reserver_lundi1)
                 {
-                    DateTime fin =
-                    item.getFinJourAReserver(jour_a_reserver);
-                    return fin > serveurDateTime;
+                    return item.getFinJourAReserver(jour_a_reserver) > serveurDateTime;
                 }
             }
             return false;

@@ -31,11 +31,10 @@ namespace MIVENIX
         protected override void setconnexionInfo(string value)
         {
             base.setconnexionInfo(value);
-            string ip = _connexionInfo.Split(':')[0];
 
             // On a parse failure TryParse sets _IP to null, and ToStringDetails then shows an
             // empty address.
-            IPAddress.TryParse(ip, out _IP);
+            IPAddress.TryParse(_connexionInfo.Split(':')[0], out _IP);
         }
 
 
