@@ -1,4 +1,4 @@
-/* Main database (data.gdb) of 004/005/006. Run by db/create.sh after CREATE DATABASE.
+/* Main database (data.gdb) of handkeycontrol.exe and MIVENIX.dll. Run by db/create.sh after CREATE DATABASE.
    Ids and 0/1 flags are INTEGER (read with (int)); hours are TIMESTAMPs on 30.12.1899. */
 
 CREATE TABLE PARAMETRES_GENERAUX (ANNEECOURANTE INTEGER, TRIMESTRECOURANT INTEGER,
