@@ -79,7 +79,7 @@ namespace MIVENIX
 
 		/// <summary>
 		/// Returns the individual for a forgotten-badge code, or 0 when the code is unknown or any
-		/// other error occurs. A code that already has a passage time raises SecondPassage, which
+		/// other error occurs. A code that already has a passage time raises Badge_Usage, which
 		/// is rethrown so the general catch does not turn it into 0.
 		/// </summary>
 		public int BadgeOubli_getIndividu(DataConnectionOCS dataconnection,string v_badgeLu)
@@ -128,9 +128,9 @@ namespace MIVENIX
 		/// </summary>
 		public int BadgeOubli_getIndividu(string badgeLu)
 		{
-			string num;
-			int dateperime, hmac;
-			if (Badge.isbadgeOubli(badgeLu,out num,out dateperime,out hmac))
+			string badgeDecrypt;
+			int num, badgeIndividu;
+			if (Badge.isbadgeOubli(badgeLu,out badgeDecrypt,out num,out badgeIndividu))
 			{
 				int ind = BadgeOubli_getIndividu(this.getDataConnection(), badgeLu);
 				return ind;					

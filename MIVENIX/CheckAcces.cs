@@ -418,7 +418,7 @@ namespace MIVENIX
                             break;
                         case BadgeType.BadgeTechnique:
 
-                            // Forcing badges record a row only for an authorised fonction_passage.
+                            // Forcing badges record a row only for an authorised FB_LaisserPasser.
                             // The refused passage they force is recorded by the forced person's
                             // own passage.
                             if (badge.Fonction != BadgeFonction.FB_LaisserPasser)
@@ -440,7 +440,7 @@ namespace MIVENIX
                 // forgotten-badge ticket.
                 if (individu != null && individu.Badge != null && individu.Badge != "")
                     Num = int.Parse(individu.Badge);
-                // Only a fonction_passage badge may record a passage with neither badge number nor
+                // Only a FB_LaisserPasser badge may record a passage with neither badge number nor
                 // person.
                 if ( (Num == 0) && (IndID == 0) && (Fct != (int)BadgeFonction.FB_LaisserPasser)) 
                     throw new ReturnException();
@@ -708,7 +708,7 @@ namespace MIVENIX
                     getDataConnection(),
                     resaInfos.jourReserved,
                     resaInfos.repas, resaInfos.individu);
-                // No prestation for that day and meal gives JoueinccorrectHORAIRE.
+                // No prestation for that day and meal gives Mauvais_Jour.
                 if (prestations.Count == 0)
                     resaInfos.codeRetour = codeAcces.Mauvais_Jour;
                 else if (prestations.Count == 1)//La prestation n'a pas ete definie mais une seul existe
@@ -721,7 +721,7 @@ namespace MIVENIX
                     //check toutes les prestations et la prestation que l'on retient est celle qui marche
                     List<Prestation> prestationList = new List<Prestation>();
                     codeAcces res = codeAcces.Passage_Autorise;
-                    // Each candidate is tried in turn. A Bloque result is kept over any later
+                    // Each candidate is tried in turn. A Droits_Epuises result is kept over any later
                     // refusal code.
                     foreach (Prestation presta in prestations)
                     {
@@ -981,7 +981,7 @@ namespace MIVENIX
             else
                 serv = _service;
            // Suspensions match by division (regroupement 2), regime (3) or the person (5). They
-           // apply to this service or to ToutSaufArriveeDepart, with day bounds inclusive and null
+           // apply to this service or to C_TousServices, with day bounds inclusive and null
            // bounds open. The hour window is skipped in day-only mode. A row whose heure_fin is
            // before heure_debut always passes the end test. Suspensions listed in
            // SUSPENSION_INACTIF for this person are ignored.
@@ -1051,7 +1051,7 @@ namespace MIVENIX
                         try
                         {
                             // A prestation whose tariff fails to load is dropped silently. If none
-                            // remain, the result is PasDeTarif.
+                            // remain, the result is Tarif_Indisponible.
                             Tarif t = new Tarif();
                             t.LoadFromBase_individu(getDataConnection(), TrimestreInfo.trimestreInfo.trimestre, individu.ID, p.id);
                             if (p.service == Service.C_Reservation || p.service == Service.C_Restauration)
@@ -1079,7 +1079,7 @@ namespace MIVENIX
                     {
                         // A choice is made only when both a forfait tariff and a ticket tariff
                         // exist. Any other mix of several prestations is reported as
-                        // PASSAGE_AUTHORISE_DOUBLE.
+                        // PrestationsMultiple.
                         if (Forf == null || SansForf == null)
                             throw new AccesException(codeAcces.PrestationsMultiple);
                         int prestationToUse = 0;
@@ -1105,7 +1105,7 @@ namespace MIVENIX
                 else if (prestOK.Count==0 )
                 {
                     // When no prestation is allowed, the first recorded refusal is reported, and
-                    // PasDAccesAuService only when the list was empty.
+                    // Pas_acces only when the list was empty.
                     if (exceptions.Count > 0)
                         throw exceptions[0];
                     else
@@ -1145,7 +1145,7 @@ namespace MIVENIX
                     }
 
                     // Zero or several allowed prestations are both reported as
-                    // PASSAGE_AUTHORISE_DOUBLE.
+                    // PrestationsMultiple.
                     if (prestOK.Count != 1)
                         throw new AccesException(codeAcces.PrestationsMultiple);
                     else
@@ -1236,9 +1236,9 @@ namespace MIVENIX
                 else
                 {
                     // No regime row for the day and time: with no row for the weekday and none at
-                    // all, the code is JoueinccorrectHORAIRE. Rows with no weekday match give
-                    // ControleIndivInclusifNonPositionne. A weekday match with the wrong hours
-                    // gives JoursincorrectDate.
+                    // all, the code is Mauvais_Jour. Rows with no weekday match give
+                    // Pas_acces. A weekday match with the wrong hours
+                    // gives Mauvaise_Heure.
                     if (getDataConnection().SelectInt("select count(*) " + reqDateHeurebase + clause) == 0)
                     {
                         if (getDataConnection().SelectInt("select count(*) " + resteReq + clause) == 0)
@@ -1290,8 +1290,8 @@ namespace MIVENIX
         /// <summary>
         /// A row is kept when the time lies inside its debut/fin, bounds inclusive; a null bound
         /// leaves that side open. Among those rows, a null lecteur matches any reader. Reader 0
-        /// skips the reader filter. The result is JoursincorrectDate when no row fits the time, and
-        /// LecteurNonCorrect when rows fit the time but none fits the reader.
+        /// skips the reader filter. The result is Mauvaise_Heure when no row fits the time, and
+        /// Mauvais_Lecteur when rows fit the time but none fits the reader.
         /// </summary>
         private codeAcces filtrerHeures_Lecteur(DataTable dt,System.DateTime heure, int lecteur)
         {
@@ -1880,7 +1880,7 @@ namespace MIVENIX
                 forcer = true;
             else
             {
-                // The badge is re-typed as forcer_refus so that CreatePassage records no passage
+                // The badge is re-typed as BadgeTechnique so that CreatePassage records no passage
                 // for this failed attempt.
                 if (badge!=null)
                     badge.Type = BadgeType.BadgeTechnique;

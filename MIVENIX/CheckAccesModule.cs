@@ -76,7 +76,7 @@ namespace MIVENIX {
 			//infos tarifs
 			DataTable leRT=dataConnection.Select(" SELECT  t.ID from TARIF t  join INDIVIDU i on t.REGIME = i.REGIME  where i.id  = "+ vIndividu+" and prestation ="+vPrestation);
 			// If no tariff exists for the individual's regime and this service, the passage is
-			// refused with photocopieurTarifIntrouvable.
+			// refused with Tarif_Indisponible.
 			if (leRT.Rows.Count == 0)
 				throw new AccesException(codeAcces.Tarif_Indisponible);
 			int leTarifID=(int)leRT.Rows[0]["ID"];
@@ -123,8 +123,8 @@ namespace MIVENIX {
 			{
 				// A new id is taken from the connection's generator before the insert.
 				photocopieurIndivID=dataConnection.getID("PHOTOCOPIEUR_INDIV");
-				string conn="insert into PHOTOCOPIEUR_INDIV (id,individu,prestation) values ("+photocopieurIndivID+","+vIndividu+","+vPrestation+")";
-				dataConnection.Exec(conn);
+				string sql="insert into PHOTOCOPIEUR_INDIV (id,individu,prestation) values ("+photocopieurIndivID+","+vIndividu+","+vPrestation+")";
+				dataConnection.Exec(sql);
 			}
 		}
 
@@ -134,7 +134,7 @@ namespace MIVENIX {
 	}
 
 	/// <summary>
-	/// Description résumée de CheckModule.
+	/// Description résumée de CheckAccesModule.
 	/// </summary>
 	public class CheckAccesModule : DataConnectedOCSAndPhoto, ClientAccesInterface
 	{
@@ -330,7 +330,7 @@ namespace MIVENIX {
 		{
 			try {
 				bool doRefresh=false;
-				ArrayList rs_won=new ArrayList();
+				ArrayList resasSupprimees=new ArrayList();
 				foreach (ResaInfos ri in individuResas.resas) {
 					if (ri.individu==0)
 						ri.individu=individuResas.individuInfos.ID;
@@ -351,7 +351,7 @@ namespace MIVENIX {
 							// doRefresh is set only when a charged reservation was deleted.
 							if (deleteReservation(ri.id_ocs))
 								doRefresh=true;
-							rs_won.Add(ri);
+							resasSupprimees.Add(ri);
 							DMIConsole.WriteLine("Réservation supprimée : "+ri.jourReserved.ToString("dddd dd MMMM"),DMIConsole.LogLevel.Trace);
 						} catch (AccesException ex) {
 							ri.codeRetour=ex.Code;
@@ -365,7 +365,7 @@ namespace MIVENIX {
 				}
 				// Items are removed after the loop because the collection cannot change while it
 				// is being enumerated.
-				foreach (ResaInfos ri in rs_won)
+				foreach (ResaInfos ri in resasSupprimees)
 					individuResas.resas.Remove(ri);
 
 				try {
@@ -404,7 +404,7 @@ namespace MIVENIX {
 
 		/// <summary>
 		/// Cancels the earliest reservation from today onward that no passage references yet. Any
-		/// error is reported as NoResaToCancel.
+		/// error is reported as resa_not_found.
 		/// </summary>
 		public ResaDeletedInfos deleteNextResa(int userID, int readerID) 
 		{

@@ -73,7 +73,7 @@ namespace MIVENIX
 
         /// <summary>
         /// Sends only when the value changed or forceDisplay is set. A send failure sets state to
-        /// Disconnect.
+        /// Non_Reponse.
         /// </summary>
         public bool displayCount(int value, bool forceDisplay)
         {

@@ -29,8 +29,8 @@ namespace MIVENIX
 
             string tsubservice ="";
 
-             // For the restaurant, DMITrue limits the match to sous_service 2 and DMIFalse to 1.
-             // Rows with a null sous_service match both. Unset adds no filter.
+             // For the restaurant, True limits the match to sous_service 2 and False to 1.
+             // Rows with a null sous_service match both. Unknown adds no filter.
              if (service == Service.C_Restauration)
                  if (isTicket == DMI.DMIBool.True)
                      tsubservice = " and (pr.sous_service = 2  or pr.sous_service is null) ";

@@ -278,31 +278,31 @@ namespace MIVENIX
 			try
 			{
 				// récupère ce qui devrait être le QF
-				int qfpasbon = 0;
+				int qfbon = 0;
 				
 				// If the procedure returns no row, the computed band is 0.
 				DataTable dt = getDataConnection().Select("select qfid_Forfait as qfid from GET_TRANCHE_OGILINDIVIDU(" + _individu + ") ");
 				if (dt.Rows.Count > 0)
-					qfpasbon = DMIDataRow.getInt(dt.Rows[0], "qfid");
+					qfbon = DMIDataRow.getInt(dt.Rows[0], "qfid");
 				
 				QFIndiv = getDataConnection().SelectInt("select i.QUOTIENT_FAMILIAL from INDIVIDU i where i.id = " + _individu);
-				if (QFIndiv != qfpasbon)
+				if (QFIndiv != qfbon)
 				{
 					try
 					{
-						getDataConnection().Exec("update INDIVIDU set QUOTIENT_FAMILIAL = " + qfpasbon + " where id = " + _individu);
+						getDataConnection().Exec("update INDIVIDU set QUOTIENT_FAMILIAL = " + qfbon + " where id = " + _individu);
 						// The correction is logged in OGIL_ERREUR_QF only when the existence check
 						// returns a positive count.
 						if (getDataConnection().SelectInt(DMIFirebird.fieldExistsInTable_sql("OGIL_ERREUR_QF", "individu"))>0)
 							getDataConnection().Exec("insert into OGIL_ERREUR_QF (individu,jourheure,QFPasBon,qfbon,program,msg)  values (" +
-							                         _individu + ",CURRENT_TIMESTAMP," + QFIndiv + "," + qfpasbon + "," + DMISQLFormat.toSQL(DMIFileNameFunctions.GetApplicationName())+",null)" );
+							                         _individu + ",CURRENT_TIMESTAMP," + QFIndiv + "," + qfbon + "," + DMISQLFormat.toSQL(DMIFileNameFunctions.GetApplicationName())+",null)" );
 					}
 					catch (Exception e)
 					{
 						DMIConsole.WriteLine("Erreur checkQFIndividu : " + e.Message);
 					}
 					// QFIndiv takes the computed band even if the update failed.
-					QFIndiv = qfpasbon;
+					QFIndiv = qfbon;
 				}
 			}
 			catch (Exception e)
