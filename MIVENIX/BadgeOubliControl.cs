@@ -132,8 +132,7 @@ namespace MIVENIX
 			int num, badgeIndividu;
 			if (Badge.isbadgeOubli(badgeLu,out badgeDecrypt,out num,out badgeIndividu))
 			{
-				int ind = BadgeOubli_getIndividu(this.getDataConnection(), badgeLu);
-				return ind;					
+				return BadgeOubli_getIndividu(this.getDataConnection(), badgeLu);					
 			}
 			else return 0;
 		}

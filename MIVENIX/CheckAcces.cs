@@ -647,7 +647,7 @@ namespace MIVENIX
                 result.soldeServices = new SoldeService[2];
                 SoldeService ticket = new SoldeService();
                 ticket.solde = PM.PMTicket.getSolde();
-                ticket.sous_service = 2;
+                ticket.sous_service = (int)FORFAIT_OR_TICKET.ticket;
                 ticket.service = Service.C_Restauration;
                 setMontantTicket(individu.ID);
                 ticket.creditPassage = PM.PMTicket.GetCreditRepas();
@@ -656,7 +656,7 @@ namespace MIVENIX
 
                 SoldeService forfait = new SoldeService();
                 forfait.solde = PM.PMForfait.getSolde();
-                forfait.sous_service = 1;
+                forfait.sous_service = (int)FORFAIT_OR_TICKET.forfait;
                 forfait.service = Service.C_Restauration;
                 forfait.prepaiement = PM.PMForfait.Prepaiement;
                 result.soldeServices[1] = forfait;
@@ -688,8 +688,7 @@ namespace MIVENIX
         }
         public static bool saveReservation(ResaInfos resaInfos, DataConnectionOCS connection)
         {
-            CheckAcces access = new CheckAcces (connection);
-            return access.saveReservation(resaInfos);
+            return new CheckAcces (connection).saveReservation(resaInfos);
         }
         /// <summary>
         /// Save reservation
@@ -1312,10 +1311,10 @@ namespace MIVENIX
             {
                 if (lecteur != 0)
                 {
-                    List<DataRow> dl= dl = new List<DataRow>();
+                    List<DataRow> dl= new List<DataRow>();
                     foreach (DataRow row in dr)
                     {
-                       if (row["lecteur"] != DBNull.Value && (int)row["lecteur"] != (int)lecteur)
+                       if (row["lecteur"] != DBNull.Value && (int)row["lecteur"] != lecteur)
                             continue;
                        dl.Add(row);
                     }
@@ -1333,10 +1332,10 @@ namespace MIVENIX
         {
             if (lecteur != 0)
             {
-                List<DataRow> dl = dl = new List<DataRow>();
+                List<DataRow> dl = new List<DataRow>();
                 foreach (DataRow row in rows)
                 {
-                    if (row["lecteur"] != DBNull.Value && (int)row["lecteur"] != (int)lecteur)
+                    if (row["lecteur"] != DBNull.Value && (int)row["lecteur"] != lecteur)
                         continue;
                     dl.Add(row);
                 }
@@ -1459,8 +1458,7 @@ namespace MIVENIX
                     {
                         try
                         {
-                            DateTime tim = (DateTime)dt.Rows[0][1];
-                            hrs = tim.ToString("HH:mm");
+                            hrs = ((DateTime)dt.Rows[0][1]).ToString("HH:mm");
                         }
                         catch { }
                         throw new AccesException(codeAcces.Deja_Passe, hrs);
@@ -1480,8 +1478,8 @@ namespace MIVENIX
         {
             try
             {
-                // Readers with entree -1 take no part in anti-passback.
-                if ((int)reader.entree == -1 || reader.AntiPassBack_sec <= 0)
+                // Readers with entree Unknown take no part in anti-passback.
+                if (reader.entree == DMIBool.Unknown || reader.AntiPassBack_sec <= 0)
                     return;
                 string sql = "Select count(p.id) " +
                     " from PASSAGE p "+
@@ -1622,7 +1620,7 @@ namespace MIVENIX
                 else
                     _resaDone.montant = 0;
                 if (dt.Rows[0]["PORTE_MONNAIE"] != DBNull.Value)
-                    _resaDone.porteMonnaie = (long)(int)dt.Rows[0]["PORTE_MONNAIE"];
+                    _resaDone.porteMonnaie = (int)dt.Rows[0]["PORTE_MONNAIE"];
                 else
                     _resaDone.porteMonnaie = 0;
             }

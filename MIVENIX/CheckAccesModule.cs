@@ -292,7 +292,7 @@ namespace MIVENIX {
 				// rate, and the service is prepaid.
 				if ((ReaderBase.displaySoldeGeneral) && ia.ID!=0 && !ia.isForfait)
 				{
-					SoldeService ss=ia.soldeService(Service.C_Restauration, 2);
+					SoldeService ss=ia.soldeService(Service.C_Restauration, (int)FORFAIT_OR_TICKET.ticket);
 					if ((ss!=null)&& (ss.prepaiement))
 						result.individuInfos.message="Solde : "+DMIConvert.currencyToString(ss.solde)+ " €";
 				}
@@ -425,7 +425,7 @@ namespace MIVENIX {
 					ResaInfos ri=new ResaInfos();
 					ri.individu=userID;
 					ri.jourOfResa=System.DateTime.Now;
-					ri.lecteur=(int)readerID;
+					ri.lecteur=readerID;
 					ri.jourReserved=(DateTime)dt.Rows[0]["DATE_REPAS_RESA"];
 					try {
 						// The refund deadline check is done against now. If it fails, nothing is
@@ -532,8 +532,7 @@ namespace MIVENIX {
 
 		public codeAcces savePassageDone(PassageInfos infos, bool waitReponse)
 		{
-			CheckAccesInfos res=savePassageDone(infos);
-			return res.codeRetour;
+			return savePassageDone(infos).codeRetour;
 		}
 
 

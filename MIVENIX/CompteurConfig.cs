@@ -32,14 +32,14 @@ namespace MIVENIX
         public void setService(string val)
         {
             if (val == "Réservation")
-                service = 4;
+                service = (int)Service.C_Reservation;
             else
-                service = 1;
+                service = (int)Service.C_Restauration;
         }
 
         public string getServiceStr()
         {
-            if (service == 4)
+            if (service == (int)Service.C_Reservation)
                 return "Réservation";
             else
                 return "Restauration";

@@ -249,10 +249,9 @@ namespace MIVENIX
                 checkCount(false);
 
             }
-            // Re-armed with a fixed 1000 ms, not _timerInterval_ms.
             lock (lock_timer)
                 if (_timer != null)
-                    _timer.Change(1000, -1);
+                    _timer.Change(_timerInterval_ms, -1);
         }
 
 

@@ -108,7 +108,7 @@ namespace MIVENIX {
 
 				// Restaurant order: all criteria, then no status, then no quarter, then neither,
 				// then the general account with no sub-service.
-				if (service==1) {
+				if (service==(int)Service.C_Restauration) {
 					if (trimestrePos!=TrimestrePos.Trimestre_nondefini) {
 						// 1-tous les paramètres
 						resetFiltre(filtreSousService);
@@ -162,7 +162,7 @@ namespace MIVENIX {
 						if (rows.Length>0)
 							throw new FoundException();
 					}
-				} else if (service==2) {
+				} else if (service==(int)Service.C_Frais) {
 					// For service 2 the fee id must match exactly. When none is given, only
 					// accounts without a fee are looked at.
 					if (fraisID>0) {

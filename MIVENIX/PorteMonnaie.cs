@@ -373,10 +373,9 @@ namespace MIVENIX
 
 				if (montantRepas != 0  & dividende > 0)
 				{
-					decimal division = (dividende / montantRepas);
 					// Truncates toward zero. Example: a balance of 10.00 plus 0 overdraft at 3.25
 					// per meal gives 3 meals.
-					ticketsPrix = (int) division;
+					ticketsPrix = (int)(dividende / montantRepas);
 				}
 
 			}
@@ -398,7 +397,7 @@ namespace MIVENIX
 	{
 		public PorteMonnaieCafet()
 		{
-			Service = 5;
+			Service = (int)MIVENIX.Service.C_Cafeteria;
 		}
 		
 		public override  bool IsActif()
@@ -411,7 +410,7 @@ namespace MIVENIX
 	{
 		public PorteMonnaieFrais()
 		{
-			Service = 2;
+			Service = (int)MIVENIX.Service.C_Frais;
 		}
 		
 		public override  bool IsActif()

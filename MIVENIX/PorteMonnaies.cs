@@ -150,7 +150,7 @@ namespace MIVENIX
 
           
 
-            PMForfait.IDPorteMonnaie = PorteMonnaieDB.getPorteMonnaieID(getDataConnection(), this.FIndividu, 1, 1, TrimestreInfo.trimestreInfo.trimestre, TrimestreInfo.trimestreInfo.annee);
+            PMForfait.IDPorteMonnaie = PorteMonnaieDB.getPorteMonnaieID(getDataConnection(), this.FIndividu, (int)Service.C_Restauration, (int)FORFAIT_OR_TICKET.forfait, TrimestreInfo.trimestreInfo.trimestre, TrimestreInfo.trimestreInfo.annee);
             
             dt = getDataConnection().Select("select *  from PORTE_MONNAIE where ID=" + PMForfait.IDPorteMonnaie.ToString());
             // Assumes getPorteMonnaieID returned an existing id. An empty result throws here.
@@ -206,10 +206,10 @@ namespace MIVENIX
                 if (dt.Rows.Count > 0)
                 {
                     if (dt.Rows[0][0] != System.DBNull.Value)
-                        PMForfait.montant = OCS_Common.RoundCurrency((decimal)(float)(float)dt.Rows[0][0]);
+                        PMForfait.montant = OCS_Common.RoundCurrency((decimal)(float)dt.Rows[0][0]);
 
                     if (dt.Rows[0][1] != System.DBNull.Value)
-                        PMForfait.MontantRemisePrincipe = OCS_Common.RoundCurrency((decimal)(float)(float)dt.Rows[0][1]);
+                        PMForfait.MontantRemisePrincipe = OCS_Common.RoundCurrency((decimal)(float)dt.Rows[0][1]);
   
                 }
 
@@ -218,7 +218,7 @@ namespace MIVENIX
 
 
 
-            PMTicket.IDPorteMonnaie = PorteMonnaieDB.getPorteMonnaieID(getDataConnection(), this.FIndividu, 1, 2, TrimestreInfo.trimestreInfo.trimestre, TrimestreInfo.trimestreInfo.annee);
+            PMTicket.IDPorteMonnaie = PorteMonnaieDB.getPorteMonnaieID(getDataConnection(), this.FIndividu, (int)Service.C_Restauration, (int)FORFAIT_OR_TICKET.ticket, TrimestreInfo.trimestreInfo.trimestre, TrimestreInfo.trimestreInfo.annee);
             dt = getDataConnection().Select("select * from PORTE_MONNAIE where ID=" + PMTicket.IDPorteMonnaie.ToString());
             dr = dt.Rows[0];
 
@@ -307,10 +307,10 @@ namespace MIVENIX
                     BoursesNonTraiteAPayer += (decimal)dr2[1];
 
 
-                // Types 1, 3, 5, 6 and 7 are counted again into a separate sum. That sum is the
+                // These types are counted again into a separate sum. That sum is the
                 // base the principle discount, the quotient grant and the reduction read as
                 // SommeBourse.
-                if (DMI.DMICompare.In(dr2[2], 1, 3, 5, 6, 7))
+                if (DMI.DMICompare.In(dr2[2], (int)TypeBourse.BourseNationale, (int)TypeBourse.PrimeQualification, (int)TypeBourse.PrimeEntree, (int)TypeBourse.BourseMerite, (int)TypeBourse.PrimeInternat))
                     BoursesPayableDejaTraitees += (decimal)dr2[1];
 
             }
@@ -413,9 +413,8 @@ namespace MIVENIX
                     }
                 }
             }
-            catch (Exception eeee)
+            catch (Exception)
             {
-                string mee = eeee.Message;
             }
 
 
@@ -459,10 +458,8 @@ namespace MIVENIX
                         }
                     }
                 }
-                catch (Exception eee)
+                catch (Exception)
                 {
-                    string mee = eee.Message;
-
                 }
             }
 
@@ -711,7 +708,7 @@ namespace MIVENIX
         {
 
             this.PMCafet = new PorteMonnaieCafet();
-            const int servicePreCaf = 5;
+            const int servicePreCaf = (int)Service.C_Cafeteria;
 
 
 
@@ -765,7 +762,7 @@ namespace MIVENIX
                 Select("select pm.*, i.regime, i.division "
                 + " from PORTE_MONNAIE  pm join individu i on pm.individu = i.id "
                 + "where individu = " + this.FIndividu
-                + " and service = " + 2.ToString()
+                + " and service = " + ((int)Service.C_Frais).ToString()
                 + " and annee = (select anneecourante from parametres_generaux) ");
 
             DataRow dr;
@@ -840,7 +837,7 @@ namespace MIVENIX
         {
 
 
-            string SSERVID = 7.ToString();
+            string SSERVID = ((int)Service.C_Photocopie).ToString();
 
             DataTable dt = dataConnection.Select(" select ID,PREPAIEMENT,RESPECT_REGIME,SOLDECLOTURER from PORTE_MONNAIE " +
                                         " where  annee=(select ANNEECOURANTE from PARAMETRES_GENERAUX) and individu="

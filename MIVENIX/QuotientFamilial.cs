@@ -224,7 +224,7 @@ namespace MIVENIX
 				// verifie si l'individu a un regime OGIL
 				if (useQuotientFamilialAideOGIL && !useQuotientFamilialDateValidation)
 					if (dt.Rows[0][3] != System.DBNull.Value)
-						regimeOGIL = (string)dt.Rows[0][3].ToString();
+						regimeOGIL = dt.Rows[0][3].ToString();
 
 				if (useQuotientFamilialAideOGILCollege)
 					_isCollege = DMIDataRow.getInt_CheckExists(dt.Rows[0], "OGIL_LYCEE0_COLLEGE1") == 1;

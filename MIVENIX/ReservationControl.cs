@@ -96,9 +96,8 @@ namespace MIVENIX
             // Projects the booking moment onto a fixed reference week. The day count from
             // DayOfWeekToInt is added to 30/12/1899 and the time of day is kept, so the moment can
             // be compared with the debut/fin values in RESA_JOURS.
-            DateTime date1899 = new DateTime(1899,12, 30);
-            DateTime dateO = date1899.AddDays(DMIDateTime.DayOfWeekToInt( v_resa.jourOfResa)).Add(v_resa.jourOfResa.TimeOfDay) ;
-            string v_jourTimestr = DMIFirebird.ToSQLJourHeure(dateO);
+            DateTime jourHeureSemaineRef = DMIFirebird.dateO.AddDays(DMIDateTime.DayOfWeekToInt( v_resa.jourOfResa)).Add(v_resa.jourOfResa.TimeOfDay) ;
+            string v_jourTimestr = DMIFirebird.ToSQLJourHeure(jourHeureSemaineRef);
 
             // Bounds are exclusive. The last two branches handle a window that wraps past the end
             // of the week (debut > fin): a moment after debut or before fin matches.
@@ -158,9 +157,7 @@ namespace MIVENIX
             if (DMIDateTime.compareDate(v_resa.jourReserved, DateTime.Now) < 0)
                 throw new AccesException(codeAcces.DateResaDepassee);
 
-            DateTime v_finres = getFinResa(v_resa);
-
-            checkFinResa(v_resa, v_finres);
+            checkFinResa(v_resa, getFinResa(v_resa));
 
         }
 
@@ -189,9 +186,7 @@ namespace MIVENIX
 
             Resa_jours_list.Item rj = getResaJourFromRow(t.Rows[0]);
 
-            DateTime v_finres = rj.getFinJourAReserver(v_resa.jourReserved);
-
-            return v_finres;
+            return rj.getFinJourAReserver(v_resa.jourReserved);
         }
 
         protected Resa_jours_list.Item getResaJourFromRow(DataRow row)
@@ -221,8 +216,7 @@ namespace MIVENIX
             // dateO at 10:00 becomes this Monday at 10:00.
             TimeSpan tsDebut = dateheureTableResaJour.Subtract(DMIFirebird.dateO.AddDays(1));
 
-            DateTime rettime = DMIDateTime.lundiOfWeek(DateTime.Now).Add(tsDebut);
-            return rettime;
+            return DMIDateTime.lundiOfWeek(DateTime.Now).Add(tsDebut);
 
         }
 
@@ -235,8 +229,7 @@ namespace MIVENIX
 
             TimeSpan tsDebut = dateheureTableResaJour.Subtract(DMIFirebird.dateO.AddDays(1));
 
-            DateTime rettime = DMIDateTime.lundiOfWeek(DateTime.Now).AddDays(7).Add(tsDebut);
-            return rettime;
+            return DMIDateTime.lundiOfWeek(DateTime.Now).AddDays(7).Add(tsDebut);
 
         }
 
@@ -390,12 +383,11 @@ namespace MIVENIX
                 DateTime lundi = _resa.jourReserved.Date.AddDays(-(jS - 1));
                 DateTime dimanche = _resa.jourReserved.Date.AddDays(7 - (jS));
 
-                DataConnectionOCS v_data = _data;
                 // Counts distinct days in that week for the same prestation. A day counts if it
                 // has a restaurant passage (service 1), or a booking not yet referenced by another
                 // passage through RESERVATION, on its booked day. The call throws when the count reaches
                 // NJoursSemaine.
-                if (v_data.SelectInt("select count(distinct coalesce(DATE_REPAS_RESA, jour)) from PASSAGE p1 " +
+                if (_data.SelectInt("select count(distinct coalesce(DATE_REPAS_RESA, jour)) from PASSAGE p1 " +
                  " where (INDIVIDU = " + _resa.individu.ToString() + ")"
                                 + " and (REFUS = 0 or FORCED = 1) "
             + " and ((service=1  and jour >= " + DMIFirebird.ToSQLJour(lundi) + " and jour <= " + DMIFirebird.ToSQLJour(dimanche) + ")"
