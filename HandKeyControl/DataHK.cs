@@ -32,7 +32,7 @@ namespace HandKeyControl
 
       public MIVENIX.DataConnectionOCS DataOCS;
       private ListRepas RepasList;
-      private EventMsg g = null;
+      private EventMsg _onMsg = null;
 
       public FbDataAdapter UsersDA = null;
       public DataTable TableUsers = null;
@@ -136,7 +136,7 @@ namespace HandKeyControl
 
       public void MsgEvent(object sender, MsgEventArgs me)
       {
-         if (me != null && g != null) g(me.msg, MessageType.error);
+         if (me != null && _onMsg != null) _onMsg(me.msg, MessageType.error);
 
 
       }
@@ -196,12 +196,12 @@ namespace HandKeyControl
 
       public void displayError(string msg)
       {
-         if (g!=null) g("-ERREUR : " + msg, MessageType.error);
+         if (_onMsg!=null) _onMsg("-ERREUR : " + msg, MessageType.error);
       }
 
       public void displayInfo(string msg)
       {
-         if (g != null) g("-" + msg, MessageType.info);
+         if (_onMsg != null) _onMsg("-" + msg, MessageType.info);
       }
 
 
@@ -209,9 +209,9 @@ namespace HandKeyControl
       public event EventMsg OnMsg
       {
          [MethodImpl(MethodImplOptions.Synchronized)]
-         add { g += value; }
+         add { _onMsg += value; }
          [MethodImpl(MethodImplOptions.Synchronized)]
-         remove { g -= value; }
+         remove { _onMsg -= value; }
       }
       #endregion
 
@@ -288,8 +288,8 @@ namespace HandKeyControl
       /// </summary>
       public void LoadUsersFromBase(bool vide, string usersList)
       {
-         if (g != null)
-            g("-Chargement des users  ", MessageType.info);
+         if (_onMsg != null)
+            _onMsg("-Chargement des users  ", MessageType.info);
 
          this.IsLoadedFromFile = false;
          ArrayList tmpParams = this.GetTableUsersFieldList();

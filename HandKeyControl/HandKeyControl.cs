@@ -95,7 +95,7 @@ namespace HandKeyControl
 
 		internal  SerialPort _serialBadge;
 		RSI_DATALOG _DataLog = null;
-        System.Threading.Timer timerPrinting = null;
+        System.Threading.Timer timerEndOpenDoor = null;
         System.Threading.TimerCallback timerDelegate;
 
 		public string GetName()
@@ -452,18 +452,18 @@ namespace HandKeyControl
 
         public UserInfos GetLastScore()
         {
-            UserInfos UserInfos = new UserInfos();
+            UserInfos user = new UserInfos();
 
             RSI_RESULTS results = new RSI_RESULTS();
             if (CmdGetResults(results) == 1)
             {
-                UserInfos.LastScore = results.score;
+                user.LastScore = results.score;
                 //Dans le cas d'un checkin testé en local. L'objet user est créé même s'il n'existe pas dans le lecteur
-                UserInfos._IDRead = results.pID.GetID();
+                user._IDRead = results.pID.GetID();
             }
             else
                 throw new Exception("Impossible de récupérere Last Score");
-            return UserInfos;
+            return user;
         }
 
         /// <summary>
@@ -1177,14 +1177,14 @@ namespace HandKeyControl
             // OpenGacheMs. Opening again while the timer is pending restarts the delay.
             if (Params.Parametres.OpenGacheTimeIsGerer())
             {
-                if (timerPrinting == null)
+                if (timerEndOpenDoor == null)
                 {
                     timerDelegate = new TimerCallback(EndOpenDoor);
-                    timerPrinting = new Timer(timerDelegate, null, Params.Parametres.OpenGacheMs, -1);
+                    timerEndOpenDoor = new Timer(timerDelegate, null, Params.Parametres.OpenGacheMs, -1);
                 }
                 else
                 {
-                    timerPrinting.Change(Params.Parametres.OpenGacheMs, -1);
+                    timerEndOpenDoor.Change(Params.Parametres.OpenGacheMs, -1);
                 }
             }
         }

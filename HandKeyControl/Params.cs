@@ -399,7 +399,7 @@ namespace HandKeyControl
             MultiHandkeyProcess = iniFile.GetValue("options", "MultiHandkeyProcess", "0") == "1";
         }
 
-        private String BootToString(bool val)
+        private String BoolToString(bool val)
         {
             if (val)
                 return "1";
@@ -414,23 +414,23 @@ namespace HandKeyControl
             iniFile.SetValue("general", "com", comport.ToString());
             // The raw field is written, not the property, so that ScanLecteurNoResponse does not
             // overwrite the stored choice.
-            iniFile.SetValue("general", "LaunchAutoNoResponse", BootToString(_LaunchAutoNoResponse));
-            iniFile.SetValue("general", "LoadAllLecteursOnStart", BootToString(LoadAllLecteursOnStart));
-            iniFile.SetValue("general", "SaveResultLog", BootToString(SaveResultLog));
-            iniFile.SetValue("general", "DebugLog", BootToString(DebugLog));
-            iniFile.SetValue("general", "SaveUserScore", BootToString(SaveUserScore));
-            iniFile.SetValue("general", "SavePurge", BootToString(SavePurge));
+            iniFile.SetValue("general", "LaunchAutoNoResponse", BoolToString(_LaunchAutoNoResponse));
+            iniFile.SetValue("general", "LoadAllLecteursOnStart", BoolToString(LoadAllLecteursOnStart));
+            iniFile.SetValue("general", "SaveResultLog", BoolToString(SaveResultLog));
+            iniFile.SetValue("general", "DebugLog", BoolToString(DebugLog));
+            iniFile.SetValue("general", "SaveUserScore", BoolToString(SaveUserScore));
+            iniFile.SetValue("general", "SavePurge", BoolToString(SavePurge));
             iniFile.SetValue("options", "LaunchAutoNoResponseDelayMs", LaunchAutoNoResponseDelayMs.ToString());
 
             iniFile.SetValue("options", "OpenGacheMs", OpenGacheMs.ToString());
-            iniFile.SetValue("options", "CmdGetStatus_CheckNullStatus", BootToString(CmdGetStatus_CheckNullStatus));
-            iniFile.SetValue("options", "ScanLecteurNoResponse", BootToString(ScanLecteurNoResponse));
-            iniFile.SetValue("options", "MAJBaseOnEachUserChange", BootToString(MAJBaseOnEachUserChange));
+            iniFile.SetValue("options", "CmdGetStatus_CheckNullStatus", BoolToString(CmdGetStatus_CheckNullStatus));
+            iniFile.SetValue("options", "ScanLecteurNoResponse", BoolToString(ScanLecteurNoResponse));
+            iniFile.SetValue("options", "MAJBaseOnEachUserChange", BoolToString(MAJBaseOnEachUserChange));
             iniFile.SetValue("options", "MaxHandPassDelaySec", MaxHandPassDelaySec.ToString());
             iniFile.SetValue("options", "AfficheurComNum", AfficheurComNum.ToString());
             iniFile.SetValue("options", "AfficheurListLecteurs", AfficheurListLecteurs);
-            iniFile.SetValue("options", "BeepInactive", BootToString(BeepInactive));
-            iniFile.SetValue("options", "MultiHandkeyProcess", BootToString(MultiHandkeyProcess));
+            iniFile.SetValue("options", "BeepInactive", BoolToString(BeepInactive));
+            iniFile.SetValue("options", "MultiHandkeyProcess", BoolToString(MultiHandkeyProcess));
             iniFile.SetValue("options", "lecteurIDManaged", lecteurIDManaged);
             iniFile.SetValue("options", "restartAutoHours", restartAutoHours);
 
@@ -448,17 +448,17 @@ namespace HandKeyControl
             iniFile.SetValue("time_out_scan", "LockTimeOutMs", LockTimeOutMs.ToString());
 
             // [AFFICHAGE]
-            iniFile.SetValue("affichage", "DisplaySolde", BootToString(DisplaySolde));
+            iniFile.SetValue("affichage", "DisplaySolde", BoolToString(DisplaySolde));
 
             // [SAVE]
-            iniFile.SetValue("save", "SaveAutoActivated", BootToString(SaveAutoActivated));
-            iniFile.SetValue("save", "ArchiveActivated", BootToString(ArchiveActivated));
+            iniFile.SetValue("save", "SaveAutoActivated", BoolToString(SaveAutoActivated));
+            iniFile.SetValue("save", "ArchiveActivated", BoolToString(ArchiveActivated));
             // SaveAutoTime.ToString() gives a form like "07:30:00", which TimeSpan.Parse reads
             // back in Load.
             iniFile.SetValue("save", "SaveAutoTime", SaveAutoTime.ToString());
             iniFile.SetValue("save", "SaveAutoDirectory", SaveAutoDirectory);
 
-            iniFile.SetValue("options", "lecteurIsProx", BootToString(lecteurIsProx));
+            iniFile.SetValue("options", "lecteurIsProx", BoolToString(lecteurIsProx));
 
             // Nothing reaches the file until this call.
             iniFile.Save();
