@@ -931,7 +931,7 @@ namespace HandKeyControl
                try
                {
                   string designation = shortFileName.Substring(0, indexpunkt);
-                  readerID = (Int32)Data.DataOCS.SelectInt("select id from LECTEUR where upper(designation)=" + DMIFirebird.quotedStr(designation.ToUpper()));
+                  readerID = Data.DataOCS.SelectInt("select id from LECTEUR where upper(designation)=" + DMIFirebird.quotedStr(designation.ToUpper()));
                }
                catch
                {
@@ -1211,8 +1211,7 @@ namespace HandKeyControl
       /// </summary>
       public int AddOrUpdateLecteur(DMIHandReader r)
       {
-         object tempValue;
-         if ((tempValue = SQLSelectScalar("select id from LECTEUR_HANDKEY where ID=" + r.LecteurID)) == null)
+         if (SQLSelectScalar("select id from LECTEUR_HANDKEY where ID=" + r.LecteurID) == null)
          {
             // The generator is called outside the transaction, so a rollback still uses up the ID.
             // GEN_ID returns a 64-bit value, which is why it is unboxed as Int64 before narrowing.

@@ -320,8 +320,7 @@ namespace HandKeyControl
         /// </summary>
         public bool SetDateTime()
         {
-            DateTime d = new DateTime();
-            d = DateTime.Now;
+            DateTime d = DateTime.Now;
             RSI_TIME_DATE time_dtae = new RSI_TIME_DATE();
             time_dtae.second = (byte)d.Second;
             time_dtae.minute = (byte)d.Minute;
@@ -506,9 +505,7 @@ namespace HandKeyControl
                     // can be shorter than usersEnrolled.
                     if (this.CmdGetDataBank(i, rDataBank) != 0)
                     {
-                        byte[] databank1901;
-                        databank1901 = rDataBank.Get();
-                        UserInfos.AddUsers(databank1901);
+                        UserInfos.AddUsers(rDataBank.Get());
                     }
                 }
                 // The reader stays in idle mode with the "Sauvegarde" message until UnBlockReader
@@ -566,7 +563,6 @@ namespace HandKeyControl
         {
             UserInfos tu = new UserInfos();
             
-            RSI_STATUS rStatus = new RSI_STATUS();
             RSI_USER_RECORD u1901_User = new RSI_USER_RECORD();
             RSI_ID id = new RSI_ID();
             tu._IDRead = ID.ToString();
@@ -608,9 +604,8 @@ namespace HandKeyControl
                 //le niveau de rejet reste le même et cela n'a pas de sens de l'utiliser pour la supervision
                 //
                 User.reject = 0;
-                RSI_USER_RECORD u1901_User = User.GetRSI_USER_RECORD();
                 // Any exception, including one from building the record, is reported as false.
-                return (this.CmdPutUserRecord(u1901_User) != 0);
+                return (this.CmdPutUserRecord(User.GetRSI_USER_RECORD()) != 0);
             }
             catch
             {

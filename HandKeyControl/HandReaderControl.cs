@@ -537,7 +537,7 @@ namespace HandKeyControl
                             // The passage is saved only for non-admins, yet the message below
                             // still reads CodeRetour and _userInfos. For an admin those hold
                             // whatever the previous check left there.
-                            if (IsAdmin((long)int.Parse(num.ToString())) == false)
+                            if (IsAdmin(int.Parse(num.ToString())) == false)
                                 _CheckAcces.SavePassageDone(num.ToString(), RSI_DATALOG_DMI.ToDateTime(r.Datalog), r.LecteurID);
 
                             if (_CheckAcces.CodeRetour == codeAcces.Passage_Autorise)
@@ -563,7 +563,7 @@ namespace HandKeyControl
                             // A stale pass from a non-admin is only reported and refused, and then
                             // the reader clock is set again. Admins are accepted whatever the age
                             // of the entry.
-                            if (IsNowDatalog(r.Datalog) || IsAdmin((long)num))
+                            if (IsNowDatalog(r.Datalog) || IsAdmin(num))
                             {
                                 if (Params.Parametres.ControlerAcces & !r.NoControl)
                                     CheckNumAllowed(r, num.ToString(), false);
@@ -685,7 +685,7 @@ namespace HandKeyControl
         private void testReader(DMIHandReader Reader, string msg)
         {
             Reader.OpenDoor();
-            DisplayMessage_and_beep(Reader, msg, (byte)4, true);
+            DisplayMessage_and_beep(Reader, msg, 4, true);
             this.DoOnMessage(Reader, "TEST :" + msg, MessageType.info);
         }
 
@@ -919,9 +919,7 @@ namespace HandKeyControl
         {
             // A limit of zero turns the freshness check off, so every hand pass counts as current.
             if (Params.Parametres.MaxHandPassDelaySec ==0) return true;
-            DateTime today;
-            today = new DateTime();
-            today = DateTime.Now;
+            DateTime today = DateTime.Now;
             // Accepts a log entry only if it falls on today's day-of-month and the current hour,
             // and within MaxHandPassDelaySec seconds of now. Month and year are not compared.
             // Example: with a limit of 30, an entry at 10:14:50 read at 10:15:10 differs by 20 s
@@ -1020,7 +1018,7 @@ namespace HandKeyControl
                         catch (Exception error)
                         {
                             this.DoOnError(" Echec de Chargement du lecteur " + r.GetName() + " : " + error.Message);
-                            DisplayMessage(r, "Erreur chargement", (byte)1);
+                            DisplayMessage(r, "Erreur chargement", 1);
                             this.DisplayMessageReady(r);
                         }
                     }
@@ -1082,7 +1080,7 @@ namespace HandKeyControl
                         catch (Exception error)
                         {
                             this.DoOnError(" Echec de Chargement du lecteur " + r.GetName() + " : " + error.Message);
-                            DisplayMessage(r, "Erreur chargement", (byte)3);
+                            DisplayMessage(r, "Erreur chargement", 3);
                             this.DisplayMessageReady(r);
                         }
                     }
@@ -1206,7 +1204,7 @@ namespace HandKeyControl
                             switch (badgeRead.Fonction)
                             {
                                 case MIVENIX.BadgeFonction.FB_Compteur:
-                                    DisplayMessage_and_beep(lecteur, "Nbr Passages", this.GetCountPassage().ToString(), (byte)2, true);
+                                    DisplayMessage_and_beep(lecteur, "Nbr Passages", this.GetCountPassage().ToString(), 2, true);
                                     DoOnMessage(lecteur, "Compteur " + this.GetCountPassage(), MessageType.badge);
                                     break;
 
@@ -1220,7 +1218,7 @@ namespace HandKeyControl
                                         DisplayMessage_and_beep(lecteur,
                                             "Controle acces",
                                             DMI.DMIFunctions.IfThen(lecteur.AccesChecked, "Active", "Desactive"),
-                                            (byte)2, true);
+                                            2, true);
                                         DoOnMessage(lecteur, "Controle acces " + DMI.DMIFunctions.IfThen(lecteur.AccesChecked, "Active", "Desactive"), MessageType.badge);
 
                                     }
@@ -1234,7 +1232,7 @@ namespace HandKeyControl
                                         DisplayMessage_and_beep(lecteur, 
                                             "Controle financier", 
                                             DMI.DMIFunctions.IfThen(lecteur.CreditChecked, "Active", "Desactive"), 
-                                            (byte)2, true);
+                                            2, true);
                                         DoOnMessage(lecteur, "Contrôle financier " + DMI.DMIFunctions.IfThen(lecteur.CreditChecked, "Activé", "Désactivé"), 
                                             MessageType.badge);
                                     }
@@ -1242,7 +1240,7 @@ namespace HandKeyControl
 
                                 case MIVENIX.BadgeFonction.FB_EssaiOuverture:
                                     lecteur.OpenDoor();
-                                    DisplayMessage_and_beep(lecteur, "Badge Essai ouverture", (byte)3, true);
+                                    DisplayMessage_and_beep(lecteur, "Badge Essai ouverture", 3, true);
                                     DoOnMessage(lecteur, "Badge Essai ouverture", MessageType.badge);
                                     break;
                                 default:

@@ -326,7 +326,7 @@ namespace HandKeyControl
 					Template[i-5]=raw[i];
 				}
 
-				int ir = (int)(raw[14]/8);
+				int ir = raw[14]/8;
 				this.reject = (byte)(ir*10);
 				this.authorityLevel = (byte)(raw[14]%8);
 			}
@@ -349,13 +349,13 @@ namespace HandKeyControl
 			}
 			for(i=5;i<14;i++)
 			{
-				data[i]=(byte)(Template[i-5]);
+				data[i]=Template[i-5];
 			}
 			// The reject value is rounded down to tens, so 57 is stored and read back as 50. A
 			// level above 7 would spill into the reject bits.
-			int ir = (int)(this.reject/10);
+			int ir = this.reject/10;
 			data[14]= (byte)(ir*8+authorityLevel);
-			data[15]= (byte)0;
+			data[15]= 0;
 			return data;
 		}
 		/// <summary>
