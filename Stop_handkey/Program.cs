@@ -8,8 +8,8 @@ namespace Stop_handkey
     {
         static void Main(string[] args)
         {
-            string filenam = "handkeycontrol.exe";
-            DMI.ProcessTools.KillProcess (filenam);
+            string fileName = "handkeycontrol.exe";
+            DMI.ProcessTools.KillProcess (fileName);
             bool restart = false;
             string param = "autostart";
             foreach (string arg in args)
@@ -28,9 +28,9 @@ namespace Stop_handkey
                 // Tries the bare name first, then beside this program, then the fixed install
                 // folder; each later path is tried only when the previous CreateProcess returns
                 // false.
-                if (!DMI.ProcessTools.CreateProcess(filenam,param))
-                    if (!DMI.ProcessTools.CreateProcess(DMIFileNameFunctions.AddToApplicationPath(filenam),param))
-                        DMI.ProcessTools.CreateProcess(DMIFileNameFunctions.Concat ("C:\\PelmenoCSv2\\HandkeyControl",filenam),param);
+                if (!DMI.ProcessTools.CreateProcess(fileName,param))
+                    if (!DMI.ProcessTools.CreateProcess(DMIFileNameFunctions.AddToApplicationPath(fileName),param))
+                        DMI.ProcessTools.CreateProcess(DMIFileNameFunctions.Concat ("C:\\PelmenoCSv2\\HandkeyControl",fileName),param);
             }
         }
     }
