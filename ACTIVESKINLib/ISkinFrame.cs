@@ -5,11 +5,11 @@ namespace ACTIVESKINLib
     using System.Runtime.InteropServices;
 
     /// <summary>
-    /// InterfaceType 1 is InterfaceIsIUnknown, so the method order here must match the native
+    /// InterfaceIsIUnknown: the method order here must match the native
     /// vtable slot order exactly; reordering or inserting members breaks every call after that
     /// point.
     /// </summary>
-    [ComImport, Guid("AF69AF39-694C-4D15-A7A2-A7E0F2F4B0B9"), InterfaceType((short) 1)]
+    [ComImport, Guid("AF69AF39-694C-4D15-A7A2-A7E0F2F4B0B9"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     public interface ISkinFrame
     {
         [MethodImpl(MethodImplOptions.InternalCall)]

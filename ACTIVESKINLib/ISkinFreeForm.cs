@@ -8,7 +8,7 @@ namespace ACTIVESKINLib
     /// This is an IUnknown-based interface, so member order is the vtable layout and must not be
     /// changed.
     /// </summary>
-    [ComImport, Guid("299B492B-04E3-4648-8A42-5E6E5E2DAA8E"), InterfaceType((short) 1)]
+    [ComImport, Guid("299B492B-04E3-4648-8A42-5E6E5E2DAA8E"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     public interface ISkinFreeForm
     {
         [MethodImpl(MethodImplOptions.InternalCall)]

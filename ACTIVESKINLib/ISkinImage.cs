@@ -8,7 +8,7 @@ namespace ACTIVESKINLib
     /// This is an IUnknown-based interface with vtable-ordered members. Inserting, removing or
     /// reordering methods shifts every later slot.
     /// </summary>
-    [ComImport, InterfaceType((short) 1), Guid("1F8BB9F7-EBA0-4AC5-8980-FB4E872BA057")]
+    [ComImport, InterfaceType(ComInterfaceType.InterfaceIsIUnknown), Guid("1F8BB9F7-EBA0-4AC5-8980-FB4E872BA057")]
     public interface ISkinImage
     {
         [MethodImpl(MethodImplOptions.InternalCall)]

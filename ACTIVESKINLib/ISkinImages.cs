@@ -8,7 +8,7 @@ namespace ACTIVESKINLib
     /// This is an IUnknown-based interface, so the member order must stay identical to the native
     /// vtable.
     /// </summary>
-    [ComImport, InterfaceType((short) 1), Guid("4518C2DD-0CE0-4B00-BA96-78DA09B52835")]
+    [ComImport, InterfaceType(ComInterfaceType.InterfaceIsIUnknown), Guid("4518C2DD-0CE0-4B00-BA96-78DA09B52835")]
     public interface ISkinImages
     {
         [MethodImpl(MethodImplOptions.InternalCall)]

@@ -7,10 +7,10 @@ namespace ACTIVESKINLib
     using System.Runtime.InteropServices;
 
     /// <summary>
-    /// TypeLibType 0x1040 marks this as a dispatchable, dual-style type. DefaultMember makes
+    /// TypeLibType FDual | FDispatchable marks this as a dispatchable, dual-style type. DefaultMember makes
     /// Caption the default member for late-bound callers.
     /// </summary>
-    [ComImport, DefaultMember("Caption"), Guid("4921908C-7090-4D37-A6B3-FC447F08378A"), TypeLibType((short) 0x1040)]
+    [ComImport, DefaultMember("Caption"), Guid("4921908C-7090-4D37-A6B3-FC447F08378A"), TypeLibType(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FDispatchable)]
     public interface ISkinLabel
     {
         /// <summary>

@@ -8,7 +8,7 @@ namespace ACTIVESKINLib
     /// This is an IUnknown-based interface, so its members follow the native vtable order. Keep the
     /// Get/Set pairs in place.
     /// </summary>
-    [ComImport, InterfaceType((short) 1), Guid("4820CD81-5043-4C9C-9CBB-0AB5A1C6AEC8")]
+    [ComImport, InterfaceType(ComInterfaceType.InterfaceIsIUnknown), Guid("4820CD81-5043-4C9C-9CBB-0AB5A1C6AEC8")]
     public interface ISkinMiscControls
     {
         [MethodImpl(MethodImplOptions.InternalCall)]

@@ -8,7 +8,7 @@ namespace ACTIVESKINLib
     /// This is an IUnknown-based interface, so the vtable order of all members below is fixed by
     /// the native side.
     /// </summary>
-    [ComImport, Guid("6A5905C9-0BDD-49FB-9C45-CBB450D3BFD5"), InterfaceType((short) 1)]
+    [ComImport, Guid("6A5905C9-0BDD-49FB-9C45-CBB450D3BFD5"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     public interface ISkinObject
     {
         [MethodImpl(MethodImplOptions.InternalCall)][return: MarshalAs(UnmanagedType.BStr)]

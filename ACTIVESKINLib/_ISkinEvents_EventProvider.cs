@@ -17,7 +17,7 @@ namespace ACTIVESKINLib {
 			});
 
 			m_ConnectionPointContainer.FindConnectionPoint(ref tmp_guid, out pCP);
-			m_ConnectionPoint = (UCOMIConnectionPoint)pCP;
+			m_ConnectionPoint = pCP;
 			// The list is created here together with the connection point, so the two are null or
 			// non-null together.
 			m_aEventSinkHelpers = new System.Collections.ArrayList();

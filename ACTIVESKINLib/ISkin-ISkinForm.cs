@@ -53,26 +53,26 @@ namespace ACTIVESKINLib {
         [DispId(0x60020011), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         void StartAnimation([In] int hWnd, [In, MarshalAs(UnmanagedType.BStr)] string AnimationName);
         /// <summary>
-        /// TypeLibFunc 0x40 is the hidden flag, which keeps this member out of browsers and
+        /// TypeLibFunc FHidden keeps this member out of browsers and
         /// IntelliSense. It still owns a vtable slot and a DispId, so it must stay in this position
         /// even if nothing calls it. The DispIds skip from 0x60020011 to 0x60020014; they come from
         /// the type library and are not renumbered by position.
         /// </summary>
-        [DispId(0x60020014), TypeLibFunc((short)0x40), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        [DispId(0x60020014), TypeLibFunc(TypeLibFuncFlags.FHidden), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         void __getwindowcolor([MarshalAs(UnmanagedType.BStr)] string pVal);
-        [TypeLibFunc((short)0x40), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(0x60020015)]
+        [TypeLibFunc(TypeLibFuncFlags.FHidden), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(0x60020015)]
         void __setwindowcolor([MarshalAs(UnmanagedType.BStr)] string newVal);
-        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(0x60020016), TypeLibFunc((short)0x40)]
+        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(0x60020016), TypeLibFunc(TypeLibFuncFlags.FHidden)]
         void __getwindowtextcolor([MarshalAs(UnmanagedType.BStr)] string pVal);
-        [DispId(0x60020017), TypeLibFunc((short)0x40), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        [DispId(0x60020017), TypeLibFunc(TypeLibFuncFlags.FHidden), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         void __setwindowtextcolor([MarshalAs(UnmanagedType.BStr)] string newVal);
-        [DispId(0x60020018), TypeLibFunc((short)0x40), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        [DispId(0x60020018), TypeLibFunc(TypeLibFuncFlags.FHidden), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         void __getpanelcolor([MarshalAs(UnmanagedType.BStr)] string pVal);
-        [TypeLibFunc((short)0x40), DispId(0x60020019), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        [TypeLibFunc(TypeLibFuncFlags.FHidden), DispId(0x60020019), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         void __setpanelcolor([MarshalAs(UnmanagedType.BStr)] string newVal);
-        [DispId(0x6002001a), TypeLibFunc((short)0x40), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        [DispId(0x6002001a), TypeLibFunc(TypeLibFuncFlags.FHidden), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         void __getpaneltextcolor([MarshalAs(UnmanagedType.BStr)] string pVal);
-        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(0x6002001b), TypeLibFunc((short)0x40)]
+        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(0x6002001b), TypeLibFunc(TypeLibFuncFlags.FHidden)]
         void __setpaneltextcolor([MarshalAs(UnmanagedType.BStr)] string newVal);
     }
 
