@@ -132,7 +132,7 @@ namespace MIVENIX
 			int num, badgeIndividu;
 			if (Badge.isbadgeOubli(badgeLu,out badgeDecrypt,out num,out badgeIndividu))
 			{
-				return BadgeOubli_getIndividu(this.getDataConnection(), badgeLu);					
+				return BadgeOubli_getIndividu(this.getDataConnection(), badgeLu);
 			}
 			else return 0;
 		}
